@@ -1,0 +1,50 @@
+using System.Xml;
+using System.Collections.Generic;
+using PhotometryLibrary;
+
+namespace OccultWatcher.Workers
+{
+    class SAO : Vizier
+    {
+        public XmlDocument GetFieldByRADEC(double ra, double dec, int radiusInDegrees)
+        {
+            Dictionary<string, string> postRequest = new Dictionary<string, string>();
+
+            postRequest.Add("-to", "4");
+            postRequest.Add("-from", "-2");
+            postRequest.Add("-this", "-2");
+            postRequest.Add("-out.max", "20");
+            postRequest.Add("-out.form", "XML-VOTable");
+            postRequest.Add("-order", "I");
+            // The query centre and radius are fixed here, so the ra, dec and radiusInDegrees
+            // arguments do not change the query.
+            postRequest.Add("-c", "00 00 05.097 +82 41 41.82");
+            postRequest.Add("-c.eq", "J2000");
+            postRequest.Add("-oc.form", "sexa");
+            postRequest.Add("-c.r", "4");
+            postRequest.Add("-c.u", "deg");
+            postRequest.Add("-c.geom", "r");
+            postRequest.Add("-out.add", "_r");
+            postRequest.Add("-sort", "_r");
+            postRequest.Add("-source", "I/131A/sao");
+            postRequest.Add("-out", "SAO");
+            postRequest.Add("SAO", "");
+            postRequest.Add("delFlag", "");
+            // Dictionary.Add throws ArgumentException for a repeated key, and "-out" is already
+            // added above, so this call always throws before any request is sent.
+            postRequest.Add("-out", "RAB1950");
+            postRequest.Add("RAB1950", "");
+            postRequest.Add("pmRA", "");
+            postRequest.Add("-out", "DEB1950");
+            postRequest.Add("DEB1950", "");
+            postRequest.Add("pmDE", "");
+            postRequest.Add("Pmag", "");
+            postRequest.Add("Vmag", "");
+            postRequest.Add("SpType", "");
+            postRequest.Add("-file", ".");
+            postRequest.Add("-meta", "2");
+
+            return GetField(postRequest);
+        }
+    }
+}

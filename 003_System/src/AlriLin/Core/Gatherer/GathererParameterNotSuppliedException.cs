@@ -1,0 +1,11 @@
+using System;
+
+namespace AlriLin.Core.Gatherer
+{
+    public class GathererParameterNotSuppliedException : Exception
+    {
+        internal GathererParameterNotSuppliedException(string message) : base(message)
+        {
+        }
+    }
+}

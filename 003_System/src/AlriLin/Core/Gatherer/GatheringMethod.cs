@@ -1,0 +1,21 @@
+namespace AlriLin.Core.Gatherer
+{
+    /// <summary>
+    /// a way to run a gathering
+    /// </summary>
+    /// <remarks>
+    /// can be <see cref="Processor"/> or <see cref="Interpreter"/>
+    /// </remarks>
+    public enum GatheringMethod
+    {
+        /// <summary>
+        /// assemblies rather than predefined core functions should be used
+        /// </summary>
+        Processor = 0,
+
+        /// <summary>
+        /// predefined core functions
+        /// </summary>
+        Interpreter
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace OccultWatcher.WI_Alert.Core.Events
+{
+    /// <summary>
+    /// type of a fundamental plane position
+    /// </summary>
+    [Serializable]
+    public enum FundamentalPlanPositionType
+    {
+        /// <summary>
+        /// the position is not on the Earth
+        /// </summary>
+        NotOnEarth,
+    }
+}
