@@ -69,27 +69,27 @@ namespace OccultWatcher
 
         private static double dsin(double x)
         {
-            return Math.Sin(x * Math.PI / 180.0);
+            return System.Math.Sin(x * System.Math.PI / 180.0);
         }
 
         private static double dcos(double x)
         {
-            return Math.Cos(x * Math.PI / 180.0);
+            return System.Math.Cos(x * System.Math.PI / 180.0);
         }
 
         private static double dtan(double x)
         {
-            return Math.Tan(x * Math.PI / 180.0);
+            return System.Math.Tan(x * System.Math.PI / 180.0);
         }
 
         private static double datan2(double x, double y)
         {
-            return Math.Atan2(x, y) * 180.0 / Math.PI;
+            return System.Math.Atan2(x, y) * 180.0 / System.Math.PI;
         }
 
         private static double dasin(double x)
         {
-            return Math.Asin(x) * 180.0 / Math.PI;
+            return System.Math.Asin(x) * 180.0 / System.Math.PI;
         }
     }
 }

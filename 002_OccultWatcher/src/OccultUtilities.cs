@@ -1,5 +1,4 @@
 using System;
-using OccultWatcher.Utility;
 
 namespace OccultWatcher;
 
@@ -10,11 +9,11 @@ internal static class OccultUtilities
         var A = 12.0 * (Convert.ToDouble(Year) + 4800.0) + Month - 3.0;
         // Integer form of the Julian Day count from March-based months; A counts months since
         // March of year -4800, so February ends the year and leap days fall at its end.
-        var J1 = Math.Floor((2.0 * (A % 12.0) + 7.0 + 365.0 * A) / 12.0) + day;
-        var jday = J1 + Math.Floor(A / 48.0) - 32083.5;
+        var J1 = System.Math.Floor((2.0 * (A % 12.0) + 7.0 + 365.0 * A) / 12.0) + day;
+        var jday = J1 + System.Math.Floor(A / 48.0) - 32083.5;
         // Dates after 4 October 1582 get the Gregorian century rule; earlier dates stay Julian.
         if ((Year > 1582) | ((Year == 1582) & (Month > 10)) | ((Year == 1582) & (Month == 10) & (day > 4.0)))
-            jday = jday + Math.Floor(A / 4800.0) - Math.Floor(A / 1200.0) + 38.0;
+            jday = jday + System.Math.Floor(A / 4800.0) - System.Math.Floor(A / 1200.0) + 38.0;
         return jday;
     }
 
@@ -33,7 +32,7 @@ internal static class OccultUtilities
         // DecimalLength would index outside square_array.
         if (DegreesLength is < 2 or > 4) DegreesLength = 4;
         if (DecimalLength > 4) DecimalLength = 4;
-        var Deg = Math.Abs(Degree);
+        var Deg = System.Math.Abs(Degree);
         double diviser = 1;
         if (!MinutesOnly) diviser = 60;
         // Half a unit of the last shown decimal is added first so the whole degrees and minutes
@@ -41,7 +40,7 @@ internal static class OccultUtilities
         // the seconds again below.
         Deg = Deg + (square_array[DecimalLength] / 60.0 / diviser);
 
-        var main_degrees = Math.Floor(Deg);
+        var main_degrees = System.Math.Floor(Deg);
         var minutes = 60.0 * (Deg - main_degrees);
         double seconds;
         if (MinutesOnly)
@@ -50,7 +49,7 @@ internal static class OccultUtilities
         }
         else
         {
-            Degrees = Math.Floor(minutes);
+            Degrees = System.Math.Floor(minutes);
             seconds = 60.0 * (minutes - Degrees) - square_array[DecimalLength];
         }
 
@@ -88,7 +87,7 @@ internal static class OccultUtilities
     {
         // Greenwich mean sidereal time at 0h UT of the day, plus the sidereal rate over the
         // fraction of the day.
-        var JD_0 = Math.Floor(JD) + 0.5;             // compute JD for 0 hr UT
+        var JD_0 = System.Math.Floor(JD) + 0.5;             // compute JD for 0 hr UT
         var T = (JD_0 - 2451545.0) / 36525.0;
         var ST = 100.46061837 + 36000.770053608 * T + 0.00038793 * T * T;
         ST = ST + 360.985647 * (JD - JD_0);
@@ -99,7 +98,7 @@ internal static class OccultUtilities
             AstroUtilities.Nutation(JD, out var dLongitude_arc, out _, out var ObliquityRad);
             // Apparent sidereal time adds the equation of the equinoxes, the nutation in longitude
             // times cos obliquity, converted from arcseconds to degrees.
-            ST = ST + (dLongitude_arc * Math.Cos(ObliquityRad) / 3600);
+            ST = ST + (dLongitude_arc * System.Math.Cos(ObliquityRad) / 3600);
         }
 
         return ST;

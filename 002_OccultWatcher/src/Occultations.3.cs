@@ -13,17 +13,11 @@ using OccultWatcher.Feeds;
 using OccultWatcher.Config;
 using OccultWatcher.Config.Translations;
 using OccultWatcher.WebQueries;
-using OccultWatcher.Nova;
 using OccultWatcher.SDK;
-using OccultWatcher.Logs;
 
-using Shared.Events;
 using Shared.Notification;
-using Shared.ObservedCanditate;
 
 using AlriLin.Core.Events;
-using AlriLin.Core.Locations;
-using Novacode;
 
 namespace OccultWatcher
 {
@@ -73,11 +67,11 @@ namespace OccultWatcher
             // Magnitude drop with amplitude
             if ((astdata != null) && (!double.IsNaN(astdata.MaxAmplitude)) && (!double.IsNaN(combinedMagnitude)))
             {
-                double corrMagnitudeDrop = -2.5 * Math.Log10(Math.Pow(10, ((asteroidMagnitude - (astdata.MaxAmplitude / 2.0)) / -2.5)) + Math.Pow(10, starMagnitude / -2.5));
-                double corrMagnitudeDrop2 = -2.5 * Math.Log10(Math.Pow(10, ((asteroidMagnitude + (astdata.MaxAmplitude / 2.0)) / -2.5)) + Math.Pow(10, starMagnitude / -2.5));
+                double corrMagnitudeDrop = -2.5 * System.Math.Log10(System.Math.Pow(10, ((asteroidMagnitude - (astdata.MaxAmplitude / 2.0)) / -2.5)) + System.Math.Pow(10, starMagnitude / -2.5));
+                double corrMagnitudeDrop2 = -2.5 * System.Math.Log10(System.Math.Pow(10, ((asteroidMagnitude + (astdata.MaxAmplitude / 2.0)) / -2.5)) + System.Math.Pow(10, starMagnitude / -2.5));
 
                 // Combined magnitude with amplitude
-                if (Math.Abs(corrMagnitudeDrop2 - corrMagnitudeDrop) > 0.2)
+                if (System.Math.Abs(corrMagnitudeDrop2 - corrMagnitudeDrop) > 0.2)
                 {
                     // Combined magnitude range
                     lblCombinedMagnitude.Text = Utils.FillWithStartSpacesToLength(7,
@@ -106,9 +100,9 @@ namespace OccultWatcher
                 double magnitudeUpDrop = (asteroidMagnitude - (astdata.MaxAmplitude / 2.0)) - corrMagnitudeDrop;
                 double magnitudeDownDrop = (asteroidMagnitude + (astdata.MaxAmplitude / 2.0)) - corrMagnitudeDrop2;
 
-                double magnitudeDropError = 100.0 * Math.Abs(magnitudeDownDrop - magnitudeUpDrop) / magnitudeDrop;
+                double magnitudeDropError = 100.0 * System.Math.Abs(magnitudeDownDrop - magnitudeUpDrop) / magnitudeDrop;
 
-                if ((Math.Abs(magnitudeDownDrop - magnitudeUpDrop) > 0.2) && (magnitudeUpDrop < 2.0))
+                if ((System.Math.Abs(magnitudeDownDrop - magnitudeUpDrop) > 0.2) && (magnitudeUpDrop < 2.0))
                 {
                     lblMagnitudeDrop.Text = Utils.FillWithStartSpacesToLength(7,
                         String.Format("{0}-{1} {2}",

@@ -10,15 +10,12 @@ using System.Security.Cryptography.X509Certificates;
 using Microsoft.Office.Interop;
 
 using AlriLin.Core;
-using AlriLin.Services.Results;
 using AlriLin.Core.Events;
-using AlriLin.Core.Places;
 
 using System.Web.Services;
 using System.Web.Services.Protocols;
 
 using Shared;
-using Shared.GoogleMap;
 using Microsoft.Web.Services3;
 using Microsoft.Web.Services3.Security;
 using Microsoft.Web.Services3.Security.Tokens;

@@ -8,7 +8,7 @@ using OccultWatcher.Config;
 using Shared.Notification;
 using OccultWatcher.Config.Translations;
 using AlriLin.Core.Events;
-using OccultWatcher.Math.PathInterpolator;
+using static OccultWatcher.Math.PathInterpolator;
 using System.Threading;
 using OccultWatcher.AdvancedSettings;
 using AlriLin.Core.Profiles;
@@ -350,7 +350,7 @@ namespace OccultWatcher
 
         /// <summary>
         /// Under 120 minutes, the value is truncated minutes. Under 48 hours, it is rounded hours.
-        /// Beyond that, it is rounded days. Math.Round rounds halves to even, so 150 minutes shows
+        /// Beyond that, it is rounded days. System.Math.Round rounds halves to even, so 150 minutes shows
         /// 2 hours and 84 hours shows 4 days. Negative spans fall into the minutes branch.
         /// </summary>
         private string GetDueTimeToDisplay(TimeSpan time)

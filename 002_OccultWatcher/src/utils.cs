@@ -298,7 +298,7 @@ namespace OccultWatcher
     if (DecimalLength > 4)
       DecimalLength = 4;
 
-    double Dec = Math.Abs(Degree);
+    double Dec = System.Math.Abs(Degree);
 
     double ConvFac=1.0; // Conversion Factor Degrees->Minutes and Minutes->Seconds
 
@@ -309,7 +309,7 @@ namespace OccultWatcher
     // DecimalLength 0 gives 11 deg, 0 min, 0 sec.
     Dec += RoundOffs[DecimalLength] / 60.0 / ConvFac;
 
-    double Deg = Math.Floor(Dec);
+    double Deg = System.Math.Floor(Dec);
     double Min = 60.0 * (Dec - Deg);
 
     
@@ -320,7 +320,7 @@ namespace OccultWatcher
     }
     else
     {
-      Minutes = Math.Floor(Min);
+      Minutes = System.Math.Floor(Min);
       Seconds = 60.0 * (Min - Minutes) - RoundOffs[DecimalLength];
     }
 

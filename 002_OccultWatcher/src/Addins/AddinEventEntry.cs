@@ -8,7 +8,7 @@ using OccultWatcher.Planning;
 using OccultWatcher.SDK;
 using OccultWatcher.Config;
 using OccultWatcher.Addins.EventInfoTokens;
-using OccultWatcher.Math.PathInterpolator;
+using static OccultWatcher.Math.PathInterpolator;
 using OccultWatcher.WebQueries;
 using OccultWatcher.Math;
 using OccultWatcher.Feeds;

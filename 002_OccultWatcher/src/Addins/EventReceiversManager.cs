@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using OccultWatcher.SDK;
 using OccultWatcher.Config;
 using System.Threading;
-using OccultWatcher.Shared.Notification;
+using Shared.Notification;
 using System.Windows.Forms;
-using OccultWatcher.Model;
 
 namespace OccultWatcher.Addins
 {

@@ -4,7 +4,7 @@ using System.IO;
 using AlriLin.Core.Events;
 
 using OccultWatcher.Planning;
-using OccultWatcher.Math.PathInterpolator;
+using static OccultWatcher.Math.PathInterpolator;
 using OccultWatcher.Config;
 
 namespace OccultWatcher.Addins

@@ -204,7 +204,7 @@ namespace OccultWatcher.AdvancedSettings
                     if (message.MessageId==(byte)2 && message.Message is Int32)
                     {
                         int crtPos = (int)message.Message;
-                        pBar.Value = Math.Min(pBar.Maximum, crtPos);
+                        pBar.Value = System.Math.Min(pBar.Maximum, crtPos);
                     }
                     else
                     {
@@ -346,7 +346,7 @@ namespace OccultWatcher.AdvancedSettings
 
         DeliverPolicyWhenControlIsHidden IControlMessageDeliverPolicy.DeliveryPolicy
         {
-            get { return DeliverPolicyWhenControlIsHidden.BlockUntilControlIsShown; }
+            get { return DeliverPolicyWhenControlIsHidden.Retry; }
         }
 
         TimeSpan IControlMessageDeliverPolicy.RetryTimeOut

@@ -10,7 +10,7 @@ namespace OccultWatcher.Config
     /// </summary>
 	internal class ColorScheme
     {
-        private enum Scheme
+        internal enum ColorSchemeType
         {
             Pastel, Bright, Custom
         }
@@ -324,21 +324,21 @@ namespace OccultWatcher.Config
         #region Pastel and Bright color schemes
         /// <summary>
         /// The Pastel color scheme.
-        /// See the static <see cref="ColorScheme(ColorScheme.Scheme)"/> constructor for this
+        /// See the static <see cref="ColorScheme(ColorScheme.ColorSchemeType)"/> constructor for this
         /// scheme defenition.
         /// </summary>
-		public static ColorScheme Pastel = new ColorScheme(Scheme.Pastel);
+		public static ColorScheme Pastel = new ColorScheme(ColorSchemeType.Pastel);
 
         /// <summary>
         /// The Bright color scheme.
-        /// See the static <see cref="ColorScheme(ColorScheme.Scheme)"/> constructor for this
+        /// See the static <see cref="ColorScheme(ColorScheme.ColorSchemeType)"/> constructor for this
         /// scheme defenition.
         /// </summary>
-		public static ColorScheme Bright = new ColorScheme(Scheme.Bright);
+		public static ColorScheme Bright = new ColorScheme(ColorSchemeType.Bright);
 
-        private ColorScheme(Scheme scheme)
+        private ColorScheme(ColorSchemeType scheme)
         {
-            if (scheme == Scheme.Pastel)
+            if (scheme == ColorSchemeType.Pastel)
             {
                 m_ShadowBlue = Color.PaleTurquoise;
                 m_SigmaRed = Color.MistyRose;
@@ -358,7 +358,7 @@ namespace OccultWatcher.Config
                 m_ReportedMissPen = Pens.Red;
                 m_ReportedFailedPen = Pens.Black;
             }
-            if (scheme == Scheme.Bright)
+            if (scheme == ColorSchemeType.Bright)
             {
                 m_ShadowBlue = Color.MediumTurquoise;
                 m_SigmaRed = Color.LightCoral;

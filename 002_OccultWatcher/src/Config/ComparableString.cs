@@ -25,7 +25,7 @@ namespace OccultWatcher.Config
             if ( otherObj == null )
                 return 1;
 
-            int lengthToCompare = Math.Min( m_Chars.Length, otherObj.m_Chars.Length );
+            int lengthToCompare = System.Math.Min( m_Chars.Length, otherObj.m_Chars.Length );
             for ( int i = 0; i < lengthToCompare; i++ )
             {
                 int comparisonResult = m_Chars[i].CompareTo( otherObj.m_Chars[i] );

@@ -6,9 +6,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using OccultWatcher.Config.Translations;
 using AlriLin.Core.Events;
-using AlriLin.Core.Utility;
 using OccultWatcher.Feeds;
-using OccultWatcher.Math.PathInterpolator;
 using OccultWatcher.WebQueries;
 
 namespace OccultWatcher.Config

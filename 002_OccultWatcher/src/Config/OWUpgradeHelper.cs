@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using OccultWatcher.Planning;
 using OccultWatcher.Config.Translations;
-using OccultWatcher.PanelBuilder;
 
 namespace OccultWatcher.Config
 {

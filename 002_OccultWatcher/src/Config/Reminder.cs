@@ -9,7 +9,7 @@ using AlriLin.Core;
 using AlriLin.Core.Events;
 using AlriLin.Core.Profiles;
 using OccultWatcher.Addins;
-using OccultWatcher.Math.PathInterpolator;
+using static OccultWatcher.Math.PathInterpolator;
 using OccultWatcher.Planning;
 using Notification = Shared.Notification;
 

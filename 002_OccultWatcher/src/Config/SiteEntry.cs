@@ -96,8 +96,8 @@ namespace OccultWatcher.Config
         {
             // Coordinates within 0.00001 of each other on both axes count as the same place.
             return 
-                (Math.Abs(longitude - Longitude) < 0.00001) &&
-                (Math.Abs(latitude - Latitude) < 0.00001);
+                (System.Math.Abs(longitude - Longitude) < 0.00001) &&
+                (System.Math.Abs(latitude - Latitude) < 0.00001);
         }
     }
 }

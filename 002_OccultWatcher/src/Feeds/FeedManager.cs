@@ -10,6 +10,7 @@ using OccultWatcher.Config;
 using OccultWatcher.Planning;
 using Shared;
 using OccultWatcher.SDK;
+using Translations = OccultWatcher.Config.Translations;
 
 namespace OccultWatcher.Feeds
 {

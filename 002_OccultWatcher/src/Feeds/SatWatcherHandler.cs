@@ -295,7 +295,7 @@ namespace OccultWatcher.Feeds
                 {
                     // http://www.britastro.org/asteroidoccs/JupiterHintsNotes.html
 
-                    m_MagCombined = -2.5 * Math.Log10(Math.Pow(10, m_Mag1 / -2.5) + Math.Pow(10, m_Mag2 / -2.5));
+                    m_MagCombined = -2.5 * System.Math.Log10(System.Math.Pow(10, m_Mag1 / -2.5) + System.Math.Pow(10, m_Mag2 / -2.5));
                 }
                 return m_MagCombined;
             }
@@ -369,7 +369,7 @@ namespace OccultWatcher.Feeds
                     AstroUtilities.Distance(raM, dM, raPlanet, dPlanet, out a1, out Ma1);
 
                     // Phase percent from elongation, e.g. a1 = pi/2 radians gives 50.
-                    m_MoonPhase = 50.0 * (1 - Math.Cos(a1));
+                    m_MoonPhase = 50.0 * (1 - System.Math.Cos(a1));
                 }
                 return m_MoonPhase;
             }

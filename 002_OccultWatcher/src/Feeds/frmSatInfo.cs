@@ -224,13 +224,13 @@ namespace OccultWatcher.Feeds
 				for (int j = 0; j <= 360; j = j + 4)
 				{
 					float x = dringArr[i] * num;
-					float y = (float)(x * Math.Cos(j / 57.29577951308232));
-					float z = (float)(x * Math.Sin(j / 57.29577951308232) * Math.Sin(a));
+					float y = (float)(x * System.Math.Cos(j / 57.29577951308232));
+					float z = (float)(x * System.Math.Sin(j / 57.29577951308232) * System.Math.Sin(a));
 
-					float r = (float)Math.Sqrt(y * y + z * z);
+					float r = (float)System.Math.Sqrt(y * y + z * z);
 
-					float px = (float)(num35 - y * Math.Cos(d) - z * Math.Sin(d));
-					float py = (float)(num36 - z * Math.Cos(d) + y * Math.Sin(d));
+					float px = (float)(num35 - y * System.Math.Cos(d) - z * System.Math.Sin(d));
+					float py = (float)(num36 - z * System.Math.Cos(d) + y * System.Math.Sin(d));
 
 					// & and | do not short-circuit here, and & binds tighter, so this reads
 					// (outside now and outside before) or j above 180 or the first point of a

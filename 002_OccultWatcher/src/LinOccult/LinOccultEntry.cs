@@ -160,7 +160,7 @@ namespace OccultWatcher.LinOccult {
 				if(m_Uncertainty == 0.0 && m_UncertaintyInt > 0)
 					return m_MaxDuration * (m_UncertaintyInt / m_Diameter);
 				else
-					return m_MaxDuration * Math.Tan(System.Math.PI * (m_Uncertainty / 648000.0)) * m_Delta * 149.0E6 / m_Diameter;
+					return m_MaxDuration * System.Math.Tan(System.Math.PI * (m_Uncertainty / 648000.0)) * m_Delta * 149.0E6 / m_Diameter;
 			}
 		}
 

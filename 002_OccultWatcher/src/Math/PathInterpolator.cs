@@ -7,8 +7,6 @@ using AlriLin.Core.Events;
 using OccultWatcher.WI_Alert.Core.Events;
 using System.Diagnostics;
 using System.Globalization;
-using OccultWatcher.WI_Alert.Util;
-using OccultWatcher.Asteroids;
 using OccultWatcher.Core.Events;
 
 namespace OccultWatcher.Math

@@ -6,7 +6,6 @@ using System.Drawing.Drawing2D;
 using System.Text;
 using System.Collections.Generic;
 using OccultWatcher.Config.Translations;
-using OccultWatcher.Utility;
 
 
 public class EventRecord : IComparable
@@ -59,8 +58,8 @@ public class EventRecord : IComparable
         var JD_Date = OccultUtilities.JD_from_Date(Header1.Year, Header1.Month, Header1.Day);
         AstroUtilities.ApparentStarPosition(ref RA, ref Dec, 0d, 0d, 2000, JD_Date);
         var ST = OccultUtilities.SiderealTime_deg(JD_Date, true) / 57.29577951308232;
-        var MovementX = (Header1.dRA * 15.0 * Math.Cos(Dec)) / Header1.Parallax;
-        var Acceleration_X = (Header1.d2RA * 15.0 * Math.Cos(Dec)) / Header1.Parallax;
+        var MovementX = (Header1.dRA * 15.0 * System.Math.Cos(Dec)) / Header1.Parallax;
+        var Acceleration_X = (Header1.d2RA * 15.0 * System.Math.Cos(Dec)) / Header1.Parallax;
         var MovementY = Header1.dDec / Header1.Parallax;
         var Acceleration_Y = Header1.d2Dec / Header1.Parallax;
         var MidT = Header1.MidT;
@@ -155,8 +154,8 @@ public class EventRecord : IComparable
                     // star RA, advanced by the event time in hours at the sidereal rate (1.002738
                     // x 15 degrees per hour), all in radians.
                     var hourAngle = ST + ObsLong - RA + (1.002738 * XYevent[i, j] * 15.0) / 57.29577951308232;
-                    var P = Rp * Math.Sin(hourAngle);
-                    var Q = Re * Math.Cos(Dec) - Rp * Math.Sin(Dec) * Math.Cos(hourAngle);
+                    var P = Rp * System.Math.Sin(hourAngle);
+                    var Q = Re * System.Math.Cos(Dec) - Rp * System.Math.Sin(Dec) * System.Math.Cos(hourAngle);
 
                     // The first timed event of the first observer, or of any observer while T is
                     // still zero, sets the reference track point; a reappearance only does so when
@@ -175,8 +174,8 @@ public class EventRecord : IComparable
                     Yposition[i, j] = (Y_MidT + (MovementY * (XYevent[i, j] - T)) + (Acceleration_Y * (XYevent[i, j] - MidT) * (XYevent[i, j] - MidT)) - Q) * 6378.137;
 
                     hourAngle = ST + ObsLong - RA + (1.002738 * XYevent[i, j + 2] * 15.0) / 57.29577951308232;
-                    P = Rp * Math.Sin(hourAngle);
-                    Q = Re * Math.Cos(Dec) - Rp * Math.Sin(Dec) * Math.Cos(hourAngle);
+                    P = Rp * System.Math.Sin(hourAngle);
+                    Q = Re * System.Math.Cos(Dec) - Rp * System.Math.Sin(Dec) * System.Math.Cos(hourAngle);
                     // The point 2 minutes off the event reuses the event time in the acceleration
                     // term, so only the linear motion and Earth rotation differ from the event
                     // point.
@@ -237,8 +236,8 @@ public class EventRecord : IComparable
         // larger half-extent, never smaller than the asteroid diameter.
         var XposCentre = (MinX + MaxX) / 2.0;    // Calculate centre of chord profile
         var YposCentre = (MinY + MaxY) / 2.0;
-        var xSize = Math.Abs(MaxX - MinX) / 2.0;
-        var ySize = Math.Abs(MaxY - MinY) / 2.0;
+        var xSize = System.Math.Abs(MaxX - MinX) / 2.0;
+        var ySize = System.Math.Abs(MaxY - MinY) / 2.0;
         var Size = xSize;
 
         if (Size < ySize) Size = ySize;
@@ -251,7 +250,7 @@ public class EventRecord : IComparable
             // Only the first observer with two distinct positions decides the orientation: the
             // track is drawn horizontally when its X span is smaller than its Y span.
             if ((Xposition[j, 0] == 1e4) | (Xposition[j, 1] == 1e4) | (Xposition[j, 0] == Xposition[j, 1])) continue;
-            if (!(Math.Abs(Xposition[j, 1] - Xposition[j, 0]) < Math.Abs(Yposition[j, 1] - Yposition[j, 0]))) break;
+            if (!(System.Math.Abs(Xposition[j, 1] - Xposition[j, 0]) < System.Math.Abs(Yposition[j, 1] - Yposition[j, 0]))) break;
             WeDrawTrackisVertical = false;
             break;
         }
@@ -676,14 +675,14 @@ public class EventRecord : IComparable
             if (plotEllipse)
             {
                 // Ellipse_A is in degrees and is zero for a circular solution.
-                var CosPA = Math.Cos(Ellipse_A / 57.29577951308232);
-                var SinPA = Math.Sin(Ellipse_A / 57.29577951308232);
+                var CosPA = System.Math.Cos(Ellipse_A / 57.29577951308232);
+                var SinPA = System.Math.Sin(Ellipse_A / 57.29577951308232);
                 // 361 steps so that the segment from 360 back to 0 closes the outline; the first
                 // pass only stores a start point.
                 for (var angle = 0; angle < 361; angle++)
                 {
-                    PAShapeX = (float)(Ellipse_H * Math.Sin(angle / 57.29577951308232));
-                    PAShapeY = (float)(Ellipse_W * Math.Cos(angle / 57.29577951308232));
+                    PAShapeX = (float)(Ellipse_H * System.Math.Sin(angle / 57.29577951308232));
+                    PAShapeY = (float)(Ellipse_W * System.Math.Cos(angle / 57.29577951308232));
                     // Rotates the ellipse by its position angle and centres it on the star offset
                     // from Header2; the Y sign is flipped to match screen coordinates.
                     PlotX = x1 + (Scale * ((float)(PAShapeX * CosPA + PAShapeY * SinPA) + Offset_xB - Major_Y));

@@ -18,9 +18,9 @@ namespace OccultWatcher.Planning
 				string apanelWeather = Get7TimerWeatherForLocation(lng, lat);
 				APanelWeatherInfo weather = new APanelWeatherInfo(apanelWeather);
 				// Scaled by 10/8 and clamped to 0..10. A source value of 5 gives 6.25, which
-				// rounds to 6. Math.Round rounds halves to even, so 2 gives 2.5, which rounds to
+				// rounds to 6. System.Math.Round rounds halves to even, so 2 gives 2.5, which rounds to
 				// 2.
-				cloudCover = Math.Max(0, Math.Min(10, (int)Math.Round(10.0 * weather.GetCloudCoverForTime(timeUT) / 8.0)));
+				cloudCover = System.Math.Max(0, System.Math.Min(10, (int)System.Math.Round(10.0 * weather.GetCloudCoverForTime(timeUT) / 8.0)));
 				liftedIndex = weather.GetLiftedIndexForTime(timeUT);
 				airTemp = weather.GetAirTemperatureInCelsiusForTime(timeUT);
 				wind = weather.GetWindStrengthForTime(timeUT);

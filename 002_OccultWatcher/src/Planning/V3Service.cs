@@ -7,7 +7,6 @@ using System.Globalization;
 using AlriLin.Core.Gatherer;
 using Shared;
 
-using Microsoft.Web.Services3.Design.Diagnostics;
 using Microsoft.Web.Services3.Security;
 using Microsoft.Web.Services3.Design;
 using System.Net;
@@ -28,12 +27,12 @@ namespace OccultWatcher.Planning
         {
             m_Service = new ServiceWse();
             
-            m_Service.Url = Config.OWConfig.Instance.PlannerWebServiceUrl;        
+            m_Service.Url = OccultWatcher.Config.OWConfig.Instance.PlannerWebServiceUrl;        
             m_Service.Proxy = AlriLin.Core.Gatherer.WebProxy.Proxy;
 
             // With no stored account name the client signs in as "anonymous" with an empty
             // password; the stored password is only decrypted for a named account.
-            string uName = Config.OWConfig.Instance.PlannerAccountName;
+            string uName = OccultWatcher.Config.OWConfig.Instance.PlannerAccountName;
             string uPass = string.Empty;
 
             if (string.IsNullOrEmpty(uName))
@@ -70,10 +69,10 @@ namespace OccultWatcher.Planning
             // Culture, deployment id and language are read once here and sent unchanged with every
             // call made through this instance.
             header.Culture = CultureInfo.CurrentUICulture.Name;
-            header.ClientId = Config.OWConfig.Instance.DeploymentId;
+            header.ClientId = OccultWatcher.Config.OWConfig.Instance.DeploymentId;
             // The configured language is narrowed to a byte, so only values 0 to 255 reach the
             // header intact.
-            header.OWLanguage = (byte)Config.OWConfig.Instance.OWLanguage;
+            header.OWLanguage = (byte)OccultWatcher.Config.OWConfig.Instance.OWLanguage;
 
             // Header and policy are attached before any call is made; calls made through this
             // instance carry both.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using AlriLin.Util.Trace;
 
 namespace OccultWatcher.StarCatalogues
 {
@@ -30,7 +29,7 @@ namespace OccultWatcher.StarCatalogues
         {
             // The upper bound rounds up and is clamped to 240, the number of tenths of an hour in
             // 24 h.
-            get { return Math.Min((int)(RATo / 1.5) + 1, 240); }
+            get { return System.Math.Min((int)(RATo / 1.5) + 1, 240); }
         }
     }
 
@@ -51,17 +50,17 @@ namespace OccultWatcher.StarCatalogues
             {
                 // Near a pole the band is cut at ±90 and widened on the other side by the
                 // overflow, keeping at least half the width.
-                deTo = deDeg + Math.Max(Math.Abs(deFrom + 90.0), radiusDeg / 2);
+                deTo = deDeg + System.Math.Max(System.Math.Abs(deFrom + 90.0), radiusDeg / 2);
                 deFrom = -90.0;
             }
             // [+90;+80] && (+0.5deg) -> [+89.5;+80]
             else if (deTo > 90.0)
             {
-                deFrom = 90.0 - Math.Max(Math.Abs(deTo - 90.0), radiusDeg / 2);
+                deFrom = 90.0 - System.Math.Max(System.Math.Abs(deTo - 90.0), radiusDeg / 2);
                 deTo = 90.0;
             }
 
-            double cyl_half_rng = Math.Max(Math.Abs(deFrom), Math.Abs(deTo));
+            double cyl_half_rng = System.Math.Max(System.Math.Abs(deFrom), System.Math.Abs(deTo));
             // The cap at 89.5 degrees keeps the cosine away from 0, so the RA half-width stays
             // finite.
             if (cyl_half_rng > 89.5) cyl_half_rng = 89.5;
@@ -71,7 +70,7 @@ namespace OccultWatcher.StarCatalogues
                 //(and a search at exactly 90 should return entire sky).
                 //At the poles this program requests a search across all r.a.
 
-            double cosCylHalf = Math.Cos(cyl_half_rng * Math.PI / 180.0);
+            double cosCylHalf = System.Math.Cos(cyl_half_rng * System.Math.PI / 180.0);
             // The RA width grows as 1 / cos(dec) at the band's edge furthest from the equator. For
             // example, a 1 degree width at 60 degrees gives ±1.0 degree of RA.
             double raFrom = raDeg - (radiusDeg / 2) / cosCylHalf;

@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 using System.Diagnostics;
 using System.Threading;
 using OccultWatcher.Config;
-using AlriLin.Util.Trace;
 using AlriLin.Core;
 using OccultZip;
 

@@ -10,7 +10,6 @@ using System.Web;
 using System.Diagnostics;
 
 using OccultWatcher.Config;
-using AlriLin.Util.Trace;
 using AlriLin.Core;
 
 namespace OccultWatcher.WebQueries
@@ -55,7 +54,7 @@ namespace OccultWatcher.WebQueries
                 // The sign is taken before Abs and applied only to the degrees, so a declination
                 // between 0 and -1 degree loses its minus sign (sign * 0 is 0).
                 int sign = decDegrees < 0 ? -1 : +1;
-                decDegrees = Math.Abs(decDegrees);
+                decDegrees = System.Math.Abs(decDegrees);
                 int dg = (int)decDegrees;
                 double am_d = (decDegrees - dg) * 60;
                 int am = (int)am_d;
@@ -202,7 +201,7 @@ namespace OccultWatcher.WebQueries
                 int mi = (int)mi_d;
                 double se = (mi_d - mi) * 60;
                 int sign = decDegrees < 0 ? -1 : +1;
-                decDegrees = Math.Abs(decDegrees);
+                decDegrees = System.Math.Abs(decDegrees);
                 int dg = (int)decDegrees;
                 double am_d = (decDegrees - dg) * 60;
                 int am = (int)am_d;

@@ -8,7 +8,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using AlriLin.Core.Events;
 
 using OccultWatcher.Config;
-using OccultWatcher.Math.PathInterpolator;
+using static OccultWatcher.Math.PathInterpolator;
 
 using Shared;
 

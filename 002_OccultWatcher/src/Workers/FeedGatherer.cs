@@ -816,15 +816,15 @@ namespace OccultWatcher.Workers
             }
             else if (valueParts.Length == 2)
             {
-                // The magnitude is taken with Math.Abs and the sign is restored from the leading
+                // The magnitude is taken with System.Math.Abs and the sign is restored from the leading
                 // '-', so "-12 30" gives -12.5 rather than -11.5.
-                ret = (value.StartsWith("-") ? -1 : 1) * (Math.Abs(double.Parse(valueParts[0], 
+                ret = (value.StartsWith("-") ? -1 : 1) * (System.Math.Abs(double.Parse(valueParts[0], 
                     System.Globalization.CultureInfo.InvariantCulture))
                     + (double.Parse(valueParts[1], System.Globalization.CultureInfo.InvariantCulture) / 60.0));
             }
             else if (valueParts.Length == 3)
             {
-                ret = (value.StartsWith("-") ? -1 : 1) * (Math.Abs(double.Parse(valueParts[0], 
+                ret = (value.StartsWith("-") ? -1 : 1) * (System.Math.Abs(double.Parse(valueParts[0], 
                     System.Globalization.CultureInfo.InvariantCulture))
                     + (double.Parse(valueParts[1], System.Globalization.CultureInfo.InvariantCulture) / 60.0)
                     + (double.Parse(valueParts[2], System.Globalization.CultureInfo.InvariantCulture) / 3600.0));

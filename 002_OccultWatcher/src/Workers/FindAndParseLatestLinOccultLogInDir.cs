@@ -137,15 +137,15 @@ namespace OccultWatcher.Workers
                                     // The moon phase and the moon and sun distances are rounded to
                                     // whole numbers. All numbers are written with the invariant
                                     // culture so that readers in any locale can parse them back.
-                                    attId.Value = ((int)Math.Round(evt.MoonPhase)).ToString(CultureInfo.InvariantCulture);
+                                    attId.Value = ((int)System.Math.Round(evt.MoonPhase)).ToString(CultureInfo.InvariantCulture);
                                     elEntry.Attributes.Append(attId);
 
                                     attId = m_Content.CreateAttribute("moonDistance");
-                                    attId.Value = ((int)Math.Round(evt.MoonDistance)).ToString(CultureInfo.InvariantCulture);
+                                    attId.Value = ((int)System.Math.Round(evt.MoonDistance)).ToString(CultureInfo.InvariantCulture);
                                     elEntry.Attributes.Append(attId);
 
                                     attId = m_Content.CreateAttribute("sunDistance");
-                                    attId.Value = ((int)Math.Round(evt.SunDistance)).ToString(CultureInfo.InvariantCulture);
+                                    attId.Value = ((int)System.Math.Round(evt.SunDistance)).ToString(CultureInfo.InvariantCulture);
                                     elEntry.Attributes.Append(attId);
 
                                     // The attribute name is spelled as it stands, and consumers

@@ -6,7 +6,6 @@ using System.IO;
 using System.Xml;
 using System.Web;
 
-using PhotometryLibrary;
 using AlriLin.Core.Gatherer;
 
 namespace OccultWatcher.Workers

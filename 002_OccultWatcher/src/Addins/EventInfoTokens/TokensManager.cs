@@ -200,7 +200,7 @@ namespace OccultWatcher.Addins.EventInfoTokens
             /////////////////////////////////////////////
             else if (String.Equals(token, "StarAltitude", StringComparison.InvariantCultureIgnoreCase))
             {
-                return ((int)Math.Round(s_SiteData.StarAltitude)).ToString() + '°';
+                return ((int)System.Math.Round(s_SiteData.StarAltitude)).ToString() + '°';
             }
             else if (String.Equals(token, "StarAzimuth", StringComparison.InvariantCultureIgnoreCase))
             {
@@ -208,12 +208,12 @@ namespace OccultWatcher.Addins.EventInfoTokens
             }
             else if (String.Equals(token, "SunAltitude", StringComparison.InvariantCultureIgnoreCase))
             {
-                return ((int)Math.Round(s_SiteData.SunAltitude)).ToString() + '°';
+                return ((int)System.Math.Round(s_SiteData.SunAltitude)).ToString() + '°';
             }
             else if (String.Equals(token, "MoonAltitude", StringComparison.InvariantCultureIgnoreCase))
             {
                 if (s_SiteData2 != null)
-                    return ((int)Math.Round(s_SiteData2.MoonAltitude)).ToString() + '°';
+                    return ((int)System.Math.Round(s_SiteData2.MoonAltitude)).ToString() + '°';
                 else
                     return String.Empty;
             }
@@ -221,7 +221,7 @@ namespace OccultWatcher.Addins.EventInfoTokens
             {
                 if (s_AstEvent2 != null && s_AstEvent2.Occelmnt != null 
                     && !double.IsNaN(s_AstEvent2.Occelmnt.SunDistance))
-                    return ((int)Math.Round(s_AstEvent2.Occelmnt.SunDistance)).ToString() + '°';
+                    return ((int)System.Math.Round(s_AstEvent2.Occelmnt.SunDistance)).ToString() + '°';
                 else
                     return String.Empty;
             }                        
@@ -232,7 +232,7 @@ namespace OccultWatcher.Addins.EventInfoTokens
             {                
                 // Kilometres to miles, e.g. 50 km gives 31.07, shown as "31 mi".
                 double width = (s_UseMiles) ? (s_SiteData.PathWidth * 0.62136994949495) : s_SiteData.PathWidth;
-                return ((int)Math.Round(width)).ToString() + " " +
+                return ((int)System.Math.Round(width)).ToString() + " " +
                     ((s_UseMiles) ? s_ResourceProvider.GetResourceString("mi", "mi") : s_ResourceProvider.GetResourceString("km", "km"));
             }
             else if (String.Equals(token, "TravelDistance", StringComparison.InvariantCultureIgnoreCase))
@@ -240,7 +240,7 @@ namespace OccultWatcher.Addins.EventInfoTokens
                 if (s_SiteData2 != null)
                 {
                     double travelDistance = (s_UseMiles) ? (s_SiteData2.TravelDistance * 0.62136994949495) : s_SiteData2.TravelDistance;
-                    return ((int)Math.Round(travelDistance)).ToString() + " " +
+                    return ((int)System.Math.Round(travelDistance)).ToString() + " " +
                         ((s_UseMiles) ? s_ResourceProvider.GetResourceString("mi", "mi") : s_ResourceProvider.GetResourceString("km", "km"));
                 }
                 else 
@@ -251,7 +251,7 @@ namespace OccultWatcher.Addins.EventInfoTokens
                 if (s_SiteData != null)
                 {
                     double centerDistance = (s_UseMiles) ? (s_SiteData.CenterDistance * 0.62136994949495) : s_SiteData.CenterDistance;
-                    return ((int)Math.Round(centerDistance)).ToString() + " " +
+                    return ((int)System.Math.Round(centerDistance)).ToString() + " " +
                         ((s_UseMiles) ? s_ResourceProvider.GetResourceString("mi", "mi") : s_ResourceProvider.GetResourceString("km", "km"));
                 }
                 else

@@ -4,7 +4,7 @@ using System.Threading;
 using System.Xml;
 
 using OccultWatcher.Config.Translations;
-using OccultWatcher.Shared;
+using Shared;
 using OccultWatcher.Core;
 
 namespace OccultWatcher.Config.Translations {

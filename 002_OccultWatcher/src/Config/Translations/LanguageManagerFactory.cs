@@ -4,7 +4,6 @@ using System.IO;
 using System.Reflection;
 
 using OccultWatcher.Core;
-using OccultWatcher.SDK;
 
 namespace OccultWatcher.Config.Translations
 {

@@ -1,6 +1,5 @@
 using Microsoft.Web.Services3.Design;
 using Microsoft.Web.Services3;
-using Microsoft.Web.Services3.Messaging;
 using Microsoft.Web.Services3.Security;
 using Microsoft.Web.Services3.Security.Tokens;
 

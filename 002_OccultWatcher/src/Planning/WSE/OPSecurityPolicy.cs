@@ -9,9 +9,6 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using Microsoft.Web.Services3;
 using Microsoft.Web.Services3.Design;
-using Microsoft.Web.Services3.Descriptions;
-using Microsoft.Web.Services3.Messaging;
-using Microsoft.Web.Services3.Interop.Security;
 
 namespace OccultWatcher.Planning.WSE
 {

@@ -29,6 +29,12 @@ namespace OccultWatcher.Core
 		public static List<string>	PersonalPredictionsFeedsOverwrite;
 		public static int		PersonalPredictionsFeedMode;
 
+		/// <summary> Values of <see cref="PersonalPredictionsFeedMode"/>.</summary>
+		public static class PersonalFeedMode
+		{
+			public const int PurgeAndCreate = 1;
+		}
+
 		public static int DELETE_EVENTS_OLDER_THAN_DAYS
 		{
 			get { return s_DELETE_EVENTS_OLDER_THAN_DAYS; }

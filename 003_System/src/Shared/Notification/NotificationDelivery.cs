@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Shared.Threading;
 
 
 namespace Shared.Notification

@@ -229,7 +229,7 @@ namespace Shared.Notification
                         {
                             IControlMessageDeliverPolicy deliveryPolicyInterface = receiver as IControlMessageDeliverPolicy;
                             // With no policy interface, the control is treated as RetryAvailable.
-                            if ((deliveryPolicyInterface != null && deliveryPolicyInterface.DeliveryPolicy == DeliverPolicyWhenControlIsHidden.RetryAvailable) ||
+                            if ((deliveryPolicyInterface != null && deliveryPolicyInterface.DeliveryPolicy == DeliverPolicyWhenControlIsHidden.Retry) ||
                                 deliveryPolicyInterface == null)
                             {
                                 // The default retry timeout is one minute.

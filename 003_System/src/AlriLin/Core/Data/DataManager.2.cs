@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Serialization;
 using AlriLin.Core.Profiles;
-using AlriLin.Core.TargetSelection;
-using AlriLin.Core.Updates;
 
 namespace AlriLin.Core.Data
 {

@@ -104,7 +104,7 @@ namespace AlriLin.Core.Data
                 }
                 catch (Exception ex)
                 {
-                    System.Diagnostics.Trace.WriteLine(AlriLin.Core.Shared.DebugHelper.GetFullErrorDescription(ex));
+                    System.Diagnostics.Trace.WriteLine(Shared.DebugHelper.GetFullErrorDescription(ex));
                 }
             }
             return null;
@@ -166,7 +166,7 @@ namespace AlriLin.Core.Data
                 }
                 catch (Exception ex)
                 {
-                    System.Diagnostics.Trace.WriteLine(AlriLin.Core.Shared.DebugHelper.GetFullErrorDescription(ex));
+                    System.Diagnostics.Trace.WriteLine(Shared.DebugHelper.GetFullErrorDescription(ex));
                 }
             }
             return null;
@@ -194,7 +194,7 @@ namespace AlriLin.Core.Data
                         }
                         catch (Exception ex)
                         {
-                            System.Diagnostics.Trace.WriteLine(AlriLin.Core.Shared.DebugHelper.GetFullErrorDescription(ex));
+                            System.Diagnostics.Trace.WriteLine(Shared.DebugHelper.GetFullErrorDescription(ex));
                         }
 
                     }
@@ -212,7 +212,7 @@ namespace AlriLin.Core.Data
                 }
                 catch (Exception ex)
                 {
-                    System.Diagnostics.Trace.WriteLine(AlriLin.Core.Shared.DebugHelper.GetFullErrorDescription(ex));
+                    System.Diagnostics.Trace.WriteLine(Shared.DebugHelper.GetFullErrorDescription(ex));
                 }
             }
             return result;
@@ -387,7 +387,7 @@ namespace AlriLin.Core.Data
                 }
                 catch (Exception ex)
                 {
-                    System.Diagnostics.Trace.WriteLine(AlriLin.Core.Shared.DebugHelper.GetFullErrorDescription(ex));
+                    System.Diagnostics.Trace.WriteLine(Shared.DebugHelper.GetFullErrorDescription(ex));
                 }
             }
             return null;

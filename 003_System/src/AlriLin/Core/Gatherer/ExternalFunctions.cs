@@ -1,10 +1,5 @@
 using System.Web;
 using System.Xml.XPath;
-using Sgml.DTD;
-using OccultWatcher.Shared.Http;
-using AlriLin.Core.Gatherer.Schema;
-using Shared.Gatherer;
-using Shared.Xml;
 
 namespace AlriLin.Core.Gatherer
 {

@@ -15,7 +15,6 @@ using System.Xml;
 using System.Xml.Xsl;
 using System.Xml.XPath;
 
-using AlriLin.Core.Config;
 using AlriLin.Core.Data;
 using AlriLin.Core.Debuging;
 using AlriLin.Core.Events;
@@ -733,7 +732,7 @@ namespace AlriLin.Core.Gatherer
         {
             XmlAttribute expiresAtt = m_CurrentDataEntry.CreateAttribute("Expires");
 
-            if (instructions.Type == AlriLin.Core.Gatherer.BE.Expires.ExpirationType.DateTime)
+            if (instructions.Type == AlriLin.Core.Gatherer.BE.Expires.ExpirationType.Absolute)
             {
                 Object expiration = s_BlankHtmlDocument.EvaluateXPath(instructions.DateTime, GathererXsltContext.GetInstance(null, this));
                 // The evaluated value must parse under the invariant culture, or DateTime.Parse

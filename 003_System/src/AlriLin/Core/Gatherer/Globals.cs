@@ -1,7 +1,6 @@
 using System.Xml.XPath;
 using System.Security.Cryptography;
 using AlriLin.Core.Gatherer.BE;
-using AlriLin.Core.Gatherer.Exceptions;
 
 namespace AlriLin.Core.Gatherer
 {

@@ -2,7 +2,6 @@ using System.Web;
 using System.Xml;
 using System.Xml.XPath;
 using System.Xml.Serialization;
-using Shared.Threading;
 
 namespace AlriLin.Core.Gatherer
 {

@@ -1,11 +1,8 @@
 using System.Web;
 using System.Xml.XPath;
-using Sgml.DTD;
 using AlriLin.Core.Gatherer;
-using AlriLin.Core.Gatherer.Schema;
 using System.Security.Policy;
 using AlriLin.Core.Data;
-using Shared.Gatherer;
 
 namespace AlriLin.Core.Gatherer
 {

@@ -2,9 +2,6 @@ using System;
 using System.Web;
 using System.Xml.Serialization;
 using System.Xml.XPath;
-using Sgml.DTD;
-using AlriLin.Core.Gatherer.Schema;
-using Shared.Xml;
 
 namespace AlriLin.Core.Gatherer
 {
@@ -49,6 +46,14 @@ namespace AlriLin.Core.Gatherer
         /// embedded operation should continue with the next <see cref="GathererIterationXmlNodeSet"/> in the chain
         /// but before that method <see cref="Sgml.DTD.Schema.Fail"/> is being fired
         /// </summary>
-        NextForEachAfterFailure = 0x0200
+        NextForEachAfterFailure = 0x0200,
+        /// <summary>
+        /// the exception carried by <see cref="Exception"/> has been handled
+        /// </summary>
+        ExceptionProcessed = 0x0010,
+        /// <summary>
+        /// the children of a for-each node are run again for its next item
+        /// </summary>
+        RepeatForEach = 0x0020
     }
 }

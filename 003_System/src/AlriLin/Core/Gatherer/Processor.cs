@@ -43,7 +43,7 @@ namespace AlriLin.Core.Gatherer
                     foreach (string key in parameters.Keys)
                     {
                         System.Diagnostics.Trace.WriteLine("key:" + key);
-                        AlriLin.Shared.Notification.NotificationManager.PostMessage(this, 2, string.Format("{0} = {1}", key, parameters[key]));
+                        Shared.Notification.NotificationManager.PostMessage(this, 2, string.Format("{0} = {1}", key, parameters[key]));
                     }
                 }
 
@@ -254,10 +254,10 @@ namespace AlriLin.Core.Gatherer
                                         AlriLin.Core.Debuging.DebugWatcher.Instance.SendExceptionDebugNotification(error.Message, error, (GathererExecutionContext)((ICloneable)m_ExecutionContext).Clone());
                                     }
 
-                                    System.Diagnostics.Trace.WriteLine(AlriLin.Shared.DebugHelper.GetFullErrorDescription(error));
+                                    System.Diagnostics.Trace.WriteLine(Shared.DebugHelper.GetFullErrorDescription(error));
                                     while (error.InnerException != null)
                                     {
-                                        System.Diagnostics.Trace.WriteLine(AlriLin.Shared.DebugHelper.GetFullErrorDescription(error));
+                                        System.Diagnostics.Trace.WriteLine(Shared.DebugHelper.GetFullErrorDescription(error));
                                         error = error.InnerException;
                                     }
                                 }
@@ -383,7 +383,7 @@ namespace AlriLin.Core.Gatherer
                     try
                     {
                         requestUrl = Convert.ToString(m_ExecutionContext.Evaluate(request.Address, request.TargetContent), System.Globalization.CultureInfo.InvariantCulture);
-                        AlriLin.Shared.Notification.NotificationManager.PostMessage(this, 1, string.Format("Getting '{0}' from '{1}'", contentName, requestUrl), "GET");
+                        Shared.Notification.NotificationManager.PostMessage(this, 1, string.Format("Getting '{0}' from '{1}'", contentName, requestUrl), "GET");
 
                         DateTime responseDateTime;
                         // HTML responses are cast to string and binary responses to a byte array,
@@ -410,7 +410,7 @@ namespace AlriLin.Core.Gatherer
                     }
                     catch (Exception error)
                     {
-                        System.Diagnostics.Trace.WriteLine(AlriLin.Shared.DebugHelper.GetFullErrorDescription(error));
+                        System.Diagnostics.Trace.WriteLine(Shared.DebugHelper.GetFullErrorDescription(error));
 
                         Uri requestUri;
                         // On failure, any cached copy for this address is cleared, but only when
@@ -595,7 +595,7 @@ namespace AlriLin.Core.Gatherer
             }
             catch (Exception error)
             {
-                System.Diagnostics.Trace.WriteLine(AlriLin.Shared.DebugHelper.GetFullErrorDescription(error));
+                System.Diagnostics.Trace.WriteLine(Shared.DebugHelper.GetFullErrorDescription(error));
                 throw new GatheringAbortException(string.Format("Could not retrieve NodeList '{0}' from '{1}'", list.Name, list.XPathExpr), error, m_ExecutionContext);
             }
         }

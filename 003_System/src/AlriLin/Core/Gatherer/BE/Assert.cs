@@ -66,6 +66,10 @@ namespace AlriLin.Core.Gatherer.BE
                 {
                     return FailureAction.ContinueLoop;
                 }
+                else if ("Trace".Equals(OnFailure))
+                {
+                    return FailureAction.Trace;
+                }
                 else 
                 {
                     return FailureAction.Abort;
@@ -73,6 +77,6 @@ namespace AlriLin.Core.Gatherer.BE
             }
         }
 
-        public enum FailureAction { ContinueLoop = 0, Continue = 1, Abort = 2 };
+        public enum FailureAction { ContinueLoop = 0, Continue = 1, Abort = 2, Trace = 3 };
     }
 }

@@ -4,7 +4,6 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using System.Xml.XPath;
 using AlriLin.Core.Gatherer;
-using AlriLin.Core.Gatherer.Exceptions;
 
 namespace AlriLin.Core.Gatherer.BE
 {

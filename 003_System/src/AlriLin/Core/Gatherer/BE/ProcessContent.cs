@@ -3,7 +3,6 @@ namespace AlriLin.Core.Gatherer.BE {
     using System.Xml.Serialization;
 
     using AlriLin.Core.Data;
-    using AlriLin.Core.Gatherer.Parsing;
 
     /// <summary>
     /// This node type will process the retrieved content.

@@ -13,7 +13,7 @@ namespace OccultWatcher.WI_Alert.Core.Events
         /// <summary>
         /// Degrees per radian: divide degrees by it to get radians.
         /// </summary>
-        internal static Double RADIAN = 180 / Math.PI;
+        internal static Double RADIAN = 180 / System.Math.PI;
         internal static Double EARTH_RADIUS = 6378.137;  
 
         /// <summary>
@@ -27,9 +27,9 @@ namespace OccultWatcher.WI_Alert.Core.Events
         {
             // 0.996647 is the Earth's polar-to-equatorial axis ratio; Mag and Z1 place the
             // observer on the ellipsoid at sea level.
-            Double Phi = Math.Atan(0.996647 * Math.Tan((LatObsDeg / RADIAN)));
-            Double Mag = Math.Cos(Phi);
-            Double Z1 = 0.996647 * Math.Sin(Phi);
+            Double Phi = System.Math.Atan(0.996647 * System.Math.Tan((LatObsDeg / RADIAN)));
+            Double Mag = System.Math.Cos(Phi);
+            Double Z1 = 0.996647 * System.Math.Sin(Phi);
 
             Double EPS = occ.FPlaneDec / RADIAN;
 
@@ -47,14 +47,14 @@ namespace OccultWatcher.WI_Alert.Core.Events
 
                 // Zeta and Beta are the offsets from observer to axis; d2 and d3 are their rates
                 // per hour.
-                Zeta = X - Mag * Math.Sin(H1);
-                Beta = Y - Z1 * Math.Cos(EPS) + Mag * Math.Cos(H1) * Math.Sin(EPS);
+                Zeta = X - Mag * System.Math.Sin(H1);
+                Beta = Y - Z1 * System.Math.Cos(EPS) + Mag * System.Math.Cos(H1) * System.Math.Sin(EPS);
 
-                d2 = occ.BessXPrim + 2 * occ.BessXSec * Ta - 0.2625161 * Mag * Math.Cos(H1);
-                d3 = occ.BessYPrim + 2 * occ.BessYSec * Ta - 0.2625161 * Mag * Math.Sin(H1) * Math.Sin(EPS);
+                d2 = occ.BessXPrim + 2 * occ.BessXSec * Ta - 0.2625161 * Mag * System.Math.Cos(H1);
+                d3 = occ.BessYPrim + 2 * occ.BessYSec * Ta - 0.2625161 * Mag * System.Math.Sin(H1) * System.Math.Sin(EPS);
 
                 zeta2 = d2 * d2 + d3 * d3;
-                d1 = Math.Sqrt(zeta2);
+                d1 = System.Math.Sqrt(zeta2);
 
                 // Update  H1
                 denom = Zeta * d2 + Beta * d3;
@@ -65,16 +65,16 @@ namespace OccultWatcher.WI_Alert.Core.Events
                 d4 = denom / numer;
 
                 // Prevent getting hung, get no update
-                if (Math.Abs(d4) > 1)
+                if (System.Math.Abs(d4) > 1)
                 {
-                    d4 = Math.Sign(d4);
+                    d4 = System.Math.Sign(d4);
                 }
 
                 Ta = Ta - d4;
                 // Stops when a step is at most 0.00001 h (0.036 s) or after 30 passes.
                 count++;
 
-            } while ((Math.Abs(d4) > 0.00001) & (count < 30));
+            } while ((System.Math.Abs(d4) > 0.00001) & (count < 30));
 
             // Minimum distance 0 = center line, positive north of line
             MinDistance = (Zeta * d3 - Beta * d2) / d1 - ShadowDistance;
@@ -84,10 +84,10 @@ namespace OccultWatcher.WI_Alert.Core.Events
             MinDistance *= EARTH_RADIUS;
 
             // These computations are at the minimum
-            Z = Z1 * Math.Sin(EPS) + Mag * Math.Cos(H1) * Math.Cos(EPS);
+            Z = Z1 * System.Math.Sin(EPS) + Mag * System.Math.Cos(H1) * System.Math.Cos(EPS);
             // Z is proportional to the sine of the star's altitude, and ZSun to the Sun's via its
             // own hour angle; positive means above the horizon.
-            ZSun = Z1 * Math.Sin(occ.SubSolarLat / RADIAN) + Mag * Math.Cos(H1 + (occ.SubStellarLong - occ.SubSolarLong) / RADIAN) * Math.Cos(occ.SubSolarLat / RADIAN);
+            ZSun = Z1 * System.Math.Sin(occ.SubSolarLat / RADIAN) + Mag * System.Math.Cos(H1 + (occ.SubStellarLong - occ.SubSolarLong) / RADIAN) * System.Math.Cos(occ.SubSolarLat / RADIAN);
         }
  
         #region FP Distance stuff
@@ -104,9 +104,9 @@ namespace OccultWatcher.WI_Alert.Core.Events
         /// </summary>
         internal static Double GetFPDistanceForTime(Occelmnt occ, Double LongObsDeg, Double LatObsDeg, Double centralDistanceInShadowRadii, Double ta, out Double separation)
         {
-            Double Phi = Math.Atan(0.996647 * Math.Tan((LatObsDeg / RADIAN)));
-            Double Mag = Math.Cos(Phi);
-            Double Z1 = 0.996647 * Math.Sin(Phi);
+            Double Phi = System.Math.Atan(0.996647 * System.Math.Tan((LatObsDeg / RADIAN)));
+            Double Mag = System.Math.Cos(Phi);
+            Double Z1 = 0.996647 * System.Math.Sin(Phi);
 
             Double EPS = occ.FPlaneDec / RADIAN;
 
@@ -115,20 +115,20 @@ namespace OccultWatcher.WI_Alert.Core.Events
             Double X = occ.BessX + occ.BessXPrim * ta + occ.BessXSec * ta * ta;
             Double Y = occ.BessY + occ.BessYPrim * ta + occ.BessYSec * ta * ta;
 
-            Double Zeta = X - Mag * Math.Sin(H1);
-            Double Beta = Y - Z1 * Math.Cos(EPS) + Mag * Math.Cos(H1) * Math.Sin(EPS);
+            Double Zeta = X - Mag * System.Math.Sin(H1);
+            Double Beta = Y - Z1 * System.Math.Cos(EPS) + Mag * System.Math.Cos(H1) * System.Math.Sin(EPS);
 
-            Double d2 = occ.BessXPrim + 2 * occ.BessXSec * ta - 0.2625161 * Mag * Math.Cos(H1);
-            Double d3 = occ.BessYPrim + 2 * occ.BessYSec * ta - 0.2625161 * Mag * Math.Sin(H1) * Math.Sin(EPS);
+            Double d2 = occ.BessXPrim + 2 * occ.BessXSec * ta - 0.2625161 * Mag * System.Math.Cos(H1);
+            Double d3 = occ.BessYPrim + 2 * occ.BessYSec * ta - 0.2625161 * Mag * System.Math.Sin(H1) * System.Math.Sin(EPS);
 
-            Double d1 = Math.Sqrt(d2 * d2 + d3 * d3);
+            Double d1 = System.Math.Sqrt(d2 * d2 + d3 * d3);
 
             // Minimum distance 0 = center line, positive north of line
             Double MinDistance = (Zeta * d3 - Beta * d2) / d1 - centralDistanceInShadowRadii * occ.AsteroidDiameterAugmented / 2.0;
             MinDistance = -MinDistance;
             
             // update index
-            separation = Math.Abs(MinDistance * 8.79414 / occ.GeocentDist);
+            separation = System.Math.Abs(MinDistance * 8.79414 / occ.GeocentDist);
                 
             // Must come after separation, which uses the value in Earth radii.
             MinDistance *= EARTH_RADIUS;
@@ -141,9 +141,9 @@ namespace OccultWatcher.WI_Alert.Core.Events
         /// </summary>
         internal static Double GetFPDistanceForTime(Occelmnt occ, Double LongObsDeg, Double LatObsDeg, Double centralDistanceInShadowRadii, Double ta, out Double separation, out Double H1, out Double X, out Double Y, out Double Z, out Double ZSun)
         {
-            Double Phi = Math.Atan(0.996647 * Math.Tan((LatObsDeg / RADIAN)));
-            Double Mag = Math.Cos(Phi);
-            Double Z1 = 0.996647 * Math.Sin(Phi);
+            Double Phi = System.Math.Atan(0.996647 * System.Math.Tan((LatObsDeg / RADIAN)));
+            Double Mag = System.Math.Cos(Phi);
+            Double Z1 = 0.996647 * System.Math.Sin(Phi);
 
             Double EPS = occ.FPlaneDec / RADIAN;
 
@@ -151,26 +151,26 @@ namespace OccultWatcher.WI_Alert.Core.Events
             X = occ.BessX + occ.BessXPrim * ta + occ.BessXSec * ta * ta;
             Y = occ.BessY + occ.BessYPrim * ta + occ.BessYSec * ta * ta;
 
-            Double Zeta = X - Mag * Math.Sin(H1);
-            Double Beta = Y - Z1 * Math.Cos(EPS) + Mag * Math.Cos(H1) * Math.Sin(EPS);
+            Double Zeta = X - Mag * System.Math.Sin(H1);
+            Double Beta = Y - Z1 * System.Math.Cos(EPS) + Mag * System.Math.Cos(H1) * System.Math.Sin(EPS);
 
-            Double d2 = occ.BessXPrim + 2 * occ.BessXSec * ta - 0.2625161 * Mag * Math.Cos(H1);
-            Double d3 = occ.BessYPrim + 2 * occ.BessYSec * ta - 0.2625161 * Mag * Math.Sin(H1) * Math.Sin(EPS);
+            Double d2 = occ.BessXPrim + 2 * occ.BessXSec * ta - 0.2625161 * Mag * System.Math.Cos(H1);
+            Double d3 = occ.BessYPrim + 2 * occ.BessYSec * ta - 0.2625161 * Mag * System.Math.Sin(H1) * System.Math.Sin(EPS);
 
-            Double d1 = Math.Sqrt(d2 * d2 + d3 * d3);
+            Double d1 = System.Math.Sqrt(d2 * d2 + d3 * d3);
 
             // Minimum distance 0 = center line, positive north of line
             Double MinDistance = (Zeta * d3 - Beta * d2) / d1 - centralDistanceInShadowRadii * occ.AsteroidDiameterAugmented / 2.0;
             MinDistance = -MinDistance;
 
             // update index
-            separation = Math.Abs(MinDistance * 8.79414 / occ.GeocentDist);
+            separation = System.Math.Abs(MinDistance * 8.79414 / occ.GeocentDist);
 
             MinDistance *= EARTH_RADIUS;
 
             // These computations are at the minimum
-            Z = Z1 * Math.Sin(EPS) + Mag * Math.Cos(H1) * Math.Cos(EPS);
-            ZSun = Z1 * Math.Sin(occ.SubSolarLat / RADIAN) + Mag * Math.Cos(H1 + (occ.SubStellarLong - occ.SubSolarLong) / RADIAN) * Math.Cos(occ.SubSolarLat / RADIAN);
+            Z = Z1 * System.Math.Sin(EPS) + Mag * System.Math.Cos(H1) * System.Math.Cos(EPS);
+            ZSun = Z1 * System.Math.Sin(occ.SubSolarLat / RADIAN) + Mag * System.Math.Cos(H1 + (occ.SubStellarLong - occ.SubSolarLong) / RADIAN) * System.Math.Cos(occ.SubSolarLat / RADIAN);
 
             return MinDistance;
         }
@@ -206,28 +206,28 @@ namespace OccultWatcher.WI_Alert.Core.Events
                 d = occ.BessYPrim + 2 * occ.BessYSec * Ta;
                 // Direction of the shadow's motion; subtracting 90 degrees makes the shift
                 // cross-track.
-                OccStarAlpha = Math.Atan2(d, c);
-                Y_Shift = ShadowSizeadKm * Math.Sin(OccStarAlpha - Math.PI / 2) * Math.Sign(LimitID);
-                X_Shift = ShadowSizeadKm * Math.Cos(OccStarAlpha - Math.PI / 2) * Math.Sign(LimitID);
+                OccStarAlpha = System.Math.Atan2(d, c);
+                Y_Shift = ShadowSizeadKm * System.Math.Sin(OccStarAlpha - System.Math.PI / 2) * System.Math.Sign(LimitID);
+                X_Shift = ShadowSizeadKm * System.Math.Cos(OccStarAlpha - System.Math.PI / 2) * System.Math.Sign(LimitID);
 
                 // Path +/- number of adjacent 
-                if (Math.Abs(LimitID) == 2)
+                if (System.Math.Abs(LimitID) == 2)
                 {
                     // better so that affect is same in total diameter not on just center path
                     Y_Shift = occ.HalfWidthAugmentation * Y_Shift;
                     X_Shift = occ.HalfWidthAugmentation * X_Shift;
                 }
-                else if (Math.Abs(LimitID) == 3)
+                else if (System.Math.Abs(LimitID) == 3)
                 {
-                    Y_Shift = (3 * occ.HalfWidthAugmentation * ShadowSizeadKm - 2 * ShadowSizeadKm) * Math.Sin(OccStarAlpha - Math.PI / 2) * Math.Sign(LimitID);
-                    X_Shift = (3 * occ.HalfWidthAugmentation * ShadowSizeadKm - 2 * ShadowSizeadKm) * Math.Cos(OccStarAlpha - Math.PI / 2) * Math.Sign(LimitID);
+                    Y_Shift = (3 * occ.HalfWidthAugmentation * ShadowSizeadKm - 2 * ShadowSizeadKm) * System.Math.Sin(OccStarAlpha - System.Math.PI / 2) * System.Math.Sign(LimitID);
+                    X_Shift = (3 * occ.HalfWidthAugmentation * ShadowSizeadKm - 2 * ShadowSizeadKm) * System.Math.Cos(OccStarAlpha - System.Math.PI / 2) * System.Math.Sign(LimitID);
                 }
-                else if (Math.Abs(LimitID) == 4)
+                else if (System.Math.Abs(LimitID) == 4)
                 {
-                    Y_Shift = (2 * occ.HalfWidthAugmentation * ShadowSizeadKm - ShadowSizeadKm) * Math.Sin(OccStarAlpha - Math.PI / 2) * Math.Sign(LimitID);
-                    X_Shift = (2 * occ.HalfWidthAugmentation * ShadowSizeadKm - ShadowSizeadKm) * Math.Cos(OccStarAlpha - Math.PI / 2) * Math.Sign(LimitID);
+                    Y_Shift = (2 * occ.HalfWidthAugmentation * ShadowSizeadKm - ShadowSizeadKm) * System.Math.Sin(OccStarAlpha - System.Math.PI / 2) * System.Math.Sign(LimitID);
+                    X_Shift = (2 * occ.HalfWidthAugmentation * ShadowSizeadKm - ShadowSizeadKm) * System.Math.Cos(OccStarAlpha - System.Math.PI / 2) * System.Math.Sign(LimitID);
                 }
-                else if (Math.Abs(LimitID) == 5)
+                else if (System.Math.Abs(LimitID) == 5)
                 {
                     Trace.Assert(false);
                     Y_Shift = 21 * Y_Shift;
@@ -238,10 +238,10 @@ namespace OccultWatcher.WI_Alert.Core.Events
             }
 
             OccStardDE = occ.FPlaneDec / RADIAN;
-            b = Math.Sin(OccStardDE);
+            b = System.Math.Sin(OccStardDE);
             // Dividing y by F4 turns the flattened Earth's outline into a unit circle.
-            F6 = 0.996647 * Math.Cos(OccStardDE);
-            F4 = Math.Sqrt(b * b + F6 * F6);
+            F6 = 0.996647 * System.Math.Cos(OccStardDE);
+            F4 = System.Math.Sqrt(b * b + F6 * F6);
             CosD2 = b / F4;
             CosD1 = F6 / F4;
             H1 = -occ.SubStellarLong / RADIAN + 0.2625161 * Ta; // Hour Angle
@@ -256,15 +256,15 @@ namespace OccultWatcher.WI_Alert.Core.Events
             {
                 Valid = true;
 
-                F6 = Math.Sqrt(Zeta2);
+                F6 = System.Math.Sqrt(Zeta2);
                 c = DishX;
                 d = -DishY * CosD2 + F6 * CosD1;
                 b = DishY * CosD1 + F6 * CosD2;
 
-                LatitudeDeg = RADIAN * Math.Atan(b / Math.Sqrt(c * c + d * d) / 0.996647);
+                LatitudeDeg = RADIAN * System.Math.Atan(b / System.Math.Sqrt(c * c + d * d) / 0.996647);
                 // Removing the hour angle gives longitude, and the loops bring it into -180 to 180
                 // however many turns it wraps.
-                LongitudeDeg = RADIAN * (Math.Atan2(c, d) - H1);
+                LongitudeDeg = RADIAN * (System.Math.Atan2(c, d) - H1);
 
                 while (LongitudeDeg < -180) LongitudeDeg += 360;
                 while (LongitudeDeg > 180) LongitudeDeg -= 360;
@@ -299,13 +299,13 @@ namespace OccultWatcher.WI_Alert.Core.Events
             if (Zeta2 > 0)
             {
                 Valid = true;
-                Double F6 = Math.Sqrt(Zeta2);
+                Double F6 = System.Math.Sqrt(Zeta2);
                 Double c = c2;
                 Double d = -d2 * CosD1 + F6 * CosD2;
                 Double b = d2 * CosD2 + F6 * CosD1;
 
-                LatitudeDeg = RADIAN * Math.Atan(b / Math.Sqrt(c * c + d * d) / 0.996647);
-                LongitudeDeg = RADIAN * (Math.Atan2(c, d) - h1);
+                LatitudeDeg = RADIAN * System.Math.Atan(b / System.Math.Sqrt(c * c + d * d) / 0.996647);
+                LongitudeDeg = RADIAN * (System.Math.Atan2(c, d) - h1);
 
                 while (LongitudeDeg < -180) LongitudeDeg += 360;
                 while (LongitudeDeg > 180) LongitudeDeg -= 360;
@@ -336,22 +336,22 @@ namespace OccultWatcher.WI_Alert.Core.Events
             if (LimitID != 0)
             {
                 xFactor = 1.0;
-                if (Math.Abs(LimitID) == 2)
+                if (System.Math.Abs(LimitID) == 2)
                 {
                     xFactor = occ.HalfWidthAugmentation;
                 }
-                else if (Math.Abs(LimitID) == 3)
+                else if (System.Math.Abs(LimitID) == 3)
                 {
                     xFactor = 3 * occ.HalfWidthAugmentation - 2;
                 }
-                else if (Math.Abs(LimitID) == 4)
+                else if (System.Math.Abs(LimitID) == 4)
                 {
                     xFactor = 2 * occ.HalfWidthAugmentation - 1;
                 }
             }
 
             //General case with distance factor
-            GetOnEarthPathLimitEx(occ, Math.Sign(LimitID) * xFactor, directionSign,
+            GetOnEarthPathLimitEx(occ, System.Math.Sign(LimitID) * xFactor, directionSign,
                                out TaLimit, out LatitudeLimitDeg, out LongitudeLimitDeg, minAltitude);
         }
 
@@ -374,14 +374,14 @@ namespace OccultWatcher.WI_Alert.Core.Events
             Double X_Shift = centralDistanceInShadowRadii * shadowSizeadKm;
             Double h1, c2, d2, CosD1, CosD2;
 
-            int sign = Math.Sign(directionSign);
+            int sign = System.Math.Sign(directionSign);
             
             // Find limit point using a search 
             Double x = 0.0f;    //start time
             Boolean found = false;
             // The reach is twice the first step: with EarthSemiDuration 0.1 the step is 0.25 h, so
             // only times within 0.5 h of 0 can be found.
-            Double deltaT = Math.Max(0.25, occ.EarthSemiDuration * 1.5);
+            Double deltaT = System.Math.Max(0.25, occ.EarthSemiDuration * 1.5);
             Double iterations = 0;
             Double xLimit = double.NaN;
             Double Zeta2 = Zeta(occ, occStardDE, 0, X_Shift, out c2, out d2, out CosD2, out CosD1, out h1);
@@ -392,13 +392,13 @@ namespace OccultWatcher.WI_Alert.Core.Events
                     found = true;
                     if (minAltitude > 0.0f)
                     {
-                        Double F6 = Math.Sqrt(Zeta2);
+                        Double F6 = System.Math.Sqrt(Zeta2);
                         Double c = c2;
                         Double d = -d2 * CosD1 + F6 * CosD2;
                         Double b = d2 * CosD2 + F6 * CosD1;
 
-                        Double LatitudeDeg = RADIAN * Math.Atan(b / Math.Sqrt(c * c + d * d) / 0.996647);
-                        Double LongitudeDeg = RADIAN * (Math.Atan2(c, d) - h1);
+                        Double LatitudeDeg = RADIAN * System.Math.Atan(b / System.Math.Sqrt(c * c + d * d) / 0.996647);
+                        Double LongitudeDeg = RADIAN * (System.Math.Atan2(c, d) - h1);
 
                         DateTime evalDateTime = occ.EventDateTime.AddHours(x);
                         Double evalAltitude;
@@ -437,13 +437,13 @@ namespace OccultWatcher.WI_Alert.Core.Events
             if (Zeta2 > 0)
             {
                 TaLimit = xLimit;
-                Double F6 = Math.Sqrt(Zeta2);
+                Double F6 = System.Math.Sqrt(Zeta2);
                 Double c = c2;
                 Double d = -d2 * CosD1 + F6 * CosD2;
                 Double b = d2 * CosD2 + F6 * CosD1;
 
-                LatitudeLimitDeg = RADIAN * Math.Atan(b / Math.Sqrt(c * c + d * d) / 0.996647);
-                LongitudeLimitDeg = RADIAN * (Math.Atan2(c, d) - h1);
+                LatitudeLimitDeg = RADIAN * System.Math.Atan(b / System.Math.Sqrt(c * c + d * d) / 0.996647);
+                LongitudeLimitDeg = RADIAN * (System.Math.Atan2(c, d) - h1);
 
                 while (LongitudeLimitDeg < -180) LongitudeLimitDeg += 360;
                 while (LongitudeLimitDeg > 180) LongitudeLimitDeg -= 360;
@@ -465,13 +465,13 @@ namespace OccultWatcher.WI_Alert.Core.Events
         {
             Double c = occ.BessXPrim + 2 * occ.BessXSec * Ta;
             Double d = occ.BessYPrim + 2 * occ.BessYSec * Ta;
-            Double OccStarAlpha = Math.Atan2(d, c);
-            Double X_Shift = distInRadii * Math.Cos(OccStarAlpha - Math.PI / 2);
-            Double Y_Shift = distInRadii * Math.Sin(OccStarAlpha - Math.PI / 2);
+            Double OccStarAlpha = System.Math.Atan2(d, c);
+            Double X_Shift = distInRadii * System.Math.Cos(OccStarAlpha - System.Math.PI / 2);
+            Double Y_Shift = distInRadii * System.Math.Sin(OccStarAlpha - System.Math.PI / 2);
                   
-            Double b = Math.Sin(fPlaneDec);
-            Double F6 = 0.996647 * Math.Cos(fPlaneDec);
-            Double F4 = Math.Sqrt(b * b + F6 * F6);
+            Double b = System.Math.Sin(fPlaneDec);
+            Double F6 = 0.996647 * System.Math.Cos(fPlaneDec);
+            Double F4 = System.Math.Sqrt(b * b + F6 * F6);
             sinD1 = b / F4;
             cosD1 = F6 / F4;
             H1 = -occ.SubStellarLong / RADIAN + 0.2625161 * Ta; // Hour Angle

@@ -45,10 +45,10 @@ namespace OccultWatcher.WI_Alert.Core.Events {
             this.MinDistance = FundPlane.GetFPDistanceForTime(occ, longitudeObs, latitudeObs, 0, ta, out dX, out this.H1, out dZ, out dR, out dY, out xdum);
             // Asin turns the sine into degrees, e.g. 0.5 gives 30. Star and sun altitudes are each
             // stored twice with equal values.
-            this.ObserverStarAltitude = Math.Asin(dY) * 180 / Math.PI;
-            this.ObserverSunAltitude = Math.Asin(xdum) * 180 / Math.PI;
-            this.StarAltitude = Math.Asin(dY) * 180 / Math.PI;
-            this.SunAltitude = Math.Asin(xdum) * 180 / Math.PI;
+            this.ObserverStarAltitude = System.Math.Asin(dY) * 180 / System.Math.PI;
+            this.ObserverSunAltitude = System.Math.Asin(xdum) * 180 / System.Math.PI;
+            this.StarAltitude = System.Math.Asin(dY) * 180 / System.Math.PI;
+            this.SunAltitude = System.Math.Asin(xdum) * 180 / System.Math.PI;
             
 
             double mra, mdecl, az;
@@ -88,8 +88,8 @@ namespace OccultWatcher.WI_Alert.Core.Events {
             FundPlane.GetTforMinimumDistance(occ, longitudeObs, latitudeObs, 0, ref minTaHr, out this.H1, out this.MinDistance, out d1, out d2, out d3, out d4);
             this.DeltaT = minTaHr;
             this.EventTimeUT = occ.EventDateTime.AddHours(this.DeltaT);
-            this.ObserverStarAltitude = Math.Asin(d3) * 180 / Math.PI;
-            this.ObserverSunAltitude = Math.Asin(d4) * 180 / Math.PI;
+            this.ObserverStarAltitude = System.Math.Asin(d3) * 180 / System.Math.PI;
+            this.ObserverSunAltitude = System.Math.Asin(d4) * 180 / System.Math.PI;
             this.StarAltitude = ObserverStarAltitude;
             this.SunAltitude = ObserverSunAltitude;
 

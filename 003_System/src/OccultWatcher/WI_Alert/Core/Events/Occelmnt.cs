@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using System.Xml;
-using OccultWatcher.Shared.Notification;
+using Shared.Notification;
 
 
 namespace OccultWatcher.WI_Alert.Core.Events {
@@ -258,12 +258,12 @@ namespace OccultWatcher.WI_Alert.Core.Events {
 		/// </summary>
 		public double MoonRADeg
 		{
-			get { return (180 * m_MoonLongitude / Math.PI); }
+			get { return (180 * m_MoonLongitude / System.Math.PI); }
 		}
 
 		public double MoonDE
 		{
-			get { return (180 * m_MoonLatitude / Math.PI); }
+			get { return (180 * m_MoonLatitude / System.Math.PI); }
 		}
 		public string UniqueId
 		{
@@ -351,15 +351,15 @@ namespace OccultWatcher.WI_Alert.Core.Events {
 				m_SubStellarLong += 360;
 			m_FPlaneRA = m_FPlaneRA * FundPlane.RADIAN;
 			m_FPlaneDec = m_FPlaneDec * FundPlane.RADIAN;
-			double DistEarth = Math.Sqrt(m_BessX * m_BessX + m_BessY * m_BessY);
+			double DistEarth = System.Math.Sqrt(m_BessX * m_BessX + m_BessY * m_BessY);
 			// At 0.9988 Earth radii or more the root tends to zero. A 0.05 floor keeps the
 			// vertical scale above zero.
 			if (DistEarth < 0.9988)
-				m_VerticalScaleFactor = Math.Sqrt(1 - (DistEarth * DistEarth));
+				m_VerticalScaleFactor = System.Math.Sqrt(1 - (DistEarth * DistEarth));
 			else
 				m_VerticalScaleFactor = 0.05;
 
-			double VelEarth = Math.Sqrt(m_BessXPrim * m_BessXPrim + m_BessYPrim * m_BessYPrim);
+			double VelEarth = System.Math.Sqrt(m_BessXPrim * m_BessXPrim + m_BessYPrim * m_BessYPrim);
 			// Earth's diameter is 12756 km, so this is the shadow reach in Earth radii. Example: a
 			// 127.56 km body gives 1.01.
 			double DistMax = 1 + (m_AsteroidDia / 12756.0);
@@ -371,7 +371,7 @@ namespace OccultWatcher.WI_Alert.Core.Events {
 			{
 				// VelEarth is in Earth radii per hour, so this comes out in hours. Bessel X' is
 				// never zero after parsing, though Y' can still make the speed zero.
-				m_EarthSemiDuration = Math.Sqrt(DistMax * DistMax - DistEarth * DistEarth) / VelEarth;
+				m_EarthSemiDuration = System.Math.Sqrt(DistMax * DistMax - DistEarth * DistEarth) / VelEarth;
 				// This is to fix errors if EM date/time is actually 1 day early. Bugs in Find_Orb.
 				if (m_MidTimeUT - m_EarthSemiDuration < 0)
 				{
@@ -419,7 +419,7 @@ namespace OccultWatcher.WI_Alert.Core.Events {
 			AstroUtilities.Distance(v, d, m_StarRAHours * 15 / Radian, m_StarDEDeg / Radian, out StarMoonElongation, out m);
 			StarMoonElongation = StarMoonElongation * Radian;
 			// Maps the phase angle to 0..100. Example: 0 gives 0, and pi gives 100.
-			MoonPhase = 50 * (1 - (Math.Cos(PhaseAngle))); 
+			MoonPhase = 50 * (1 - (System.Math.Cos(PhaseAngle))); 
 		}
 		public Occelmnt(string[] lines)
 			: this(lines, 0)
@@ -558,7 +558,7 @@ namespace OccultWatcher.WI_Alert.Core.Events {
 				m_StarMb = ParseDouble(line, 55, 58);
 				// Mr comes from the linear colour relation, 1.54*Mv - 0.54*Mb. A blank Mb parses
 				// as NaN and carries through.
-				if ((m_StarMb == 0) && (Math.Abs(m_StarMb - m_StarMv) > 3))
+				if ((m_StarMb == 0) && (System.Math.Abs(m_StarMb - m_StarMv) > 3))
 				{
 					m_StarMb = double.NaN;
 					m_StarMr = double.NaN;
@@ -804,8 +804,8 @@ namespace OccultWatcher.WI_Alert.Core.Events {
 			// to the site.
 			FundPlane.GetTforMinimumDistance(this,
 			siteLongitude, siteLatitude, 0, ref EventTick, out distance, out positionAngle, out latitude, out longitude, out vh, out vaz);
-			double vdh = Math.Asin(vh) * 180 / Math.PI;
-			double vda = Math.Asin(vaz) * 180 / Math.PI;
+			double vdh = System.Math.Asin(vh) * 180 / System.Math.PI;
+			double vda = System.Math.Asin(vaz) * 180 / System.Math.PI;
 			DateTime EventTickDateTime = EventDateTime.AddHours(EventTick);
 
 			double moonRA, moonDE;
@@ -829,7 +829,7 @@ namespace OccultWatcher.WI_Alert.Core.Events {
 				if (Double.IsNaN(m_CombinedMag))
 				{
 					// Adds the two fluxes and converts the sum back to a magnitude.
-					m_CombinedMag = -2.5 * Math.Log10(Math.Pow(10, m_AsteroidMagn / -2.5) + Math.Pow(10, m_StarMv / -2.5));
+					m_CombinedMag = -2.5 * System.Math.Log10(System.Math.Pow(10, m_AsteroidMagn / -2.5) + System.Math.Pow(10, m_StarMv / -2.5));
 				}
 				return m_CombinedMag;
 			}
@@ -851,7 +851,7 @@ namespace OccultWatcher.WI_Alert.Core.Events {
 				if (Double.IsNaN(m_CombinedMagR) && !Double.IsNaN(m_StarMr))
 				{
 					// Red-band brightness uses the asteroid magnitude less 0.45.
-					m_CombinedMagR = -2.5 * Math.Log10(Math.Pow(10, (m_AsteroidMagn - 0.45) / -2.5) + Math.Pow(10, m_StarMr / -2.5));
+					m_CombinedMagR = -2.5 * System.Math.Log10(System.Math.Pow(10, (m_AsteroidMagn - 0.45) / -2.5) + System.Math.Pow(10, m_StarMr / -2.5));
 				}
 				return m_CombinedMagR;
 			}

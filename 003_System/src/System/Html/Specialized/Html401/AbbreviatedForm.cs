@@ -58,11 +58,11 @@ namespace System.Html.Specialized.Html401
             }
         }
 
-        internal override System.Html.Specialized.Html401.OptionalClosingTagType OptionalClosingTagMode
+        internal override System.Html.OptionalClosingTagType OptionalClosingTagMode
         {
             get
             {
-                return System.Html.Specialized.Html401.OptionalClosingTagType.None;
+                return System.Html.OptionalClosingTagType.None;
             }
         }
 

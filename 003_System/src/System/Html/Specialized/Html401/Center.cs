@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.Html;
-using System.Html.Css;
 using System.Security.Cryptography;
-using System.Html.Xml;
-using System.Html.Xsl;
 
 namespace System.Html.Specialized.Html401 {
     /// <summary>
