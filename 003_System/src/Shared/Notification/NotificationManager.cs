@@ -264,6 +264,30 @@ namespace Shared.Notification
         }
 
         /// <summary>
+        /// The message id under which <see cref="PostMessage(object, Priority, Exception, string)"/> posts.
+        /// </summary>
+        public enum Priority : byte
+        {
+            High = 1
+        }
+
+        /// <summary>
+        /// Posts an error: the exception as the message and the text it concerns as the argument.
+        /// </summary>
+        public static void PostMessage(object sender, Priority priority, Exception error, string text)
+        {
+            PostMessage(sender, (byte)priority, error, text, false);
+        }
+
+        /// <summary>
+        /// Post a notification message with no argument.
+        /// </summary>
+        public static void PostMessage(object sender, byte messageId, object message)
+        {
+            PostMessage(sender, messageId, message, null, false);
+        }
+
+        /// <summary>
         /// Post a notification message.
         /// </summary>
         /// <param name="message">Message Id</param>
