@@ -10,9 +10,9 @@ namespace OccultWatcher
 	{
         public static void MoonRADEC(DateTime moment, out double ra, out double dec)
         {
-            // Days from 2000-01-01 00:00 to the moment; the DateTime Kind is not looked at, so the
+            // Days from J2000.0 (2000-01-01 12:00) to the moment; the DateTime Kind is not looked at, so the
             // caller must pass the intended time scale.
-            TimeSpan span = new TimeSpan(moment.Ticks - new DateTime(2000, 1, 1).Ticks);
+            TimeSpan span = new TimeSpan(moment.Ticks - new DateTime(2000, 1, 1, 12, 0, 0).Ticks);
             // Example: a moment 36525 days after the epoch gives T = 1.
             double T = span.TotalDays / 36525.0;																	// centuries since epoch J2000.0
 

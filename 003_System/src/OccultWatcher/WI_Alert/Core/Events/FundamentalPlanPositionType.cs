@@ -12,5 +12,10 @@ namespace OccultWatcher.WI_Alert.Core.Events
         /// the position is not on the Earth
         /// </summary>
         NotOnEarth,
+
+        /// <summary>
+        /// the position is on the Earth but outside the shadow path
+        /// </summary>
+        NotInShadow,
     }
 }
