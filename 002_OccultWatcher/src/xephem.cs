@@ -31,11 +31,11 @@ namespace OccultWatcher
         }
 
         /// <summary>
-        /// Greenwich mean sidereal time in degrees.
+        /// Greenwich mean sidereal time in degrees, 0..360.
         /// </summary>
         public static double SiderealTime_deg(double jd)
         {
-            return OccultUtilities.SiderealTime_deg(jd, false);
+            return CatalogHelper.Range(OccultUtilities.SiderealTime_deg(jd, false), 360);
         }
 
         /// <summary>
