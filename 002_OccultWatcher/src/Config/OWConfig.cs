@@ -20,8 +20,6 @@ namespace OccultWatcher.Config
     /// </summary>
     internal sealed class OWConfig
     {
-        public static readonly OWConfig Instance = new OWConfig();
-
         /// <summary>
         /// The data folder: OccultWatcher under the user's local application data, else C:\OccultWatcher,
         /// else the program folder when neither can be created (the same root the back end's data
@@ -39,6 +37,9 @@ namespace OccultWatcher.Config
         private const string DEFAULT_PLANNER_URL = "https://www.planner-host.example/CGI-BIN/OccultPlanner/Service.asmx";
         private static readonly int[] DEFAULT_STATION_SORT_COLUMNS = new int[] { 2, 3, 4, 7 };
         private static readonly int[] DEFAULT_EVENT_COLUMNS = new int[] { 1, 3, 4, 5, 7, 10 };
+
+        // Made after the defaults above, which its constructor reads.
+        public static readonly OWConfig Instance = new OWConfig();
 
         internal enum Language
         {

@@ -1,0 +1,26 @@
+using System;
+using System.IO;
+
+namespace System.Runtime.CompilerServices
+{
+    [AttributeUsage(AttributeTargets.Method)]
+    internal sealed class ModuleInitializerAttribute : Attribute { }
+}
+
+namespace Tests
+{
+    internal static class TestSetup
+    {
+        /// <summary>
+        /// Before any test runs, the user's data folder (where the program keeps its settings and
+        /// caches) is pointed at a fresh temporary folder, so no test reads or writes the real one.
+        /// </summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void RedirectUserData()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "ow-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(root);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", root);
+        }
+    }
+}
