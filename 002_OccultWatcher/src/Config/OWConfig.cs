@@ -55,8 +55,7 @@ namespace OccultWatcher.Config
             Japanese = 9,
             ChineseSimplified = 10,
             ChineseTraditional = 11,
-            Belarusian = 12,
-            Dutch = 13
+            Belarusian = 12
         }
 
         /// <summary>
