@@ -393,7 +393,7 @@ namespace AlriLin.Core.Gatherer
                 IExternalFunction externalFunction = externalProvider.ResolveFunction(instructions.Name);
                 if (externalFunction == null)
                 {
-                    Trace.WriteLine(string.Format("Could not resolve external function: {0}", instructions.Name));
+                    System.Diagnostics.Trace.WriteLine(string.Format("Could not resolve external function: {0}", instructions.Name));
                 }
                 // A function that could not be resolved is still registered, with a null instance;
                 // the trace line is the only sign until it is called.
@@ -950,6 +950,8 @@ namespace AlriLin.Core.Gatherer
         #endregion
 
         #region internal static methods
+#if DEBUG_WATCH
+        // Left out of the build: nothing calls it, and the DebugWatch window it fills does not exist.
         internal static void DisplayDebugContext(GathererExecutionContext context, DebugWatch watchControl)
         {
             // Controls are only touched on their own UI thread; from another thread the call does
@@ -970,6 +972,7 @@ namespace AlriLin.Core.Gatherer
                 watchControl.tabContextStack.Tag = context.m_NodesContextStack;
             }
         }
+#endif
         #endregion
 
         #region ICloneable members

@@ -16,6 +16,16 @@ namespace AlriLin.Core.Gatherer
         /// <summary>
         /// predefined core functions
         /// </summary>
-        Interpreter
+        Interpreter,
+
+        /// <summary>
+        /// the name the program uses for <see cref="Processor"/>
+        /// </summary>
+        UseDotNetXslProcessor = Processor,
+
+        /// <summary>
+        /// the name the program uses for <see cref="Interpreter"/>
+        /// </summary>
+        UseMsXml = Interpreter
     }
 }

@@ -27,7 +27,7 @@ namespace AlriLin.Core.Gatherer
 			m_RootNode.DeserializeChildren(xmlDoc.DocumentElement);
 
 			XmlNamespaceManager	nsMan = new XmlNamespaceManager(xmlDoc.NameTable);
-			nsMan.AddNamespace("w", "http://www.gatherer-schema.example/2007/XMLSchema");
+			nsMan.AddNamespace("w", "http://www.wi-alert.com/2007/XMLSchema");
 			// The signature is checked only after the whole document has been deserialized, but
 			// before any operation runs, so an unsigned or altered script never executes.
 			if (!Verification.VerifySignature(xmlDoc.CreateNavigator().SelectSingleNode("/w:GatheringDefinition", nsMan), nsMan))
@@ -148,11 +148,11 @@ namespace AlriLin.Core.Gatherer
 							{
 								if (node.OnFailure == "ContinueLoop")
 								{
-									return OperationResults.NextForEach;
+									return OperationResults.NextForEachAfterFailure;
 								}
 								else if (node.OnFailure == "Continue")
 								{
-									return OperationResults.Continue;
+									return OperationResults.ContinueAfterFailure;
 								}
 								else
 								{
@@ -163,7 +163,7 @@ namespace AlriLin.Core.Gatherer
 									CacheManager.ClearCacheContent(m_ExecutionContext, new Uri(uri));
 									m_ExecutionContext.ErrorGettingHTTPContent = true;
 									Debuging.DebugWatcher.Instance.SendExceptionDebugNotification(string.Format("Error getting HTTP file {0}. {1}", uri, DebugHelper.GetFullErrorDescription(ex)), ex, (GathererExecutionContext)(((ICloneable)m_ExecutionContext).Clone()));
-                                    return OperationResults.Continue;
+                                    return OperationResults.ContinueAfterFailure;
 								}
 							}
 						}

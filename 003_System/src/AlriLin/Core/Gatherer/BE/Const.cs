@@ -6,7 +6,7 @@ namespace AlriLin.Core.Gatherer.BE
     /// <summary>
     /// Shares the script XML namespace with Parameter; a mismatch leaves Const elements unread.
     /// </summary>
-    [XmlRoot("Const", Namespace = "http://schemas.example/2007/XMLSchema")]
+    [XmlRoot("Const", Namespace = "http://www.wi-alert.com/2007/XMLSchema")]
     public class Const : ScriptNode
     {
         [XmlAttribute] public string Name;

@@ -9,7 +9,7 @@ namespace AlriLin.Core.Gatherer.BE {
     /// Indicates that the content of a element needs to be added to the results of the
     /// current period.
     /// </summary>
-    [XmlRoot("DataEntry", Namespace="http://schemas.example/2007/XMLSchema")]
+    [XmlRoot("DataEntry", Namespace="http://www.wi-alert.com/2007/XMLSchema")]
     public class DataEntry : ScriptNode {
         /// <summary>
         /// Name of the element that was entered.

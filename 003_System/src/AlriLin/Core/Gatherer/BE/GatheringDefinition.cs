@@ -7,7 +7,7 @@ namespace AlriLin.Core.Gatherer.BE {
     /// <summary>
     /// Root element of a gathering script; attributes absent from the XML stay null.
     /// </summary>
-    [XmlRoot("GatheringDefinition", Namespace="http://www.gatherer.example/2007/XMLSchema")]
+    [XmlRoot("GatheringDefinition", Namespace="http://www.wi-alert.com/2007/XMLSchema")]
     public class GatheringDefinition : ScriptNode {
         [XmlAttribute]
         public string Name;

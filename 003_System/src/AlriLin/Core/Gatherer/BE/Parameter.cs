@@ -7,7 +7,7 @@ namespace AlriLin.Core.Gatherer.BE
     /// The XML namespace must match the one used in script files, or deserialization will not bind
     /// this element.
     /// </summary>
-    [XmlRoot("Parameter", Namespace = "http://schemas.example/2007/XMLSchema")]
+    [XmlRoot("Parameter", Namespace = "http://www.wi-alert.com/2007/XMLSchema")]
     public class Parameter : ScriptNode
     {
         [XmlAttribute] public string Name;

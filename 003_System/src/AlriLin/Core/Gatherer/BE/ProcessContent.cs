@@ -7,7 +7,7 @@ namespace AlriLin.Core.Gatherer.BE {
     /// <summary>
     /// This node type will process the retrieved content.
     /// </summary>
-    [XmlRoot("ProcessContent", Namespace="http://schemas.example/2007/XMLSchema")]
+    [XmlRoot("ProcessContent", Namespace="http://www.wi-alert.com/2007/XMLSchema")]
     public class ProcessContent : ScriptNode {
         /// <summary>
         /// When multiple processing steps where specified while scripting (with the '*' operator) this

@@ -3,7 +3,7 @@ using System.Xml;
 using System.Xml.Serialization;
 
 namespace AlriLin.Core.Gatherer.BE {
-    [XmlRoot("RetrieveHttpContent", Namespace="http://www.gatherer.example/2007/XMLSchema")]
+    [XmlRoot("RetrieveHttpContent", Namespace="http://www.wi-alert.com/2007/XMLSchema")]
     public class RetrieveHttpContent : ScriptNode {
         [XmlAttribute]
         public string Name;

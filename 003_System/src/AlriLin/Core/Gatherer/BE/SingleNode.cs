@@ -7,7 +7,7 @@ namespace AlriLin.Core.Gatherer.BE {
     /// This operation inserts a single node, the schema (NUnit Test Cases/Schemas) contains
     /// information about constraints and number of nodes that should be present.
     /// </summary>
-    [XmlRoot("SingleNode", Namespace="http://schemas.example/2007/XMLSchema")]
+    [XmlRoot("SingleNode", Namespace="http://www.wi-alert.com/2007/XMLSchema")]
     public class SingleNode : ScriptNode {
         /// <summary>
         /// Defines the name of the node being entered.

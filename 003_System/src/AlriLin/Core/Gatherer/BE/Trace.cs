@@ -7,7 +7,7 @@ namespace AlriLin.Core.Gatherer.BE
   /// Script step that is serialized as a Trace element. Running it dispatches back to the operation
   /// through VisitTrace.
   /// </summary>
-  [XmlRoot("Trace", Namespace = "http://schemas.gatherer.example/2007/XMLSchema")]
+  [XmlRoot("Trace", Namespace = "http://www.wi-alert.com/2007/XMLSchema")]
   public class Trace : ScriptNode
   {
     [XmlAttribute]

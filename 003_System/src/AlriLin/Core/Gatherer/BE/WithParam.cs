@@ -6,7 +6,7 @@ using System.Xml.Serialization;
 
 namespace AlriLin.Core.Gatherer.BE
 {
-	[System.Xml.Serialization.XmlRoot("WithParam", Namespace="http://www.schemas.example/2007/XMLSchema")]
+	[System.Xml.Serialization.XmlRoot("WithParam", Namespace="http://www.wi-alert.com/2007/XMLSchema")]
 	public class WithParam : ScriptNode
 	{
 		public WithParam() { }

@@ -8,7 +8,7 @@ namespace AlriLin.Core.Gatherer.BE
 	/// <summary>
 	/// Summary description for XsltContext.
 	/// </summary>
-	[XmlRoot("XsltContext", Namespace = "http://www.schemas.example/2007/XMLSchema")]
+	[XmlRoot("XsltContext", Namespace = "http://www.wi-alert.com/2007/XMLSchema")]
 	public class XsltContext : ScriptNode
 	{
 		public XsltContext() { }
