@@ -58,12 +58,12 @@ namespace OccultWatcher.Planning
 
             OPSecurityPolicy policy = new OPSecurityPolicy(userForHash, uPass);
             Microsoft.Web.Services3.Design.Policy pol;
-            OPClientHeader header;
+            OccultPlanner3.OPClientHeader header;
 
             // The header is filled from the policy's hashed name, so the policy has to be built
             // first.
             pol = new Microsoft.Web.Services3.Design.Policy(new PolicyAssertion[] { policy });
-            header = new OPClientHeader();
+            header = new OccultPlanner3.OPClientHeader();
             // The header carries the policy's hashed user name as UserKey.
             header.UserKey = policy.HashedUpperUserName;
             // Culture, deployment id and language are read once here and sent unchanged with every
