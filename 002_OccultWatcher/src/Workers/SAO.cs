@@ -29,12 +29,11 @@ namespace OccultWatcher.Workers
             postRequest.Add("-out", "SAO");
             postRequest.Add("SAO", "");
             postRequest.Add("delFlag", "");
-            // Dictionary.Add throws ArgumentException for a repeated key, and "-out" is already
-            // added above, so this call always throws before any request is sent.
-            postRequest.Add("-out", "RAB1950");
+            // A dictionary holds "-out" once, so the further columns join its list.
+            postRequest["-out"] += ",RAB1950";
             postRequest.Add("RAB1950", "");
             postRequest.Add("pmRA", "");
-            postRequest.Add("-out", "DEB1950");
+            postRequest["-out"] += ",DEB1950";
             postRequest.Add("DEB1950", "");
             postRequest.Add("pmDE", "");
             postRequest.Add("Pmag", "");

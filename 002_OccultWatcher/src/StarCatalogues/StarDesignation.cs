@@ -1,0 +1,10 @@
+namespace OccultWatcher.StarCatalogues
+{
+    /// <summary>
+    /// The catalogue whose number <see cref="IStar.GetStarDesignation"/> gives.
+    /// </summary>
+    public enum StarDesignation
+    {
+        UCAC4
+    }
+}
