@@ -1,9 +1,14 @@
 using System;
 using System.IO;
+using System.Xml;
+using AlriLin.Core.Data;
+using AlriLin.Core.Events;
 using OccultWatcher;
+using OccultWatcher.Config;
 using OccultWatcher.Math;
 using OccultWatcher.WebQueries;
 using OccultWatcher.WI_Alert.Core.Events;
+using OccultWatcher.Workers;
 using Xunit;
 
 namespace Tests
@@ -11,6 +16,7 @@ namespace Tests
     /// <summary>
     /// Published values are from J. Meeus, Astronomical Algorithms (2nd ed.), examples as named.
     /// </summary>
+    [Collection("DataManager")]
     public class AstronomyTests
     {
         private static string DataFile(string name)
@@ -135,6 +141,42 @@ namespace Tests
             Assert.False(double.IsNaN(north.MoonAltitude));
         }
 
+        /// <summary>
+        /// The same block as a feed delivers it: ParseOCCELMNT puts it into the DataEntry, the
+        /// entry is stored, and the event reads it back; then the closest positions as
+        /// EventsFilter asks for them. Sites on the north and south limits are about 50 km from
+        /// the centre line on opposite sides, and next to the limit they stand on.
+        /// </summary>
+        [Fact]
+        public void PathDistancesOfAnEventForSitesNorthAndSouth()
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml("<DataEntry Id='OCC-1234' TimeStamp='3/1/2024 10:00:00'/>");
+            var parse = new ParseOCCELMNT();
+            parse.SetParameterValue("DataEntryXmlElement", doc.DocumentElement);
+            parse.SetParameterValue("TextData", File.ReadAllText(DataFile("occelmnt_sample.txt")));
+            parse.Invoke();
+            Assert.True((bool)parse.GetParameterValue("IsSectionFound"));
+            DataManager.Instance.SaveDataEntry("AstronomyTests", doc);
+            var evt = new EventEntry("AstronomyTests", 1, "OCC-1234", 0, DateTime.Now, DateTime.Now.AddDays(30));
+            Assert.Equal("(1234) Testasteroid", evt.AsteroidName);
+
+            var interpolator = new PathInterpolator(evt);
+            var north = interpolator.GetClosestPositionToLatLongAtMinAltitude(36.4233, 26.2319, evt, 10);
+            var south = interpolator.GetClosestPositionToLatLongAtMinAltitude(36.4233, 25.3245, evt, 10);
+            Assert.InRange(north.ClosestCenterPosition.Latitude, 25.7766 - 0.005, 25.7766 + 0.005);
+            Assert.InRange(north.ClosestCenterPosition.Longitude, 36.4233 - 0.01, 36.4233 + 0.01);
+            Assert.InRange(north.ClosestCenterPosition.UT, new DateTime(2024, 3, 15, 19, 59, 50), new DateTime(2024, 3, 15, 20, 0, 10));
+            Assert.InRange(System.Math.Abs(north[0].OnEarthDistance), 50, 51);
+            Assert.InRange(System.Math.Abs(south[0].OnEarthDistance), 50, 51);
+            Assert.True(north[0].OnEarthDistance * south[0].OnEarthDistance < 0);
+            // North is the left limit (-1), south the right one (1); the other limit is a path width away.
+            Assert.InRange(north[-1].TravelDistanceFromObserver, 0, 0.5);
+            Assert.InRange(north[1].TravelDistanceFromObserver, 99, 102);
+            Assert.InRange(south[1].TravelDistanceFromObserver, 0, 0.5);
+            Assert.InRange(north[0].ObserverStarAltitude, 80, 90);
+        }
+
         [Fact]
         public void ChanceOfSeeingTheOccultation()
         {
@@ -176,6 +218,51 @@ namespace Tests
             Assert.Equal(-1, distance);
             Assert.False(DoubleAsteroidEntry.FurtherestSateliteDistance(130, out distance));
             Assert.True(DoubleAsteroidEntry.IsDoubleAsteroid(0, "2009 ab").Suspected);
+        }
+    }
+
+    /// <summary>
+    /// tests/data/UserHorizon.txt, beside the program as UserHorizon reads it, for the home site
+    /// saved as "Home": 10° all round, an oak at 40° from azimuth 90 to 110.
+    /// </summary>
+    [Collection("OWConfig")]
+    public class UserHorizonTests
+    {
+        [Fact]
+        public void StarAgainstTheUserHorizonOfTheHomeSite()
+        {
+            OWConfig cfg = OWConfig.Instance;
+            cfg.Load();
+            SiteEntry home = new SiteEntry();
+            home.Name = "Home";
+            cfg.SavedSites.Add(home);
+            cfg.HomeSite.SetSameSiteAs(home);
+            cfg.ThresholdStarAltitude = 5;
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "UserHorizon.txt"),
+                Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory + @"\UserHorizon.txt"), true);
+
+            Assert.True(UserHorizon.Instance.IsDefinedForCurrentSite);
+            string comment;
+            Assert.Equal(HorizonCheckResult.Obstructed, UserHorizon.Instance.CheckUserHorizon(30, 100, cfg.ThresholdStarAltitude, out comment));
+            Assert.Contains("Oak tree", comment);
+            Assert.Equal(HorizonCheckResult.Obstructed, UserHorizon.Instance.CheckUserHorizon(5, 200, cfg.ThresholdStarAltitude, out comment));
+            Assert.Equal(HorizonCheckResult.OK, UserHorizon.Instance.CheckUserHorizon(20, 200, cfg.ThresholdStarAltitude, out comment));
+            Assert.Null(comment);
+            // 3° above the horizon, inside the 5° threshold: how close counts as nearly obstructed is a setting.
+            cfg.UserHorizonWarnCloseToObstruct = 3;
+            Assert.Equal(HorizonCheckResult.CloseToBeObstructed, UserHorizon.Instance.CheckUserHorizon(13, 200, cfg.ThresholdStarAltitude, out comment));
+            Assert.StartsWith("3° from user horizon obstruction.", comment);
+            cfg.UserHorizonWarnCloseToObstruct = 2;
+            Assert.Equal(HorizonCheckResult.TooClose, UserHorizon.Instance.CheckUserHorizon(13, 200, cfg.ThresholdStarAltitude, out comment));
+
+            // A home site with no configuration in the file is not checked.
+            SiteEntry other = new SiteEntry();
+            other.Name = "Away";
+            cfg.SavedSites.Add(other);
+            cfg.HomeSite.SetSameSiteAs(other);
+            Assert.False(UserHorizon.Instance.IsDefinedForCurrentSite);
+            Assert.Equal(HorizonCheckResult.OK, UserHorizon.Instance.CheckUserHorizon(5, 200, cfg.ThresholdStarAltitude, out comment));
+            cfg.Load();
         }
     }
 }

@@ -19,6 +19,7 @@ namespace Tests
     /// The gathering engine. Scripts here carry no signature, so a whole job ends in the
     /// signature error; the engine itself is run from the point after the check.
     /// </summary>
+    [Collection("DataManager")]
     public class GathererTests : IDisposable
     {
         private const string NS = "http://www.wi-alert.com/2007/XMLSchema";
