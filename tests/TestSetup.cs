@@ -1,5 +1,10 @@
 using System;
 using System.IO;
+using Xunit;
+
+// Windows Forms under Mono is not safe across threads, and the tests share the program's
+// singletons (settings, data store): they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace System.Runtime.CompilerServices
 {
