@@ -345,7 +345,7 @@ namespace OccultWatcher
             if (this.pnlEventDetails.Tag != null)
             {
                 EventEntry eventEntry = this.pnlEventDetails.Tag as EventEntry;
-                string defaultFileName = Path.GetFullPath(OWConfig.Instance.GoogleEarthFilesPath + @"\" + eventEntry.AsteroidName.EnsureValidFileName() + ".kml");
+                string defaultFileName = Path.GetFullPath(OWConfig.Instance.GoogleEarthFilesPath + @"\" + Utils.EnsureValidFileName(eventEntry.AsteroidName) + ".kml");
 
                 saveFileDialog.FileName = Path.GetFileName(defaultFileName);
                 if (saveFileDialog.ShowDialog() == DialogResult.OK)

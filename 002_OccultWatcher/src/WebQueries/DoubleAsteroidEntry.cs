@@ -78,6 +78,14 @@ namespace OccultWatcher.WebQueries
         }
 
         /// <summary>
+        /// The entry of the event's asteroid; null if it is not in the list.
+        /// </summary>
+        internal static DoubleAsteroidEntry IsDoubleAsteroid(AlriLin.Core.Events.EventEntry evt)
+        {
+            return IsDoubleAsteroid(evt.AsteroidNumber, evt.AsteroidNameOnly);
+        }
+
+        /// <summary>
         /// True when the asteroid has (or may have) satellites; distance gets the furthest
         /// satellite's distance in km, -1 when it is not known.
         /// </summary>

@@ -63,8 +63,8 @@ namespace AlriLin.Core.Events
         //
         // additional fields for use by the SnapshotManager
         //
-        internal object PathDistances;
-        internal object LimitType;
+        internal OccultWatcher.Math.PathInterpolator.PathDistances PathDistances;
+        internal OccultWatcher.Config.LimitType LimitType;
         private long m_ReducedStarNumber = -1;
         private static Regex REGEX_CAT_DESIG = new Regex("[^a-zA-Z]+(?<Desig>[\\w\\d]+)");
         private string m_ReducedStarCataologDesignation;
