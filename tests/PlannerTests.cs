@@ -80,5 +80,78 @@ namespace Tests
             Assert.Equal("Chile", service.AccountInfo["Country"]);
             Assert.False(service.IsAdmin());
         }
+    
+        [Fact]
+        public void WrongPasswordEndsInTheServiceFaultOrAnEmptyAccount()
+        {
+            LogIn("john@example.org", "right");
+            Service service = new Service();
+
+            SoapException fault = Assert.Throws<SoapException>(() => service.AddOrUpdateUserAccount("john@example.org", "John", "", "wrong", true));
+            Assert.Contains("do not match", fault.Detail.InnerText);
+            Assert.Throws<SoapException>(() => service.GetUserAccountInfo("john@example.org", "wrong", true));
+            Assert.Empty(service.GetUserAccountInfo("john@example.org", "wrong", false));
+            Assert.Equal(-1, new V2Service().AnnounceSiteEx2(KEY, "john@example.org", "Home", "video", "GPS", 1, 2, 3, "x", "y", true));
+        }
+
+        private const string KEY = "(123)Foo-UCAC212345678-20300305";
+
+        /// <summary>Announces a station the way V2 can, with the credentials Service builds.</summary>
+        private static int Announce(string email, string password, string site, float lng, float lat, float distance)
+        {
+            string random = CryptoHelper.GetRandomPassword(16), key, pass;
+            CryptoHelper.EncryptSymetric(random, Service.OCCULT_PLANNER_PASS, out key);
+            CryptoHelper.EncryptSymetric(password, random, out pass);
+            return new V2Service().AnnounceSiteEx2(KEY, email, site, "video", "GPS", lng, lat, distance, pass, key, true);
+        }
+
+        [Fact]
+        public void StationsAreListedWithOwnOnesExactAndCancelledByTheirOwner()
+        {
+            LogIn("other@example.org", "pw1");
+            int other = Announce("other@example.org", "pw1", "Hilltop", -70.123f, -30.456f, 12.5f);
+            LogIn("me@example.org", "pw2");
+            int mine = Announce("me@example.org", "pw2", "Backyard", -70.5f, -30.25f, -3f);
+            Assert.True(other > 0 && mine > other);
+
+            Service service = new Service();
+            SubmittedPossion[] stations = service.SubmittedPositionsNoPredictionUpdatesCheck(KEY, true);
+            Assert.Equal(2, stations.Length);
+            SubmittedPossion hill = Array.Find(stations, s => s.PositionId == other);
+            SubmittedPossion own = Array.Find(stations, s => s.PositionId == mine);
+            Assert.False(hill.IsOwnPosition);
+            Assert.Equal(-70.12f, hill.LongitudeDegraded, 3);
+            Assert.Equal(12.5f, hill.DistanceFP);
+            Assert.Equal("Observer", hill.ObserverName);
+            Assert.True(own.IsOwnPosition);
+            Assert.Equal(-70.5f, own.Longitude);
+            Assert.Equal("video", own.ObservingMethod);
+            Assert.Equal(2, service.SubmittedPositionsCount(KEY, true));
+
+            // The event list's station columns use the new-style key.
+            AllEventsInfo info = service.GetAllEventsInfo(true)["20300305-123-12345678"];
+            Assert.Equal(2, info.AllStations);
+            Assert.Equal(1, info.MyStations);
+
+            Assert.False(service.CancelSubmittedSite("me@example.org", "pw2", KEY, other, true));
+            Assert.True(service.CancelSubmittedSite("me@example.org", "pw2", KEY, mine, true));
+            Assert.Single(service.SubmittedPositionsNoPredictionUpdatesCheck(KEY, true));
+        }
+
+        [Fact]
+        public void AnnouncingThroughServiceEndsInTheCodesOwnErrorUnderV2AndV3()
+        {
+            LogIn("v2@example.org", "pw");
+            // V2 has no AnnounceSiteEx4: the result is the code's -1 (credentials do not match).
+            Assert.Equal(-1, new Service().AnnounceSite("v2@example.org", "pw", "Home", "video", "GPS", KEY, 1, 2, 3, "2;", null, true));
+            Assert.Empty(new Service().SubmittedPositionsNoPredictionUpdatesCheck(KEY, true));
+
+            // V3 answers cannot be read without the redacted key, so the service counts as down.
+            OWConfig.Instance.UseServiceVersion = 3;
+            Service v3 = new Service();
+            Assert.False(v3.IsConnectionAvailable);
+            SoapException down = Assert.Throws<SoapException>(() => v3.AnnounceSite("v2@example.org", "pw", "Home", "video", "GPS", KEY, 1, 2, 3, "2;", null, true));
+            Assert.Equal("CheckConnection", down.Actor);
+        }
     }
 }
