@@ -153,5 +153,32 @@ namespace Tests
             SoapException down = Assert.Throws<SoapException>(() => v3.AnnounceSite("v2@example.org", "pw", "Home", "video", "GPS", KEY, 1, 2, 3, "2;", null, true));
             Assert.Equal("CheckConnection", down.Actor);
         }
+    
+        private static EventEntry SampleEvent(string date)
+        {
+            EventEntry evt = new EventEntry("TestFeed", 1, "1", 0, DateTime.Now, DateTime.Now.AddDays(30));
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<DataEntry AsteroidName='(123) Foo' StarName='UCAC2 12345678' EventTimeFrom='" + date + "T10:00:00' EventTimeTo='" + date + "T10:05:00' />");
+            typeof(EventEntry).GetField("m_XmlDoc", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(evt, doc);
+            return evt;
+        }
+
+        [Fact]
+        public void FollowedEventStaysInMyEventsAfterARestartUntilUndone()
+        {
+            EventEntry evt = SampleEvent("2030-03-05"), later = SampleEvent("2030-04-05");
+            MyEventsCache.Instance.RegisterFollowUpEvent(evt);
+            MyEventsCache.Instance.Save();
+
+            MyEventsCache restarted = (MyEventsCache)Activator.CreateInstance(typeof(MyEventsCache), true);
+            Assert.True(restarted.IsMyEvent(evt));
+            Assert.True(restarted.IsFollowUpEvent(evt));
+            Assert.False(restarted.IsMyEvent(later));
+
+            MyEventsCache.Instance.ResetFollowUpEvent(evt);
+            MyEventsCache.Instance.ClearEventOwnStations(evt);
+            MyEventsCache.Instance.Save();
+            Assert.False(((MyEventsCache)Activator.CreateInstance(typeof(MyEventsCache), true)).IsMyEvent(evt));
+        }
     }
 }
