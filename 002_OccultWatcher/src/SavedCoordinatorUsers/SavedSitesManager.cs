@@ -102,7 +102,8 @@ namespace OccultWatcher.SavedCoordinatorUsers
                     type == typeof(DateTime) || type == typeof(TimeSpan) || type == typeof(Guid) || type == typeof(Nullable<>))
                     return true;
 
-                if (type.Assembly.GetName().Name.StartsWith("OccultWatcher", StringComparison.OrdinalIgnoreCase))
+                // The program's own assembly is built as App, not OccultWatcher.
+                if (type.Assembly.GetName().Name.StartsWith("OccultWatcher", StringComparison.OrdinalIgnoreCase) || type.Assembly == typeof(SavedSite).Assembly)
                     return true;
 
                 return type.Assembly == typeof(object).Assembly && type.Namespace == "System.Collections.Generic";
