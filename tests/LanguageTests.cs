@@ -17,6 +17,9 @@ namespace Tests
             string testFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TranslationTest.xml");
             File.WriteAllText(testFile,
                 "<OWTranslation translated=\"Test\"><T name=\"AdvancedForm.Planner.lblHomeSite\" translated=\"Heimstatt\" /></OWTranslation>");
+            // An earlier test's first use of the language managers may have built the test
+            // translation before this file existed.
+            TestTranslation.Instance.Reload();
             try
             {
                 OWConfig.Instance.OWLanguage = (int)OWConfig.Language.German;

@@ -45,6 +45,7 @@ namespace Tests
             Assert.Equal("Ridge", ridge.Name);
             Assert.Equal(-30.25, ridge.Latitude, 6);
             OWConfig.Instance.SavedSites.Remove(ridge);
+            OWConfig.Instance.Save();
         }
 
         [Fact]
