@@ -416,6 +416,11 @@ namespace OccultWatcher.Config
                 m_EnabledFeeds.Add(feedId);
         }
 
+        public void RemoveFeedIndex(int feedId)
+        {
+            m_EnabledFeeds.Remove(feedId);
+        }
+
         /// <summary>
         /// One bit for each enabled feed id.
         /// </summary>
