@@ -108,6 +108,9 @@ namespace StandIn
             string data = args.Length > 1 ? args[1] : "ServerData";
             using (StandInServer server = new StandInServer(port, data))
             {
+                server.AddHandler(new VizierHandler());
+                server.AddHandler(new SmallBodyHandler());
+                server.AddHandler(new WeatherHandler());
                 server.Start();
                 Console.WriteLine("Listening on {0}, data in {1}", server.BaseUrl, server.DataFolder);
                 Console.ReadLine();
