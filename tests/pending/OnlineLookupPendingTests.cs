@@ -47,7 +47,9 @@ namespace Tests
 
             SmallBodyInfo none = JPLSmallBodyDB.GetAsteroidInfo("Nowhere");
             Assert.False(none.Error);
-            Assert.Equal(new[] { "N/A", "N/A", "N/A" }, new[] { none.Classification, none.Diameter, none.DiscoveredBy });
+            Assert.Equal(new[] { "N/A", "N/A", "" }, new[] { none.Classification, none.Diameter, none.DiscoveredOn });
+            // the discovery section alone keeps the error's text
+            Assert.NotEqual("N/A", none.DiscoveredBy);
             Assert.Null(none.AlternateDesignations);
 
             StandInFixture.PointAt("http://127.0.0.1:" + StandInFixture.FreePort() + "/");
