@@ -35,12 +35,21 @@ namespace OccultWatcher
     {
       if (s_ScreenDPI == -1)
       {
+        try
+        {
         IntPtr desktop = GetDC(IntPtr.Zero);
         if (!IntPtr.Zero.Equals(desktop))
         {
           s_ScreenDPI = GetDeviceCaps(desktop, LOGPIXELSX);
           // A DC obtained with a null window handle is released with that same null handle.
           ReleaseDC(IntPtr.Zero, desktop);
+        }
+        }
+        catch (EntryPointNotFoundException)
+        {
+          // No user32/gdi32 (Mono on Linux): the screen's DPI as the framework reads it.
+          using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
+            s_ScreenDPI = (int)g.DpiX;
         }
       }
       return s_ScreenDPI;

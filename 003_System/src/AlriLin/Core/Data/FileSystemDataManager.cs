@@ -323,6 +323,7 @@ namespace AlriLin.Core.Data
             {
                 using (TextWriter tw = new StreamWriter(fs))
                 {
+                    tw.NewLine = "\r\n";
                     // An event file is the caller's event id on the first line, followed by the
                     // event data.
                     tw.WriteLine(eventId.ToString());
