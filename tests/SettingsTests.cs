@@ -1,6 +1,15 @@
+using System;
+using System.IO;
+using System.Linq;
 using System.Windows.Forms;
+using System.Xml;
+using AlriLin.Core.Data;
+using AlriLin.Core.Events;
 using OccultWatcher;
+using OccultWatcher.AdvancedSettings;
 using OccultWatcher.Config;
+using OccultWatcher.Feeds;
+using OccultWatcher.Workers;
 using Xunit;
 
 namespace Tests
@@ -66,6 +75,56 @@ namespace Tests
             }
             OWConfig.Instance.Load();
             Assert.Equal(before, OWConfig.Instance.HomeSite.Longitude);
+        }
+
+        /// <summary>
+        /// An event of March 2024 stored in a feed's database the way a gathering stores it; the
+        /// data page's "delete old events" removes it, and its space report then counts no old
+        /// data.
+        /// </summary>
+        [Fact]
+        public void DeletingEventsOlderThanTheSetDaysRemovesThemFromTheStore()
+        {
+            OWConfig.Instance.Load();
+            string script = FeedManager.Instance.Feeds.First().ScriptName;
+            var doc = new XmlDocument();
+            doc.LoadXml("<DataEntry Id='OCC-1234' TimeStamp='3/1/2024 10:00:00' Expires='3/16/2024 00:00:00'/>");
+            var parse = new ParseOCCELMNT();
+            parse.SetParameterValue("DataEntryXmlElement", doc.DocumentElement);
+            parse.SetParameterValue("TextData", File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "occelmnt_sample.txt")));
+            parse.Invoke();
+            int version = DataManager.Instance.SaveDataEntry(script, doc);
+            EventManager.Intance.RaiseOnDataEntryCreatedEvent(script, doc, version);
+            Assert.True(DataManager.Instance.GetUsageReport(script, DateTime.Now.AddDays(-30)).OldBytes > 0);
+
+            OWConfig.Instance.DeleteEventsOlderThan = 30;
+            using (Form form = new Form())
+            {
+                ucDataAndFiltering page = ucDataAndFiltering.Instance(null);
+                form.Controls.Add(page);
+                form.Show();
+                Button delete = (Button)page.Controls.Find("btnDeleteOldEvents", true)[0];
+                WaitUntil(() => delete.Enabled);
+                delete.PerformClick();
+                WaitUntil(() => !delete.Enabled);
+                WaitUntil(() => delete.Enabled);
+                form.Controls.Remove(page);
+            }
+
+            SpaceUsageReport report = DataManager.Instance.GetUsageReport(script, DateTime.Now.AddDays(-30));
+            Assert.Equal(0, report.OldBytes);
+            Assert.Null(DataManager.Instance.GetDataEntry(script, "OCC-1234"));
+        }
+
+        private static void WaitUntil(Func<bool> condition)
+        {
+            DateTime until = DateTime.Now.AddSeconds(60);
+            while (!condition() && DateTime.Now < until)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+            Assert.True(condition());
         }
     }
 }
