@@ -205,13 +205,7 @@ namespace Tests
         [Fact]
         public void IncludedEventsSurviveTheDiskCache()
         {
-            XmlDocument doc = new XmlDocument();
-            doc.LoadXml("<DataEntry Id='OCC-C1' TimeStamp='3/1/2024 10:00:00'/>");
-            ParseOCCELMNT parse = new ParseOCCELMNT();
-            parse.SetParameterValue("DataEntryXmlElement", doc.DocumentElement);
-            parse.SetParameterValue("TextData", File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "occelmnt_sample.txt")));
-            parse.Invoke();
-            DataManager.Instance.SaveDataEntry("RestTests", doc);
+            SaveOccelmntVersion("OCC-C1", File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "occelmnt_sample.txt")));
             EventEntry evt = new EventEntry("RestTests", 7, "OCC-C1", 0, DateTime.Now, DateTime.Now.AddDays(30));
             PathInterpolator.NewStylePathDistances closest = new PathInterpolator(evt).GetClosestPositionToLatLongAtMinAltitude(36.4233, 26.2319, evt, 10);
             // As EventsFilter hands an included event on.
@@ -233,6 +227,46 @@ namespace Tests
 
             File.WriteAllText(Path.GetFullPath(OWConfig.DATABASE_PATH + "\\Events.cache"), "broken");
             Assert.Empty(Event.CachedEvents);
+        }
+
+        private static void SaveOccelmntVersion(string id, string text)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<DataEntry Id='" + id + "' TimeStamp='3/1/2024 10:00:00'/>");
+            ParseOCCELMNT parse = new ParseOCCELMNT();
+            parse.SetParameterValue("DataEntryXmlElement", doc.DocumentElement);
+            parse.SetParameterValue("TextData", text);
+            parse.Invoke();
+            DataManager.Instance.SaveDataEntry("RestTests", doc);
+        }
+
+        /// <summary>
+        /// A feed update moves the path: Bessel Y 0.100 to 0.101 Earth radii is 6.4 km on the
+        /// fundamental plane, about the same on the ground at a home site under the path, where it
+        /// runs east-west with the star high in the sky.
+        /// </summary>
+        [Fact]
+        public void ShiftBetweenPredictionVersions()
+        {
+            double lng = OWConfig.Instance.HomeSite.Longitude, lat = OWConfig.Instance.HomeSite.Latitude;
+            OWConfig.Instance.HomeSite.Longitude = 36.4233;
+            OWConfig.Instance.HomeSite.Latitude = 25.8;
+            try
+            {
+                string text = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "occelmnt_sample.txt"));
+                SaveOccelmntVersion("OCC-S1", text);
+                Assert.False(ShiftCalculator.ComputeShift(new EventEntry("RestTests", 8, "OCC-S1", 0, DateTime.Now, DateTime.Now.AddDays(30))).HasShifted);
+
+                SaveOccelmntVersion("OCC-S1", text.Replace("20.00000  0.00000  0.10000", "20.00000  0.00000  0.10100"));
+                ShiftCalculator.Shift shift = ShiftCalculator.ComputeShift(new EventEntry("RestTests", 8, "OCC-S1", 0, DateTime.Now, DateTime.Now.AddDays(30)));
+                Assert.True(shift.HasShifted && shift.IsValid);
+                Assert.InRange(shift.Value, 6.0, 7.0);
+            }
+            finally
+            {
+                OWConfig.Instance.HomeSite.Longitude = lng;
+                OWConfig.Instance.HomeSite.Latitude = lat;
+            }
         }
 
         private const string LINOCCULT_ENTRY = "Planetoid: 433 Eros\nStar: TYC 1-2-1 Mv = 10.5\nRA = 180.0 Dec = 20.5\nDiameter = 16.8\n" +
