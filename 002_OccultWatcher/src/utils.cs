@@ -6,6 +6,7 @@ using System.IO;
 using System.Diagnostics;
 using System.Runtime.Remoting;
 using System.Runtime.InteropServices;
+using Marshal = OccultWatcher.Config.ComObjects;
 
 using OccultWatcher.Core;
 using System.Windows.Forms;

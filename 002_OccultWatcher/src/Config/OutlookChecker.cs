@@ -1,5 +1,6 @@
 using Microsoft.Office.Interop.Outlook;
 using System.Runtime.InteropServices;
+using Marshal = OccultWatcher.Config.ComObjects;
 
 namespace OccultWatcher.Config
 {

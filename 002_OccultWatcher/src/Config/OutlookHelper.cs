@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
+using Marshal = OccultWatcher.Config.ComObjects;
 using System.Text;
 using Microsoft.Office.Interop.Outlook;
 using OccultWatcher.Addins;
