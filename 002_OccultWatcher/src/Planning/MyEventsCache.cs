@@ -129,6 +129,24 @@ namespace OccultWatcher.Planning
         }
 
         /// <summary>
+        /// Tells the reminder engine about an event of the user's as the events are loaded (its
+        /// PathDistances set): a follow-up event as MSG_ID_ADD_FOLLOWUP_EVENT, one with own stations
+        /// as MSG_ID_ADD_MY_EVENT. Other events are not posted.
+        /// </summary>
+        public void AnnounceLoadedEvent(EventEntry evt)
+        {
+            bool isFollowUp;
+            lock (m_Entries)
+            {
+                MyEventEntry entry = Find(evt);
+                if (entry == null)
+                    return;
+                isFollowUp = entry.IsFollowUpEvent;
+            }
+            NotificationManager.PostMessage(this, isFollowUp ? MSG_ID_ADD_FOLLOWUP_EVENT : MSG_ID_ADD_MY_EVENT, evt);
+        }
+
+        /// <summary>
         /// Forgets every event and deletes the saved file.
         /// </summary>
         public void Purge()

@@ -1,0 +1,68 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using OccultWatcher.AdvancedSettings;
+using OccultWatcher.Config;
+using OccultWatcher.Config.Translations;
+
+namespace OccultWatcher
+{
+    /// <summary>
+    /// The reminder page of the advanced settings on its own, opened from the reminder window.
+    /// </summary>
+    public class frmReminderSettings : Form
+    {
+        private ucReminder m_Reminder;
+        private Button btnOK;
+        private Button btnCancel;
+
+        public frmReminderSettings()
+        {
+            m_Reminder = new ucReminder();
+            btnOK = new Button();
+            btnCancel = new Button();
+
+            m_Reminder.Location = new Point(0, 0);
+
+            btnOK.Location = new Point(276, 338);
+            btnOK.Size = new Size(75, 23);
+            btnOK.Text = LanguageManagerFactory.LanguageManager.GetString("OK");
+            btnOK.Click += new EventHandler(btnOK_Click);
+
+            btnCancel.Location = new Point(357, 338);
+            btnCancel.Size = new Size(75, 23);
+            btnCancel.Text = LanguageManagerFactory.LanguageManager.GetString("CANCEL");
+            btnCancel.DialogResult = DialogResult.Cancel;
+
+            Controls.Add(m_Reminder);
+            Controls.Add(btnOK);
+            Controls.Add(btnCancel);
+
+            AcceptButton = btnOK;
+            CancelButton = btnCancel;
+            ClientSize = new Size(444, 371);
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            MaximizeBox = false;
+            MinimizeBox = false;
+            ShowInTaskbar = false;
+            StartPosition = FormStartPosition.CenterParent;
+            Text = LanguageManagerFactory.LanguageManager.GetString("frmReminder.btnSettings").Replace("&", "");
+
+            LanguageManagerFactory.LanguageManager.ConfigureRightToLeft(this);
+        }
+
+        /// <summary>
+        /// Saves the page (it may refuse, e.g. when the user cancels removing the Outlook
+        /// reminders), stores the configuration and restarts the reminder engine with it.
+        /// </summary>
+        private void btnOK_Click(object sender, EventArgs e)
+        {
+            if (!m_Reminder.SaveReminderSettings())
+                return;
+
+            OWConfig.Instance.Save();
+            Reminder.Initialize();
+            DialogResult = DialogResult.OK;
+        }
+    }
+}
