@@ -1,7 +1,7 @@
 // Stand-in for the Outlook interop assembly (Microsoft.Office.Interop.Outlook) and the Outlook
 // behind it: only the members the program calls (Config/OutlookHelper.cs, Config/OutlookChecker.cs,
 // utils.cs). There is no COM: the calendar's appointments, their user properties and the calendar
-// views are kept in an XML file (StandIn.CalendarFile), so what the program adds and removes can
+// views are kept in an XML file (OutlookStandIn.CalendarFile), so what the program adds and removes can
 // be read back by a later run or a test.
 using System;
 using System.Collections.Generic;
@@ -22,29 +22,29 @@ namespace Microsoft.Office.Interop.Outlook
     public enum OlViewSaveOption { olViewSaveOptionThisFolderEveryone = 0, olViewSaveOptionThisFolderOnlyMe = 1, olViewSaveOptionAllFoldersOfType = 2 }
 
     /// <summary>The file the stand-in keeps its calendar in.</summary>
-    public static class StandIn
+    public static class OutlookStandIn
     {
         public static string CalendarFile = Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "OutlookStandIn", "calendar.xml");
+            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "OutlookStandIn", "calendar.xml");
 
-        internal static Calendar Load()
+        public static CalendarData Load()
         {
-            if (!File.Exists(CalendarFile)) return new Calendar();
+            if (!File.Exists(CalendarFile)) return new CalendarData();
             using (FileStream fs = File.OpenRead(CalendarFile))
-                return (Calendar)new XmlSerializer(typeof(Calendar)).Deserialize(fs);
+                return (CalendarData)new XmlSerializer(typeof(CalendarData)).Deserialize(fs);
         }
 
-        internal static void Change(Action<Calendar> change)
+        internal static void Change(Action<CalendarData> change)
         {
-            Calendar cal = Load();
+            CalendarData cal = Load();
             change(cal);
             Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(CalendarFile)));
             using (FileStream fs = File.Create(CalendarFile))
-                new XmlSerializer(typeof(Calendar)).Serialize(fs, cal);
+                new XmlSerializer(typeof(CalendarData)).Serialize(fs, cal);
         }
     }
 
-    public class Calendar
+    public class CalendarData
     {
         public List<AppointmentData> Appointments = new List<AppointmentData>();
         public List<ViewData> Views = new List<ViewData>();
@@ -85,7 +85,7 @@ namespace Microsoft.Office.Interop.Outlook
         {
             get
             {
-                return new Reminders(StandIn.Load().Appointments
+                return new Reminders(OutlookStandIn.Load().Appointments
                     .Where(a => a.ReminderSet && a.End > DateTime.Now)
                     .Select(a => new Reminder(new AppointmentItem(a))).ToList());
             }
@@ -149,7 +149,7 @@ namespace Microsoft.Office.Interop.Outlook
         public void Save()
         {
             if (m_Data.EntryID == null) m_Data.EntryID = Guid.NewGuid().ToString("N");
-            StandIn.Change(cal =>
+            OutlookStandIn.Change(cal =>
             {
                 cal.Appointments.RemoveAll(a => a.EntryID == m_Data.EntryID);
                 cal.Appointments.Add(m_Data);
@@ -158,7 +158,7 @@ namespace Microsoft.Office.Interop.Outlook
 
         public void Delete()
         {
-            StandIn.Change(cal => cal.Appointments.RemoveAll(a => a.EntryID == m_Data.EntryID));
+            OutlookStandIn.Change(cal => cal.Appointments.RemoveAll(a => a.EntryID == m_Data.EntryID));
         }
     }
 
@@ -207,12 +207,12 @@ namespace Microsoft.Office.Interop.Outlook
 
         public Items Items
         {
-            get { return new Items(StandIn.Load().Appointments.Select(a => (object)new AppointmentItem(a)).ToList()); }
+            get { return new Items(OutlookStandIn.Load().Appointments.Select(a => (object)new AppointmentItem(a)).ToList()); }
         }
 
         public Views Views
         {
-            get { return new Views(StandIn.Load().Views.Select(v => new View(v)).ToList()); }
+            get { return new Views(OutlookStandIn.Load().Views.Select(v => new View(v)).ToList()); }
         }
     }
 
@@ -254,7 +254,7 @@ namespace Microsoft.Office.Interop.Outlook
 
         public void Save()
         {
-            StandIn.Change(cal =>
+            OutlookStandIn.Change(cal =>
             {
                 cal.Views.RemoveAll(v => v.Name == m_Data.Name);
                 cal.Views.Add(m_Data);
@@ -263,7 +263,7 @@ namespace Microsoft.Office.Interop.Outlook
 
         public void Delete()
         {
-            StandIn.Change(cal => cal.Views.RemoveAll(v => v.Name == m_Data.Name));
+            OutlookStandIn.Change(cal => cal.Views.RemoveAll(v => v.Name == m_Data.Name));
         }
     }
 
