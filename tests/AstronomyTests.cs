@@ -240,6 +240,8 @@ namespace Tests
             cfg.ThresholdStarAltitude = 5;
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "UserHorizon.txt"),
                 Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory + @"\UserHorizon.txt"), true);
+            // The horizon is read when UserHorizon is first used; another test may have used it already.
+            typeof(UserHorizon).GetField("Instance").SetValue(null, Activator.CreateInstance(typeof(UserHorizon), true));
 
             Assert.True(UserHorizon.Instance.IsDefinedForCurrentSite);
             string comment;

@@ -18,6 +18,41 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
+    /// The main window changes what other tests read (the saved settings, the user-horizon file
+    /// it creates, the binary-asteroid list it loads): a test class that starts it puts all back.
+    /// </summary>
+    public abstract class MainWindowState : IDisposable
+    {
+        private static readonly string s_SettingsFile = Path.GetFullPath(OWConfig.DATABASE_PATH + "\\OccultWatcher.xml");
+        private static readonly string s_HorizonFile = Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory + "\\UserHorizon.txt");
+        private readonly byte[] m_Settings;
+        private readonly byte[] m_Horizon;
+
+        protected MainWindowState()
+        {
+            m_Settings = File.Exists(s_SettingsFile) ? File.ReadAllBytes(s_SettingsFile) : null;
+            m_Horizon = File.Exists(s_HorizonFile) ? File.ReadAllBytes(s_HorizonFile) : null;
+            File.Delete(s_HorizonFile);
+            NewUserHorizon();
+        }
+
+        private static void NewUserHorizon()
+        {
+            typeof(UserHorizon).GetField("Instance").SetValue(null, Activator.CreateInstance(typeof(UserHorizon), true));
+        }
+
+        public void Dispose()
+        {
+            if (m_Settings != null) File.WriteAllBytes(s_SettingsFile, m_Settings); else File.Delete(s_SettingsFile);
+            OWConfig.Instance.Load();
+            File.Delete(s_HorizonFile);
+            NewUserHorizon();
+            if (m_Horizon != null) File.WriteAllBytes(s_HorizonFile, m_Horizon);
+            typeof(OccultWatcher.WebQueries.DoubleAsteroidEntry).GetField("s_Entries", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+    }
+
+    /// <summary>
     /// The main window from its start, over a data store filled the way a gathering fills it:
     /// tests/data/events_sample.txt holds four OCCELMNT blocks (the block of occelmnt_sample.txt
     /// and three variants), dated ten days ahead when stored. The home site is on the path of
@@ -26,7 +61,7 @@ namespace Tests
     /// asks for the star above 89° (it stands at ~84°).
     /// </summary>
     [Collection("OWConfig")]
-    public class MainWindowTests
+    public class MainWindowTests : MainWindowState
     {
         internal const string PRIMARY_SCRIPT = "Asteroid Occultations";
         internal const string EAON_SCRIPT = "EAON";

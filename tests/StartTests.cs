@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests
 {
     [Collection("OWConfig")]
-    public class StartTests
+    public class StartTests : MainWindowState
     {
         /// <summary>
         /// The window starts, loads the C2A add-in from beside the program, registers its map
