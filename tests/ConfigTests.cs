@@ -18,6 +18,7 @@ namespace Tests
         public void SettingsAreSavedAndReadBackByANewLoad()
         {
             OWConfig cfg = OWConfig.Instance;
+            File.Delete(ConfigFile);
             cfg.Load();
             SiteEntry saved = new SiteEntry();
             saved.Name = "Backyard";
