@@ -101,7 +101,10 @@ namespace StandIn
             context.Response.OutputStream.Write(body, 0, body.Length);
         }
 
-        /// <summary>Runs the server until Enter is pressed: Server.exe [port] [data folder]</summary>
+        /// <summary>
+        /// Runs the server until Enter is pressed: Server.exe [port] [data folder] [planner shared key].
+        /// The planner service answers only when it is given the shared key the client uses.
+        /// </summary>
         public static void Main(string[] args)
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : 8080;
@@ -111,6 +114,8 @@ namespace StandIn
                 server.AddHandler(new VizierHandler());
                 server.AddHandler(new SmallBodyHandler());
                 server.AddHandler(new WeatherHandler());
+                if (args.Length > 2)
+                    server.AddHandler(new PlannerService(args[2]));
                 server.Start();
                 Console.WriteLine("Listening on {0}, data in {1}", server.BaseUrl, server.DataFolder);
                 Console.ReadLine();
