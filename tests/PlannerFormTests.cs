@@ -1,10 +1,16 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using AlriLin.Core.Events;
 using OccultWatcher;
 using OccultWatcher.Config;
+using OccultWatcher.Planning;
 using OccultWatcher.SavedCoordinatorUsers;
+using StandIn;
 using Xunit;
 
 namespace Tests
@@ -62,6 +68,108 @@ namespace Tests
                 Assert.Equal(new[] { "Ben" }, form.SelectedSites.Select(s => s.Name).ToArray());
             }
             Assert.Equal(new[] { 10.5, 11 }, SavedSitesManager.LoadUserSites().Select(s => s.Longitude).ToArray());
+        }
+    }
+
+    /// <summary>
+    /// The details panel of the main window over the sample store, with stations held by the
+    /// stand-in planner (V2) for the listed event.
+    /// </summary>
+    [Collection("OWConfig")]
+    public class PlannerWindowTests : MainWindowState, IDisposable
+    {
+        private readonly StandInServer m_Server;
+
+        public PlannerWindowTests()
+        {
+            MainWindowTests.PrepareSampleSettingsAndStore();
+            m_Server = PlannerTests.StartPlanner();
+        }
+
+        void IDisposable.Dispose()
+        {
+            m_Server.Dispose();
+            Dispose();
+            Service.s_LastAccountInfo = null;
+        }
+
+        private static void Call(object owner, string method, params object[] args)
+        {
+            owner.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, args);
+        }
+
+        [Fact]
+        public void StationsShowInThePathBarAndStationSortAndAnOwnOneIsCancelled()
+        {
+            PlannerTests.LogIn("other@example.org", "pw1");
+            PlannerTests.LogIn("me@example.org", "pw2");
+            OWConfig.Instance.Save();
+            using (frmMain main = new frmMain())
+            using (MainWindowTests.DialogAnswerer answerer = new MainWindowTests.DialogAnswerer(main))
+            {
+                main.Show();
+                Occultations occ = main.m_Occultations;
+                MainWindowTests.Pump(() => occ.lvEvents.Items.Count > 0);
+                EventEntry evt = ((EventEntry)occ.lvEvents.Items[0].Tag).MostReliablePrediction;
+                string key = Service.GetEventKey(evt, Service.EventKeyType.Old);
+                int other = PlannerTests.Announce("other@example.org", "pw1", "Hilltop", 36.5f, 25.9f, 40f, key);
+                PlannerTests.Announce("me@example.org", "pw2", "Backyard", 36.4f, 25.7f, -10f, key);
+
+                Func<SubmittedPossion[]> stations = () => PlannerTests.Field<SubmittedPossion[]>(occ, "m_SubmittedPositions");
+                occ.lvEvents.Items[0].Selected = true;
+                MainWindowTests.Pump(() => stations() != null);
+                Assert.Equal(2, stations().Length);
+                Assert.True(MyEventsCache.Instance.IsMyEvent(evt));
+
+                // The path bar marks each station, with its tooltip.
+                Control bar = PlannerTests.Field<Panel>(occ, "pnlColorPath");
+                bar.Refresh();
+                var marks = PlannerTests.Field<Dictionary<Rectangle, Dictionary<SubmittedPossion, string>>>(occ, "submittedPosCoor");
+                string[] tips = marks.Values.SelectMany(d => d.Values).ToArray();
+                Assert.Equal(2, tips.Length);
+                Assert.Contains(tips, t => t.Contains("Hilltop"));
+                Assert.Contains(tips, t => t.Contains("Backyard"));
+
+                // Station sort: the stations among the limit lines by distance, copied as shown.
+                List<string> rows = null;
+                int columns = 0, fewerColumns = 0;
+                string copied = null;
+                Timer timer = new Timer { Interval = 200 };
+                timer.Tick += delegate
+                {
+                    frmStationSort sort = Application.OpenForms.OfType<frmStationSort>().FirstOrDefault();
+                    if (sort == null || !sort.Visible) return;
+                    timer.Stop();
+                    ListView list = PlannerTests.Field<ListView>(sort, "lvStations");
+                    rows = list.Items.Cast<ListViewItem>().Select(i => i.SubItems[2].Text).ToList();
+                    PlannerTests.Field<Button>(sort, "btnCopy").PerformClick();
+                    copied = Clipboard.GetText();
+                    columns = list.Columns.Count;
+                    PlannerTests.Field<ToolStripMenuItem>(sort, "miColumn4").PerformClick();
+                    fewerColumns = list.Columns.Count;
+                    sort.Close();
+                };
+                timer.Start();
+                Call(occ, "imgStationSort_Click", occ, EventArgs.Empty);
+                timer.Dispose();
+                Assert.Equal(11, rows.Count);
+                Assert.True(rows.FindIndex(r => r.Contains("Hilltop")) < rows.FindIndex(r => r.Contains("Backyard")));
+                Assert.Equal(columns - 1, fewerColumns);
+                Assert.True(copied.IndexOf("Hilltop") > 0 && copied.IndexOf("Hilltop") < copied.IndexOf("Backyard"));
+
+                // Right-click on the own station: delete it.
+                occ.m_AllServerEventsInfo = new Service().GetAllEventsInfo(true);
+                Rectangle own = marks.First(m => m.Value.Keys.Any(p => p.IsOwnPosition)).Key;
+                Call(occ, "pnlColorPath_MouseClick", bar, new MouseEventArgs(MouseButtons.Right, 1, own.X + 3, own.Y + 1, 0));
+                ContextMenuStrip popup = PlannerTests.Field<ContextMenuStrip>(occ, "ownSitePopUp");
+                popup.Items[popup.Items.Count - 1].PerformClick();
+                popup.Close();
+                MainWindowTests.Pump(() => stations() != null && stations().Length == 1);
+                Assert.Equal(other, stations()[0].PositionId);
+                Assert.Single(new Service().SubmittedPositionsNoPredictionUpdatesCheck(key, true));
+                Assert.False(MyEventsCache.Instance.IsMyEvent(evt));
+                main.Close();
+            }
         }
     }
 }

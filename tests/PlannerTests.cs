@@ -1,11 +1,14 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Web.Services.Protocols;
+using System.Windows.Forms;
 using System.Xml;
 using AlriLin.Core.Events;
+using OccultWatcher;
 using OccultWatcher.Config;
 using OccultWatcher.Planning;
 using Shared;
@@ -27,22 +30,29 @@ namespace Tests
 
         public PlannerTests()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            m_Server = new StandInServer(port, Path.Combine(Path.GetTempPath(), "ow-planner-" + Guid.NewGuid().ToString("N")));
-            m_Server.AddHandler(new PlannerService(Service.OCCULT_PLANNER_PASS));
-            m_Server.Start();
-
             OWConfig cfg = OWConfig.Instance;
             m_OldUrl = cfg.PlannerWebServiceUrl;
             m_OldVersion = cfg.UseServiceVersion;
             m_OldAccount = cfg.PlannerAccountName;
             m_OldHash = cfg.PlannerPasswordHash;
-            cfg.PlannerWebServiceUrl = m_Server.BaseUrl + "OccultPlanner/Service.asmx";
-            cfg.UseServiceVersion = 2;
+            m_Server = StartPlanner();
+        }
+
+        /// <summary>Starts the stand-in planner on 127.0.0.1 and points the V2 proxy at it.</summary>
+        internal static StandInServer StartPlanner()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            StandInServer server = new StandInServer(port, Path.Combine(Path.GetTempPath(), "ow-planner-" + Guid.NewGuid().ToString("N")));
+            server.AddHandler(new PlannerService(Service.OCCULT_PLANNER_PASS));
+            server.Start();
+
+            OWConfig.Instance.PlannerWebServiceUrl = server.BaseUrl + "OccultPlanner/Service.asmx";
+            OWConfig.Instance.UseServiceVersion = 2;
             Service.s_LastAccountInfo = null;
+            return server;
         }
 
         public void Dispose()
@@ -57,7 +67,7 @@ namespace Tests
         }
 
         /// <summary>Creates an account on the stand-in and makes it the configured one.</summary>
-        private static void LogIn(string email, string password)
+        internal static void LogIn(string email, string password)
         {
             Assert.True(new Service().AddOrUpdateUserAccount(email, "Observer", null, password, true));
             string hash;
@@ -97,12 +107,12 @@ namespace Tests
         private const string KEY = "(123)Foo-UCAC212345678-20300305";
 
         /// <summary>Announces a station the way V2 can, with the credentials Service builds.</summary>
-        private static int Announce(string email, string password, string site, float lng, float lat, float distance)
+        internal static int Announce(string email, string password, string site, float lng, float lat, float distance, string eventKey = KEY)
         {
             string random = CryptoHelper.GetRandomPassword(16), key, pass;
             CryptoHelper.EncryptSymetric(random, Service.OCCULT_PLANNER_PASS, out key);
             CryptoHelper.EncryptSymetric(password, random, out pass);
-            return new V2Service().AnnounceSiteEx2(KEY, email, site, "video", "GPS", lng, lat, distance, pass, key, true);
+            return new V2Service().AnnounceSiteEx2(eventKey, email, site, "video", "GPS", lng, lat, distance, pass, key, true);
         }
 
         [Fact]
@@ -179,6 +189,53 @@ namespace Tests
             MyEventsCache.Instance.ClearEventOwnStations(evt);
             MyEventsCache.Instance.Save();
             Assert.False(((MyEventsCache)Activator.CreateInstance(typeof(MyEventsCache), true)).IsMyEvent(evt));
+        }
+    
+
+        internal static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        [Fact]
+        public void AccountFormCreatesTheAccountShowsItBackAndKeepsItWhenV2CannotDelete()
+        {
+            OWConfig.Instance.PlannerAccountName = string.Empty;
+            OWConfig.Instance.PlannerPasswordHash = string.Empty;
+            using (frmUserInfo form = new frmUserInfo(new Service(), true))
+            using (MainWindowTests.DialogAnswerer answerer = new MainWindowTests.DialogAnswerer(form))
+            {
+                form.Show();
+                Field<TextBox>(form, "tbxEmail").Text = "form@example.org";
+                Field<TextBox>(form, "tbxPassword").Text = "pw";
+                Field<TextBox>(form, "tbxRepeatPassword").Text = "pw";
+                Field<TextBox>(form, "tbxObserverName").Text = "Ann Lee";
+                Field<TextBox>(form, "tbxCity").Text = "La Serena";
+                // Every tab must be seen before the account is created.
+                Field<Button>(form, "btnAccountAction").PerformClick();
+                Field<TabControl>(form, "tabControl").SelectedIndex = 2;
+                Field<Button>(form, "btnAccountAction").PerformClick();
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+                Assert.Equal(2, answerer.Texts.Count);
+            }
+            Assert.Equal("form@example.org", OWConfig.Instance.PlannerAccountName);
+
+            Service.s_LastAccountInfo = null;
+            using (frmUserInfo form = new frmUserInfo(new Service(), false))
+            using (MainWindowTests.DialogAnswerer answerer = new MainWindowTests.DialogAnswerer(form))
+            {
+                form.Show();
+                Assert.Equal("La Serena", Field<TextBox>(form, "tbxCity").Text);
+                Assert.Equal("Ann Lee", Field<TextBox>(form, "tbxObserverName").Text);
+                Assert.True(Field<CheckBox>(form, "cbxPublicEmail").Checked);
+
+                // Delete sits in the password box, opened by Reset password. V2 has no
+                // DeleteAccount: the code's own error, and the account stays configured.
+                Field<CheckBox>(form, "cbxResetPassword").Checked = true;
+                Field<Button>(form, "btnDelete").PerformClick();
+                Assert.Contains("Error deleting account.", answerer.Texts.Last());
+            }
+            Assert.Equal("form@example.org", OWConfig.Instance.PlannerAccountName);
         }
     }
 }

@@ -396,6 +396,13 @@ namespace OccultWatcher
                     return;
                 }
                 SubmittedPossion[] positions = service.SubmittedPositions(evt, true);
+
+                // An event with own stations is one of "my events" (kept, grouped and reminded).
+                if (!MyEventsCache.Instance.IsMyEvent(evt) && Array.Exists(positions, delegate(SubmittedPossion pos) { return pos.IsOwnPosition; }))
+                {
+                    MyEventsCache.Instance.RegisterMyEvent(evt);
+                    MyEventsCache.Instance.Save();
+                }
                 NotificationManager.PostMessage(this, MSG_PLANNER_SUBMITTED_SITES_AVAILABLE, positions, evt);
             }
             catch (Exception ex)

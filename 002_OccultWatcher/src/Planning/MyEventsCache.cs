@@ -101,6 +101,20 @@ namespace OccultWatcher.Planning
             NotificationManager.PostMessage(this, MSG_ID_ADD_FOLLOWUP_EVENT, evt);
         }
 
+        /// <summary>
+        /// Keeps an event found to have own stations on the planner.
+        /// </summary>
+        public void RegisterMyEvent(EventEntry evt)
+        {
+            lock (m_Entries)
+            {
+                if (Find(evt) != null)
+                    return;
+                m_Entries.Add(new MyEventEntry(evt));
+            }
+            NotificationManager.PostMessage(this, MSG_ID_REGISTER_MY_EVENT, evt);
+        }
+
         public void ResetFollowUpEvent(EventEntry evt)
         {
             lock (m_Entries)
