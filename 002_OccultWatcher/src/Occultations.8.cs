@@ -280,21 +280,33 @@ namespace OccultWatcher
             if (ICSSaveFileDialog.ShowDialog(this) != DialogResult.OK)
                 return;
 
-            // One iCalendar event, from a minute before to a minute after the closest approach.
+            // The same appointment the Outlook reminder makes: from the closest approach at the
+            // home site for 15 minutes, with its caption, place, text and reminder.
             DateTime ut = m_CurrentPathData.ClosestEntry.UT;
             const string ICS_TIME = "yyyyMMdd'T'HHmmss'Z'";
             StringBuilder ics = new StringBuilder();
             ics.Append("BEGIN:VCALENDAR\r\nVERSION:2.0\r\nPRODID:-//OccultWatcher//EN\r\nBEGIN:VEVENT\r\n");
-            ics.AppendFormat("UID:{0}@occultwatcher\r\n", m_EventKey);
+            ics.AppendFormat("UID:{0}@occultwatcher\r\n", IcsText(m_EventKey));
             ics.AppendFormat("DTSTAMP:{0}\r\n", DateTime.UtcNow.ToString(ICS_TIME, CultureInfo.InvariantCulture));
-            ics.AppendFormat("DTSTART:{0}\r\n", ut.AddMinutes(-1).ToString(ICS_TIME, CultureInfo.InvariantCulture));
-            ics.AppendFormat("DTEND:{0}\r\n", ut.AddMinutes(1).ToString(ICS_TIME, CultureInfo.InvariantCulture));
-            ics.AppendFormat("SUMMARY:{0} occults {1}\r\n", m_CurrentEvent.AsteroidName, m_CurrentEvent.StarName);
-            ics.AppendFormat("DESCRIPTION:{0} {1}\\n{2} {3}\\n{4} {5}\r\n",
-                descrStarMagn.Text, lblStarMagnitude.Text, descrMagnDrop.Text, lblMagnitudeDrop.Text, descrMaxDuration.Text, lblMaxDuration.Text);
+            ics.AppendFormat("DTSTART:{0}\r\n", ut.ToString(ICS_TIME, CultureInfo.InvariantCulture));
+            ics.AppendFormat("DTEND:{0}\r\n", ut.AddMinutes(15).ToString(ICS_TIME, CultureInfo.InvariantCulture));
+            ics.AppendFormat("SUMMARY:{0}\r\n", IcsText(string.Format(LanguageManagerFactory.LanguageManager.GetString("Occultations.txtCaption"), m_CurrentEvent.AsteroidName, m_CurrentEvent.StarName)));
+            ics.AppendFormat("LOCATION:{0}\r\n", IcsText(OWConfig.Instance.HomeSite.SavedAsName));
             ics.AppendFormat(CultureInfo.InvariantCulture, "GEO:{0:0.0000};{1:0.0000}\r\n", OWConfig.Instance.ObserverSiteLatitude, OWConfig.Instance.ObserverSiteLongitude);
+            ics.AppendFormat("DESCRIPTION:{0}\r\n", IcsText(OutlookHelper.GetOWLHEventString(m_CurrentEvent)));
+            ics.AppendFormat(CultureInfo.InvariantCulture, "BEGIN:VALARM\r\nACTION:DISPLAY\r\nDESCRIPTION:{0}\r\nTRIGGER:-PT{1}M\r\nEND:VALARM\r\n",
+                IcsText(m_CurrentEvent.AsteroidName), OWConfig.Instance.RemindMinutesBefore);
             ics.Append("END:VEVENT\r\nEND:VCALENDAR\r\n");
             File.WriteAllText(ICSSaveFileDialog.FileName, ics.ToString());
+        }
+
+        /// <summary>
+        /// Text as an iCalendar value holds it: backslash, comma and semicolon escaped, line breaks as \n.
+        /// </summary>
+        private static string IcsText(string text)
+        {
+            return (text ?? string.Empty).Replace("\\", "\\\\").Replace(";", "\\;").Replace(",", "\\,")
+                .Replace("\r\n", "\\n").Replace("\n", "\\n").Replace("\r", string.Empty);
         }
 
         private void SaveCalendarEvent_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
@@ -333,16 +345,19 @@ namespace OccultWatcher
                 js.Append("new google.maps.Polyline({map:map,strokeWeight:").Append(line.GetAttribute("width"))
                   .Append(",strokeColor:'").Append(line.GetAttribute("color")).Append("',path:[");
                 foreach (XmlElement point in line.SelectNodes("point"))
-                    js.AppendFormat("{{lat:{0},lng:{1}}},", point.GetAttribute("lat"), point.GetAttribute("lon"));
+                {
+                    // Points off the Earth are NaN; they are left out, as in the KML.
+                    if (point.GetAttribute("lat") != "NaN" && point.GetAttribute("lon") != "NaN")
+                        js.AppendFormat("{{lat:{0},lng:{1}}},", point.GetAttribute("lat"), point.GetAttribute("lon"));
+                }
                 js.Append("]});\r\n");
             }
-            js.AppendFormat(CultureInfo.InvariantCulture, "new google.maps.Marker({{map:map,position:{{lat:{0},lng:{1}}},title:'{2}'}});\r\n",
-                OWConfig.Instance.ObserverSiteLatitude, OWConfig.Instance.ObserverSiteLongitude, OWConfig.Instance.HomeSite.Name.Replace("'", ""));
+            AppendMarker(js, OWConfig.Instance.ObserverSiteLatitude, OWConfig.Instance.ObserverSiteLongitude, OWConfig.Instance.HomeSite.Name, OWConfig.Instance.GMMarkerNewStationUrl);
             if (m_SubmittedPositions != null)
             {
                 foreach (SubmittedPossion pos in m_SubmittedPositions)
-                    js.AppendFormat(CultureInfo.InvariantCulture, "new google.maps.Marker({{map:map,position:{{lat:{0},lng:{1}}},title:'{2}'}});\r\n",
-                        pos.LatitudeDegraded, pos.LongitudeDegraded, (pos.SiteName ?? string.Empty).Replace("'", ""));
+                    AppendMarker(js, pos.LatitudeDegraded, pos.LongitudeDegraded, pos.SiteName,
+                        pos.IsOwnPosition ? OWConfig.Instance.GMMarkerMySubmittedStationUrl : OWConfig.Instance.GMMarkerOtherSubmittedStationUrl);
             }
 
             string html = string.Format(CultureInfo.InvariantCulture,
@@ -356,6 +371,16 @@ namespace OccultWatcher
             string fileName = Path.Combine(Path.GetTempPath(), Utils.EnsureValidFileName(m_CurrentEvent.AsteroidName) + ".html");
             File.WriteAllText(fileName, html);
             Utils.StartProcessSafe(fileName);
+        }
+
+        /// <summary>
+        /// A map marker; the marker image configured for its kind of site, where there is one.
+        /// </summary>
+        private static void AppendMarker(StringBuilder js, double lat, double lon, string title, string iconUrl)
+        {
+            js.AppendFormat(CultureInfo.InvariantCulture, "new google.maps.Marker({{map:map,position:{{lat:{0},lng:{1}}},title:'{2}'{3}}});\r\n",
+                lat, lon, (title ?? string.Empty).Replace("'", "").Replace("\\", ""),
+                string.IsNullOrEmpty(iconUrl) ? string.Empty : ",icon:'" + iconUrl.Replace("'", "%27") + "'");
         }
 
         /// <summary>

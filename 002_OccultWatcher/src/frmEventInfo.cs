@@ -1,21 +1,35 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.Globalization;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using AlriLin.Core.Events;
 using OccultWatcher.Config.Translations;
 using OccultWatcher.Feeds;
+using OccultWatcher.Occult;
+using OccultWatcher.Planning;
+using Shared;
 
 namespace OccultWatcher
 {
     /// <summary>
     /// The details of one event: what its feed gave, the prediction's elements and, with the
-    /// "data!" flag typed in the list, the whole data entry as stored.
+    /// "data!" flag typed in the list, the whole data entry as stored. Below them, when the
+    /// Occult Planner has any, the asteroid's past observations: the chords of the chosen one,
+    /// zoomed in and out by a click on the plot's two captions.
     /// </summary>
     internal class frmEventInfo : Form
     {
         internal TextBox tbxDetails;
+        internal Panel pnlPastObservations;
+        internal ComboBox cbxPastObservations;
+        private SmoothPanel pnlPlot;
+        private List<EventRecord> m_PastObservations;
+        private int m_Zoom;
+        private EventEntry m_Event;
 
         internal frmEventInfo(EventEntry evt, bool showData)
         {
@@ -67,7 +81,26 @@ namespace OccultWatcher
             btnClose.DialogResult = DialogResult.OK;
             btnClose.Dock = DockStyle.Bottom;
 
+            cbxPastObservations = new ComboBox();
+            cbxPastObservations.DropDownStyle = ComboBoxStyle.DropDownList;
+            cbxPastObservations.Dock = DockStyle.Top;
+            cbxPastObservations.SelectedIndexChanged += delegate { m_Zoom = 0; pnlPlot.Invalidate(); };
+
+            pnlPlot = new SmoothPanel();
+            pnlPlot.Dock = DockStyle.Fill;
+            pnlPlot.Paint += pnlPlot_Paint;
+            pnlPlot.MouseClick += pnlPlot_MouseClick;
+            pnlPlot.Resize += delegate { pnlPlot.Invalidate(); };
+
+            pnlPastObservations = new Panel();
+            pnlPastObservations.Dock = DockStyle.Bottom;
+            pnlPastObservations.Height = 300;
+            pnlPastObservations.Visible = false;
+            pnlPastObservations.Controls.Add(pnlPlot);
+            pnlPastObservations.Controls.Add(cbxPastObservations);
+
             Controls.Add(tbxDetails);
+            Controls.Add(pnlPastObservations);
             Controls.Add(btnClose);
             AcceptButton = btnClose;
             CancelButton = btnClose;
@@ -76,6 +109,60 @@ namespace OccultWatcher
             StartPosition = FormStartPosition.CenterParent;
             ShowInTaskbar = false;
             LanguageManagerFactory.LanguageManager.ConfigureRightToLeft(this);
+
+            m_Event = evt;
+            if (evt.IsAsteroidalEvent)
+                Load += delegate { ThreadPool.QueueUserWorkItem(GetPastObservations); };
+        }
+
+        /// <summary>
+        /// Thread body: asks the Occult Planner for the asteroid's reported observations. A
+        /// service that has none, or cannot be reached, leaves the section hidden.
+        /// </summary>
+        private void GetPastObservations(object state)
+        {
+            try
+            {
+                Service service = new Service();
+                DateTime lastObsDate;
+                List<EventRecord> recs = service.GetOccObsForAsteroid(m_Event.AsteroidNumber, m_Event.AsteroidNameOnly,
+                    service.GetOccObsCountForAsteroid(m_Event.AsteroidNumber, m_Event.AsteroidNameOnly), out lastObsDate);
+                if (recs.Count > 0 && !IsDisposed)
+                    BeginInvoke(new Action<List<EventRecord>>(ShowPastObservations), recs);
+            }
+            catch (Exception ex)
+            {
+                Trace.WriteLine(DebugHelper.GetFullErrorDescription(ex));
+            }
+        }
+
+        internal void ShowPastObservations(List<EventRecord> recs)
+        {
+            m_PastObservations = recs;
+            cbxPastObservations.Items.Clear();
+            foreach (EventRecord rec in recs)
+                cbxPastObservations.Items.Add(string.Format(CultureInfo.InvariantCulture, "{0:0000}-{1:00}-{2:00}  ({3})",
+                    rec.Header1.Year, rec.Header1.Month, rec.Header1.Day, rec.Observations.Count));
+            pnlPastObservations.Visible = true;
+            cbxPastObservations.SelectedIndex = recs.Count - 1;
+        }
+
+        private void pnlPlot_Paint(object sender, PaintEventArgs e)
+        {
+            if (m_PastObservations != null && cbxPastObservations.SelectedIndex >= 0)
+                m_PastObservations[cbxPastObservations.SelectedIndex].PlotEvent(e.Graphics, pnlPlot.Width, pnlPlot.Height, m_Zoom, false);
+        }
+
+        /// <summary>
+        /// The plot writes "zoom in" at the top left and "zoom out" under it: a click on either
+        /// stretches the profile or shrinks it.
+        /// </summary>
+        private void pnlPlot_MouseClick(object sender, MouseEventArgs e)
+        {
+            if (e.X > 100 || e.Y < 6 || e.Y >= 30)
+                return;
+            m_Zoom += e.Y < 18 ? 10 : -10;
+            pnlPlot.Invalidate();
         }
 
         private static void AddLine(StringBuilder sb, string caption, string value)
