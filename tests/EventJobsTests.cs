@@ -11,7 +11,9 @@ using System.Xml;
 using AlriLin.Core.Events;
 using OccultWatcher;
 using OccultWatcher.Config;
+using OccultWatcher.Planning;
 using OccultWatcher.Workers;
+using StandIn;
 using Xunit;
 
 namespace Tests
@@ -265,6 +267,44 @@ namespace Tests
                 Assert.Matches("\r\nDTSTART:" + day + @"T1959[45]\dZ\r\n", ics);
                 Assert.Matches("\r\nDTEND:" + day + @"T2014[45]\dZ\r\n", ics);
                 Assert.StartsWith("BEGIN:VCALENDAR\r\n", ics);
+                main.Close();
+            }
+        }
+
+        [Fact]
+        public void DoubleClickShowsTheDetailsAndAPlannerWithoutPastObservationsLeavesThemOutQuietly()
+        {
+            System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            using (StandInServer server = new StandInServer(port, Path.Combine(m_Dir, "planner")))
+            using (frmMain main = Start())
+            using (MainWindowTests.DialogAnswerer answerer = new MainWindowTests.DialogAnswerer(main))
+            {
+                server.AddHandler(new PlannerService(Service.OCCULT_PLANNER_PASS));
+                server.Start();
+                // The V2 planner answers no extra information: the count of past observations fails to parse.
+                OWConfig.Instance.PlannerWebServiceUrl = server.BaseUrl + "OccultPlanner/Service.asmx";
+                OWConfig.Instance.UseServiceVersion = 2;
+                Occultations occ = SelectFirst(main);
+
+                frmEventInfo shown = null;
+                bool pastShown = true;
+                using (new FormDriver(f => f is frmEventInfo, f =>
+                {
+                    shown = (frmEventInfo)f;
+                    MainWindowTests.Pump(() => false, 2000);
+                    pastShown = shown.pnlPastObservations.Visible;
+                    f.Close();
+                }))
+                {
+                    Invoke(occ, "lvEvents_DoubleClick", occ.lvEvents, EventArgs.Empty);
+                }
+                Assert.NotNull(shown);
+                Assert.Contains("(1234) Testasteroid", shown.tbxDetails.Text);
+                Assert.False(pastShown);
+                Assert.Empty(answerer.Texts);
                 main.Close();
             }
         }
