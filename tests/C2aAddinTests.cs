@@ -1,79 +1,41 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
-using OccultWatcher.Addins;
+using OccultWatcher;
 using OccultWatcher.C2a;
-using OccultWatcher.SDK;
+using OccultWatcher.Core;
 using Xunit;
 
 namespace Tests
 {
-    // The C2A add-in driven through the SDK interfaces, with the stand-in c2aw (stubs/C2a) as C2A.
-    public class C2aAddinTests
+    /// <summary>
+    /// The C2A add-in as the main window loads it, with the stand-in c2aw (stubs/C2a) as C2A; its map
+    /// command runs from the events menu for the event selected in the list (the sample store of
+    /// MainWindowTests: (1234) Testasteroid occulting TYC 1234-00567-1 at 10h +20°, the home site
+    /// at 25.778 N 36.4233 E).
+    /// </summary>
+    [Collection("OWConfig")]
+    public class C2aAddinTests : MainWindowState
     {
-        class Host : IOWHost, IOWResourceProvider
-        {
-            public List<string> Keys = new List<string>();
-            public IWin32Window Window => null;
-            public int CurrentLanguage => 1;
-            public string GetResourceString(string resourceName, string defaultValue) { Keys.Add(resourceName); return null; }
-        }
-
-        class SampleEvent : IOWAsteroidEvent, IOWAsteroidEvent2, IOWLocalEventData
-        {
-            public SampleEvent(string star) { StarName = star; }
-            public string StarName { get; }
-            public string DetailsUrl => null;
-            public string AsteroidName => "(1263) Varsavia";
-            public long AsteroidNumber => 1263;
-            public string Constellation => "Tau";
-            public double StarMagnitude => 10.2;
-            public double StarRAInHours => 5.25;
-            public double StarDEInDeg => 22.5;
-            public double MaxDuration => 3.4;
-            public double MagnitudeDrop => 2.1;
-            public int EventRank => 80;
-            public DateTime DateTimeFrom => EventTime;
-            public DateTime DateTimeTo => EventTime;
-            public int MoonDistance => 90;
-            public int MoonSunLit => 10;
-            public int SunDistance => 150;
-            public double ErrorInTime => 1.5;
-            public string FeedName => "Sample";
-            public IOccelmntData Occelmnt => null;
-            public DateTime EventTime => new DateTime(2011, 11, 16, 21, 30, 15);
-            public double CenterDistance => 5;
-            public double PathNDistance => 20;
-            public double PathSDistance => -10;
-            public double Sigma1NDistance => 40;
-            public double Sigma1SDistance => -30;
-            public double PathWidth => 30;
-            public double Sigma1Width => 70;
-            public double StarAltitude => 40;
-            public double StarAzimuth => 100;
-            public double SunAltitude => -30;
-            public double SiteLongitude => 2.35;
-            public double SiteLatitude => 48.85;
-        }
-
         static readonly string s_Dir = AppDomain.CurrentDomain.BaseDirectory;
         static readonly string s_Log = Path.Combine(s_Dir, "c2aw.log");
 
-        static IOWAddin NewAddin(Host host)
+        static frmMain StartAndSelect()
         {
-            IOWAddin addin = new C2a();
-            addin.InitializeAddin(host);
-            return addin;
+            frmMain main = MainWindowTests.Start();
+            main.m_Occultations.lvEvents.Items[0].Selected = true;
+            MainWindowTests.Pump(() => main.m_Occultations.m_CurrentEventAddinEntry != null, 5000);
+            return main;
         }
 
-        // Runs a call that opens modal windows of the add-in; each one is handed to answer, which closes it.
-        static void WithDialogs(Action call, Action<Form> answer)
+        // Runs a call during which the add-in's configuration dialog opens; answer closes it.
+        static void WithConfigDialog(Action call, Action<Form> answer)
         {
             HashSet<Form> seen = new HashSet<Form>();
             using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 })
@@ -81,7 +43,7 @@ namespace Tests
                 timer.Tick += delegate
                 {
                     foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
-                        if (f.Visible && (f.GetType().Name == "frmC2aConfig" || f.Text == "C2A Add-in for Occult Watcher") && seen.Add(f))
+                        if (f.Visible && f.GetType().Name == "frmC2aConfig" && seen.Add(f))
                             answer(f);
                 };
                 timer.Start();
@@ -89,14 +51,20 @@ namespace Tests
             }
         }
 
-        // Sets the C2A path in the add-in's configuration dialog and confirms it.
-        static void Configure(IOWAddin addin, string path)
+        // Sets the C2A path through the window's Add-ins menu.
+        static void Configure(frmMain main, string path)
         {
-            WithDialogs(() => addin.Configure(null), f =>
+            ToolStripMenuItem addins = main.MainMenuStrip.Items.Cast<ToolStripMenuItem>().Last();
+            WithConfigDialog(() => addins.DropDownItems[0].PerformClick(), f =>
             {
                 f.Controls.Find("txtC2awPath", true)[0].Text = path;
                 ((Button)f.Controls.Find("btnOK", true)[0]).PerformClick();
             });
+        }
+
+        static ToolStripItem MapItem(frmMain main)
+        {
+            return main.m_Occultations.lvEvents.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Create C2A Occultation Map");
         }
 
         static string WaitForLine(string prefix)
@@ -119,22 +87,23 @@ namespace Tests
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
             try
             {
-                IOWAddin addin = NewAddin(new Host());
-                Configure(addin, Path.Combine(s_Dir, "c2aw.exe"));
-                // The map command is the one the host puts in the events menu.
-                OWAddinAction map = addin.SupportedActions().Single(a => a.ActionType == OWAddinActionType.SingleEvent);
-                Assert.Equal("Create C2A Occultation Map", map.Title);
+                using (frmMain main = StartAndSelect())
+                {
+                    Configure(main, Path.Combine(s_Dir, "c2aw.exe"));
+                    string date = DateTime.UtcNow.Date.AddDays(10).ToString("dd/MM/yyyy");
 
-                addin.ExecuteAction(map.Id, new SampleEvent("TYC 1858-01466-1"), null, OWEventArguments.Empty);
-                string started = WaitForLine("args ");
-                Assert.StartsWith("args /ow versionC2aMin=2043;ra=5.25;de=22.5;", started);
-                Assert.Contains(";eventTime=16/11/2011 21:30:15;starName=TYC 1858-01466-1;astName=(1263) Varsavia;astNum=1263;lat=48.85;lon=2.35;", started);
-                Assert.Contains(";eventInfo=(1263) Varsavia occults TYC 1858-01466-1 mag: 10.2 alt: 40° dir: E *** 16 Nov at 21:30:15 UT", started);
+                    MapItem(main).PerformClick();
+                    string started = WaitForLine("args ");
+                    Assert.StartsWith("args /ow versionC2aMin=2043;ra=10;de=20;", started);
+                    Assert.Matches(";eventTime=" + date + @" 19:59:[45]\d;starName=TYC 1234-00567-1;astName=\(1234\) Testasteroid;astNum=1234;lat=25.778;lon=36.4233;", started);
+                    // The command line reaches c2aw split at spaces; the log joins the parts with one.
+                    Assert.Contains(";eventInfo=(1234) Testasteroid occults TYC 1234-00567-1 mag(combined): 4.8 alt: ", started);
 
-                addin.ExecuteAction(map.Id, new SampleEvent("HIP 12345"), null, OWEventArguments.Empty);
-                string sent = WaitForLine("tcp ");
-                Assert.Contains(";starName=HIP 12345;astName=(1263) Varsavia;", sent);
-                Assert.Contains(";eventInfo=(1263) Varsavia occults HIP 12345  mag: 10.2  alt: 40°  dir: E ***", sent);
+                    MapItem(main).PerformClick();
+                    string sent = WaitForLine("tcp ");
+                    Assert.Equal(started.Substring(5), Regex.Replace(sent.Substring(4), " +", " "));
+                    main.Close();
+                }
             }
             finally
             {
@@ -145,39 +114,48 @@ namespace Tests
         }
 
         [Fact]
-        public void LanguageChangeEventReachesTheAddin()
+        public void MissingC2aPathShowsTheAddinsErrorAndSendsNothing()
         {
-            IOWAddin addin = NewAddin(new Host());
-            // The language action is the one the host hands its events to.
-            OWAddinAction receiver = addin.SupportedActions().Single(a => a.ActionType == OWAddinActionType.EventReceiver);
+            using (frmMain main = StartAndSelect())
+            using (MainWindowTests.DialogAnswerer answerer = new MainWindowTests.DialogAnswerer(main))
+            {
+                Configure(main, "");
+                File.Delete(s_Log);
 
-            addin.ExecuteAction(receiver.Id, null, null, new OWEventArguments(OWEventType.LanguageChanged, null, 4));
-            Assert.Equal("Type de la carte :", Language.GetResource("C2A.LabelMapType", "Map Type:"));
+                int configs = 0;
+                WithConfigDialog(() => MapItem(main).PerformClick(), f => { configs++; f.Close(); });
+                MainWindowTests.Pump(() => false, 1000);
 
-            addin.ExecuteAction(receiver.Id, null, null, new OWEventArguments(OWEventType.FormMoved, null, 1));
-            Assert.True(Language.isLanguageFrench());
+                Assert.Contains("C2A executable path is invalid. Please configure it using the Add-in menu.", answerer.Texts[0]);
+                // After the message the add-in opens the C2A web page; where no browser can be
+                // started that fails before the configuration dialog (closed here as Cancel) is
+                // reached, and the window reports the add-in's failure.
+                if (configs == 0)
+                    Assert.Contains("Error running addin.", answerer.Texts[1]);
+                Assert.Equal(2 - configs, answerer.Texts.Count);
+                Assert.False(File.Exists(s_Log));
+                main.Close();
+            }
         }
 
         [Fact]
-        public void MissingC2aPathShowsTheAddinsErrorAndSendsNothing()
+        public void LanguageChosenInTheOptionsReachesTheAddin()
         {
-            Host host = new Host();
-            IOWAddin addin = NewAddin(host);
-            Configure(addin, "");
-            File.Delete(s_Log);
-
-            List<string> shown = new List<string>();
-            Exception err = null;
-            WithDialogs(() => err = Record.Exception(() => addin.ExecuteAction(1, new SampleEvent("TYC 1858-01466-1"), null, OWEventArguments.Empty)),
-                f => { shown.Add(f.GetType().Name); f.Close(); });
-
-            Assert.Contains("C2A.Error009", host.Keys);
-            Assert.NotEmpty(shown);
-            // After the message the add-in opens the C2A web page; where no browser can be started
-            // that fails before the configuration dialog (closed here as Cancel) is reached.
-            Assert.True(err == null || err is Win32Exception, "" + err);
-            Assert.Equal(err == null ? 2 : 1, shown.Count);
-            Assert.False(File.Exists(s_Log));
+            using (frmMain main = MainWindowTests.Start())
+            {
+                Assert.False(Language.isLanguageFrench());
+                using (frmOptions options = new frmOptions())
+                {
+                    options.Show(main);
+                    options.cbLanguage.SelectedItem = options.cbLanguage.Items.Cast<ILanguageManager>().Single(l => l.Language == 4);
+                    options.btnOK.PerformClick();
+                }
+                // frmOptions posts the change as the main window; EventReceiversManager hands it
+                // to the add-in's language action.
+                MainWindowTests.Pump(Language.isLanguageFrench, 10000);
+                Assert.Equal("Type de la carte :", Language.GetResource("C2A.LabelMapType", "Map Type:"));
+                main.Close();
+            }
         }
     }
 }

@@ -198,7 +198,7 @@ namespace Tests
             }
         }
 
-        private static frmMain Start()
+        internal static frmMain Start()
         {
             PrepareSampleSettingsAndStore();
             frmMain main = new frmMain();
