@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 
+// Tests that show windows run on their own threads; Mono's windowing does not bear two UI threads at
+// once, so test classes run one after another.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace System.Runtime.CompilerServices
 {
     [AttributeUsage(AttributeTargets.Method)]
