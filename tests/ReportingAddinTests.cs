@@ -268,7 +268,7 @@ namespace Tests
                 Assert.Equal(new[] { old.ReportFileName, two.ReportFileName }, used.GetValueNames().OrderBy(n => n).Select(n => used.GetValue(n)));
         }
 
-        [Fact(Skip = "ExcelHelper releases every Excel object with Marshal.ReleaseComObject, which throws for the stand-in's objects (not COM objects); waits for a decision (see the issue 13 report)")]
+        [Fact]
         public void PositiveInAmericaFillsTheExcelFormWithSiteAndTangraTimes()
         {
             // Aperture, unit, f-ratio, magnification, method, telescope, timing, permanent site,

@@ -6,10 +6,6 @@ using Xunit;
 // singletons (settings, data store): they run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Tests that show windows run on their own threads; Mono's windowing does not bear two UI threads at
-// once, so test classes run one after another.
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
-
 namespace System.Runtime.CompilerServices
 {
     [AttributeUsage(AttributeTargets.Method)]

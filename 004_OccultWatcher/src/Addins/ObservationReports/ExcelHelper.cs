@@ -467,20 +467,20 @@ namespace OccultWatcher.Addins.ObservationReports
 				// application), so that no reference keeps the Excel process alive after Quit.
 				if (sheet != null)
 				{
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(sheet);
+					ComObjects.ReleaseComObject(sheet);
 					sheet = null;
 					m_Sheet = null;
 				}
 
 				if (currentWorkBook != null)
 				{
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(currentWorkBook);
+					ComObjects.ReleaseComObject(currentWorkBook);
 					currentWorkBook = null;
 				}
 
 				if (excelWorkBooks != null)
 				{
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(excelWorkBooks);
+					ComObjects.ReleaseComObject(excelWorkBooks);
 					excelWorkBooks = null;
 				}
 
@@ -497,7 +497,7 @@ namespace OccultWatcher.Addins.ObservationReports
 					}
 					catch { }
 
-					System.Runtime.InteropServices.Marshal.ReleaseComObject(excel);
+					ComObjects.ReleaseComObject(excel);
 					excel = null;
 				}
 
@@ -1041,7 +1041,7 @@ namespace OccultWatcher.Addins.ObservationReports
 			Range range = (Range)m_Sheet.get_Range(rangeName, System.Reflection.Missing.Value);
 			range.Value = (object)value;
 
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(range);
+			ComObjects.ReleaseComObject(range);
 			range = null;
 		}
 
@@ -1052,7 +1052,7 @@ namespace OccultWatcher.Addins.ObservationReports
 			// a blank value with IsNullOrEmpty.
 			var value = System.Convert.ToString(range.Value);
 
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(range);
+			ComObjects.ReleaseComObject(range);
 			range = null;
 
 			return value;
