@@ -12,7 +12,9 @@ using AlriLin.Core.Data;
 using AlriLin.Core.Events;
 using OccultWatcher;
 using OccultWatcher.Config;
+using OccultWatcher.Planning;
 using OccultWatcher.Workers;
+using Shared.Notification;
 using Xunit;
 
 namespace Tests
@@ -34,6 +36,12 @@ namespace Tests
             m_Horizon = File.Exists(s_HorizonFile) ? File.ReadAllBytes(s_HorizonFile) : null;
             File.Delete(s_HorizonFile);
             NewUserHorizon();
+
+            // What the window fetches at its start (feed updates, light curves, cameras, map
+            // markers) goes to the planner's host: here a closed port on 127.0.0.1.
+            OWConfig.Instance.Load();
+            OWConfig.Instance.PlannerWebServiceUrl = "http://127.0.0.1:9/OccultPlanner/Service.asmx";
+            OWConfig.Instance.Save();
         }
 
         private static void NewUserHorizon()
@@ -198,6 +206,25 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// Runs a call during which a dialog of type T opens; answer closes it.
+        /// </summary>
+        internal static void WithDialog<T>(Action call, Action<T> answer) where T : Form
+        {
+            HashSet<Form> seen = new HashSet<Form>();
+            using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                timer.Tick += delegate
+                {
+                    foreach (T f in Application.OpenForms.OfType<T>().ToArray())
+                        if (f.Visible && seen.Add(f))
+                            answer(f);
+                };
+                timer.Start();
+                call();
+            }
+        }
+
         internal static frmMain Start()
         {
             PrepareSampleSettingsAndStore();
@@ -251,6 +278,48 @@ namespace Tests
                 WaitForList(main);
                 Assert.Equal(2, answerer.Texts.Count);
                 Assert.Equal(new[] { "(1234) Testasteroid" }, Listed(main));
+                main.Close();
+            }
+        }
+
+        /// <summary>
+        /// A home site set through the Settings menu's options is saved, and the list loaded
+        /// again for it: Testasteroid's path does not reach Kiama.
+        /// </summary>
+        [Fact]
+        public void HomeSiteSetInTheOptionsIsSavedAndTheListReloadedForIt()
+        {
+            using (frmMain main = Start())
+            {
+                ToolStripMenuItem settings = (ToolStripMenuItem)main.MainMenuStrip.Items[1];
+                WithDialog<frmOptions>(() => settings.DropDownItems[0].PerformClick(), f =>
+                {
+                    f.tbxLongitude.Text = "+150 51 30";
+                    f.tbxLatitude.Text = "-34.6712";
+                    f.btnOK.PerformClick();
+                });
+                WaitForList(main);
+                Assert.Empty(Listed(main));
+                OWConfig.Instance.Load();
+                Assert.Equal(150.858333, OWConfig.Instance.HomeSite.Longitude, 5);
+                main.Close();
+            }
+        }
+
+        /// <summary>
+        /// The reminder window's "view event" selects the event in the list and shows its details.
+        /// </summary>
+        [Fact]
+        public void ReminderViewEventSelectsTheListedEvent()
+        {
+            using (frmMain main = Start())
+            {
+                Occultations occ = main.m_Occultations;
+                EventEntry evt = (EventEntry)occ.lvEvents.Items[0].Tag;
+                frmReminder window = (frmReminder)typeof(ReminderHost).GetField("m_Reminder", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main.m_Reminders);
+                NotificationManager.PostMessage(window, Reminder.MSG_ID_VIEW_EVENT, Service.GetEventKey(evt, Service.EventKeyType.New), evt);
+                Pump(() => occ.pnlEventDetails.Visible, 5000);
+                Assert.True(occ.lvEvents.Items[0].Selected);
                 main.Close();
             }
         }

@@ -14,6 +14,8 @@ namespace OccultWatcher
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             Application.Run(new frmMain());
+            // The reminder engine's timer thread is a foreground thread that never ends.
+            Environment.Exit(0);
         }
     }
 }

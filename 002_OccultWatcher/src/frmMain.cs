@@ -3,11 +3,13 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Net;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using AlriLin.Core.Events;
 using AlriLin.Core.Profiles;
+using Microsoft.Win32;
 using OccultWatcher.Addins;
 using OccultWatcher.Config;
 using OccultWatcher.Config.Translations;
@@ -15,6 +17,7 @@ using OccultWatcher.Feeds;
 using OccultWatcher.Math;
 using OccultWatcher.Planning;
 using OccultWatcher.SDK;
+using OccultWatcher.WebQueries;
 using OccultWatcher.Workers;
 using Shared;
 using Shared.Notification;
@@ -38,8 +41,24 @@ namespace OccultWatcher
         internal List<IOWAddin> m_Addins = new List<IOWAddin>();
 
         private MenuStrip m_Menu;
+        private ToolStripMenuItem miFile;
         private ToolStripMenuItem miRefresh;
+        private ToolStripMenuItem miExit;
+        private ToolStripMenuItem miSettings;
+        private ToolStripMenuItem miOptions;
+        private ToolStripMenuItem miAdvancedSettings;
+        private ToolStripMenuItem miPlannerAccount;
+        private ToolStripMenuItem miFeeds;
+        private ToolStripMenuItem miServiceMonitor;
         private ToolStripMenuItem miAddins;
+
+        internal ReminderHost m_Reminders;
+        internal GMCursorTypes m_GMCursors;
+
+        /// <summary>
+        /// The events of the last load as the filter passed them, kept in Event.CachedEvents.
+        /// </summary>
+        private List<Event> m_Events = new List<Event>();
 
         /// <summary>
         /// The rows of the list by event key, so the same event from another feed joins the row.
@@ -54,6 +73,18 @@ namespace OccultWatcher
             s_Instance = this;
             OWConfig.Instance.Load();
 
+            // GMCursorTypes leaves its three responses open, and a host gets two connections by
+            // default: the markers and the planner calls to the same host need more.
+            ServicePointManager.DefaultConnectionLimit = 10;
+            FeedWeightingManager.Initialize(null);
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\OccultWatcher\LinOccParser"))
+            {
+                if (key != null)
+                    OccultWatcher.LinOccult.LinOccParserConfig.LoadCustomParserEntries(key);
+            }
+            m_GMCursors = new GMCursorTypes(OWConfig.Instance.GMCursorsType);
+            m_GMCursors.LoadCursors();
+
             this.Text = "OccultWatcher";
             this.ClientSize = new Size(800, 560);
             this.StartPosition = FormStartPosition.CenterScreen;
@@ -64,14 +95,25 @@ namespace OccultWatcher
             this.Controls.Add(m_Occultations);
 
             m_Menu = new MenuStrip();
-            ToolStripMenuItem miFile = new ToolStripMenuItem(LanguageManagerFactory.LanguageManager.GetString("MainForm.miFile", "&File"));
-            miRefresh = new ToolStripMenuItem(LanguageManagerFactory.LanguageManager.GetString("MainForm.miRefresh", "&Refresh Events"), null, miRefresh_Click, Keys.F5);
-            miFile.DropDownItems.Add(miRefresh);
-            miFile.DropDownItems.Add(new ToolStripSeparator());
-            miFile.DropDownItems.Add(new ToolStripMenuItem(LanguageManagerFactory.LanguageManager.GetString("MainForm.miExit", "E&xit"), null, delegate { Close(); }));
-            miAddins = new ToolStripMenuItem(LanguageManagerFactory.LanguageManager.GetString("MainForm.miAddins", "&Add-ins"));
+            miFile = new ToolStripMenuItem();
+            miRefresh = new ToolStripMenuItem(null, null, miRefresh_Click, Keys.F5);
+            miExit = new ToolStripMenuItem(null, null, delegate { Close(); });
+            miFile.DropDownItems.AddRange(new ToolStripItem[] { miRefresh, new ToolStripSeparator(), miExit });
+            miSettings = new ToolStripMenuItem();
+            miSettings.DropDownOpening += miSettings_DropDownOpening;
+            miOptions = new ToolStripMenuItem(null, null, miOptions_Click);
+            miAdvancedSettings = new ToolStripMenuItem(null, null, miAdvancedSettings_Click);
+            miPlannerAccount = new ToolStripMenuItem(null, null, miPlannerAccount_Click);
+            miFeeds = new ToolStripMenuItem();
+            // Shown once the planner service names the user an administrator.
+            miServiceMonitor = new ToolStripMenuItem(null, null, miServiceMonitor_Click);
+            miServiceMonitor.Visible = false;
+            miSettings.DropDownItems.AddRange(new ToolStripItem[] { miOptions, miAdvancedSettings, miPlannerAccount, new ToolStripSeparator(), miFeeds, miServiceMonitor });
+            miAddins = new ToolStripMenuItem();
             m_Menu.Items.Add(miFile);
+            m_Menu.Items.Add(miSettings);
             m_Menu.Items.Add(miAddins);
+            LoadLanguageSpecificResources();
             this.MainMenuStrip = m_Menu;
             this.Controls.Add(m_Menu);
 
@@ -79,6 +121,23 @@ namespace OccultWatcher
             NotificationManager.Subscribe(this, typeof(FeedGatherer));
             // Occultations posts 7 as the main form when the columns of the list changed.
             NotificationManager.Subscribe(this, typeof(frmMain), 7);
+
+            m_Reminders = new ReminderHost(ViewEventFromReminder);
+        }
+
+        private void LoadLanguageSpecificResources()
+        {
+            OccultWatcher.Core.ILanguageManager lang = LanguageManagerFactory.LanguageManager;
+            miFile.Text = lang.GetString("MainForm.miFile", "&File");
+            miRefresh.Text = lang.GetString("MainForm.miRefresh", "&Refresh Events");
+            miExit.Text = lang.GetString("MainForm.miExit", "E&xit");
+            miSettings.Text = lang.GetString("MainForm.miSettings", "&Settings");
+            miOptions.Text = lang.GetString("MainForm.miOptions", "&Options...");
+            miAdvancedSettings.Text = lang.GetString("MainForm.miAdvancedSettings", "&Advanced Settings...");
+            miPlannerAccount.Text = lang.GetString("MainForm.miPlannerAccount", "Occult &Planner Account...");
+            miFeeds.Text = lang.GetString("MainForm.miFeeds", "&Feed Properties");
+            miServiceMonitor.Text = lang.GetString("MainForm.miServiceMonitor", "Service &Monitor...");
+            miAddins.Text = lang.GetString("MainForm.miAddins", "&Add-ins");
         }
 
         protected override void OnLoad(EventArgs e)
@@ -92,6 +151,47 @@ namespace OccultWatcher
             LoadAddins();
             m_LastWindowState = WindowState;
             LoadEvents(0);
+            Utils.DisplayReleaseCompilationWarnings();
+
+            // What goes online runs off the UI thread, and without a server it ends in the trace.
+            ThreadPool.QueueUserWorkItem(delegate
+            {
+                try
+                {
+                    LCDBDataManager.InitLCDBFileFirstTime();
+                }
+                catch (Exception ex)
+                {
+                    Trace.WriteLine(DebugHelper.GetFullErrorDescription(ex));
+                }
+                try
+                {
+                    VideoCameraDataManager.InitVideoCameraDataFileFirstTime();
+                }
+                catch (Exception ex)
+                {
+                    Trace.WriteLine(DebugHelper.GetFullErrorDescription(ex));
+                }
+                try
+                {
+                    Service service = new Service();
+                    if (!service.IsConnectionAvailable)
+                        return;
+                    FeedManager.Instance.OnlineUpdate();
+                    if (string.IsNullOrEmpty(OWConfig.Instance.PlannerAccountName))
+                        return;
+                    bool isAdmin = service.IsAdmin();
+                    BeginInvoke(new MethodInvoker(delegate
+                    {
+                        miServiceMonitor.Visible = isAdmin;
+                        OWUpgradeHelper.UpgradeNewAccountInfo(this, true, service);
+                    }));
+                }
+                catch (Exception ex)
+                {
+                    Trace.WriteLine(DebugHelper.GetFullErrorDescription(ex));
+                }
+            });
         }
 
         /// <summary>
@@ -191,6 +291,7 @@ namespace OccultWatcher
                 m_Occultations.lvEvents.Groups.Clear();
                 m_Rows.Clear();
             }
+            m_Events = new List<Event>();
 
             EventsFilter.Instance.ProcessedEventsThisRun = 0;
             EventsFilter.Instance.InsertedEventsThisRun = 0;
@@ -230,6 +331,7 @@ namespace OccultWatcher
         {
             evt.PathDistances = distances;
             evt.LimitType = limitType;
+            MyEventsCache.Instance.AnnounceLoadedEvent(evt);
             if (IsHidden(evt))
                 return;
 
@@ -297,6 +399,7 @@ namespace OccultWatcher
                     KeyValuePair<EventEntry, LimitType> evt = (KeyValuePair<EventEntry, LimitType>)message.Message;
                     KeyValuePair<PathInterpolator.PathEntry, PathInterpolator.PathDistances> path =
                         (KeyValuePair<PathInterpolator.PathEntry, PathInterpolator.PathDistances>)message.Argument;
+                    m_Events.Add(new Event(evt, path));
                     try
                     {
                         IncludeEvent(evt.Key, evt.Value, path.Value);
@@ -313,6 +416,7 @@ namespace OccultWatcher
                 else if (message.MessageId == EventsFilter.MSGID_ALL_EVENTS_DONE)
                 {
                     m_Occultations.SortByLastSortedColumn();
+                    Event.CachedEvents = m_Events;
                     NotificationManager.PostMessage(this, EventReceiversManager.MSG_EVENTS_LOADED, null, new OWEventArguments(OWEventType.EventsLoaded, null, null));
                 }
             }
@@ -370,6 +474,136 @@ namespace OccultWatcher
         }
 
         /// <summary>
+        /// The reminder window's "view event": selects the event in the list and brings the
+        /// window forward.
+        /// </summary>
+        private void ViewEventFromReminder(string eventKey, EventEntry evt)
+        {
+            if (WindowState == FormWindowState.Minimized)
+                WindowState = FormWindowState.Normal;
+            SetForegroundWindow(Handle);
+
+            ListView lv = m_Occultations.lvEvents;
+            foreach (ListViewItem item in lv.Items)
+            {
+                if (Service.GetEventKey((EventEntry)item.Tag, Service.EventKeyType.New) == eventKey)
+                {
+                    lv.SelectedItems.Clear();
+                    item.Selected = true;
+                    item.Focused = true;
+                    item.EnsureVisible();
+                    lv.Focus();
+                    break;
+                }
+            }
+        }
+
+        private void miOptions_Click(object sender, EventArgs e)
+        {
+            int language = OWConfig.Instance.OWLanguage;
+            using (frmOptions f = new frmOptions())
+            {
+                if (f.ShowDialog(this) != DialogResult.OK)
+                    return;
+            }
+            if (OWConfig.Instance.OWLanguage != language)
+            {
+                LoadLanguageSpecificResources();
+                m_Occultations.LoadLanguageSpecificResources();
+            }
+            m_Occultations.AddOrUpdateObserveFromStationsMenuItems();
+            LoadEvents(0);
+        }
+
+        private void miAdvancedSettings_Click(object sender, EventArgs e)
+        {
+            DialogResult result;
+            using (frmAdvancedSettings f = new frmAdvancedSettings(this))
+                result = f.ShowDialog(this);
+            if (result != DialogResult.OK && result != DialogResult.Retry)
+                return;
+
+            Reminder.Initialize();
+            m_GMCursors = new GMCursorTypes(OWConfig.Instance.GMCursorsType);
+            m_GMCursors.LoadCursors();
+            if (result == DialogResult.Retry)
+            {
+                LoadEvents(0);
+            }
+            else if (m_Occultations.lvEvents.SelectedItems.Count == 1)
+            {
+                // Selecting the row again draws its details with the new settings.
+                ListViewItem item = m_Occultations.lvEvents.SelectedItems[0];
+                item.Selected = false;
+                item.Selected = true;
+            }
+        }
+
+        private void miPlannerAccount_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                Cursor = Cursors.WaitCursor;
+                Service service = new Service();
+                using (frmUserInfo f = new frmUserInfo(service, string.IsNullOrEmpty(OWConfig.Instance.PlannerAccountName)))
+                {
+                    Cursor = Cursors.Default;
+                    // frmUserInfo restarts the program through its owner.
+                    if (f.ShowDialog(this) == DialogResult.OK)
+                        m_Occultations.AddOrUpdateObserveFromStationsMenuItems();
+                }
+            }
+            catch (System.Web.Services.Protocols.SoapException ex)
+            {
+                MessageBox.Show(this, ex.Detail != null ? ex.Detail.InnerText : ex.Message, "OccultWatcher", MessageBoxButtons.OK, MessageBoxIcon.Stop);
+            }
+            finally
+            {
+                Cursor = Cursors.Default;
+            }
+        }
+
+        private void miSettings_DropDownOpening(object sender, EventArgs e)
+        {
+            miFeeds.DropDownItems.Clear();
+            foreach (FeedEntry feed in FeedManager.Instance.Feeds)
+            {
+                ToolStripMenuItem mi = new ToolStripMenuItem(feed.Title, null, miFeed_Click);
+                mi.Tag = feed;
+                miFeeds.DropDownItems.Add(mi);
+            }
+        }
+
+        private void miFeed_Click(object sender, EventArgs e)
+        {
+            using (frmFeedProps f = new frmFeedProps((FeedEntry)((ToolStripMenuItem)sender).Tag))
+                f.ShowDialog(this);
+        }
+
+        private void miServiceMonitor_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                Cursor = Cursors.WaitCursor;
+                Service service = new Service();
+                string pwd;
+                CryptoHelper.DecryptSymetric(OWConfig.Instance.PlannerPasswordHash, Service.OCCULT_PLANNER_PASS, out pwd);
+                Dictionary<string, string> trace = service.GetServiceTrace(OWConfig.Instance.PlannerAccountName, pwd, true);
+                Cursor = Cursors.Default;
+                using (frmAdminStuff f = new frmAdminStuff(trace))
+                    f.ShowDialog(this);
+            }
+            catch (System.Web.Services.Protocols.SoapException ex)
+            {
+                MessageBox.Show(this, ex.Detail != null ? ex.Detail.InnerText : ex.Message, "OccultWatcher", MessageBoxButtons.OK, MessageBoxIcon.Stop);
+            }
+            finally
+            {
+                Cursor = Cursors.Default;
+            }
+        }
+
+        /// <summary>
         /// Closes the program and starts it again.
         /// </summary>
         internal void RestartApplication(RestartReason reason)
@@ -399,6 +633,7 @@ namespace OccultWatcher
             NotificationManager.Unsubscribe(this, typeof(EventsFilter));
             NotificationManager.Unsubscribe(this, typeof(FeedGatherer));
             NotificationManager.Unsubscribe(this, typeof(frmMain));
+            m_Reminders.Dispose();
             base.OnFormClosed(e);
             if (s_Instance == this)
                 s_Instance = null;
