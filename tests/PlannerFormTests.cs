@@ -103,6 +103,8 @@ namespace Tests
         {
             PlannerTests.LogIn("other@example.org", "pw1");
             PlannerTests.LogIn("me@example.org", "pw2");
+            // The account review is done: else the window opens it (modal) once it is online.
+            OWConfig.Instance.Flags |= 1;
             OWConfig.Instance.Save();
             using (frmMain main = new frmMain())
             using (MainWindowTests.DialogAnswerer answerer = new MainWindowTests.DialogAnswerer(main))
