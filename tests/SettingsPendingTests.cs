@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.Windows.Forms;
 using OccultWatcher;
 using OccultWatcher.AdvancedSettings;
@@ -11,7 +12,7 @@ namespace Tests
     /// (issue 11); it needs the feed scripts FeedManager embeds too.
     /// </summary>
     [Collection("OWConfig")]
-    public class SettingsPendingTests
+    public class SettingsPendingTests : MainWindowState
     {
         /// <summary>
         /// A threshold set on its page of the advanced settings is saved by OK; including the
@@ -42,6 +43,33 @@ namespace Tests
             }
             OWConfig.Instance.Load();
             Assert.Equal(!satellites, OWConfig.Instance.ConsiderAsteroidSatelites);
+        }
+
+        /// <summary>
+        /// A star magnitude threshold set below the listed event's star (4.8) through Settings >
+        /// Advanced Settings turns that magnitude red when the window shows the event again.
+        /// </summary>
+        [Fact]
+        public void StarMagnitudeThresholdSetOnItsPageColoursTheEventsMagnitude()
+        {
+            using (frmMain main = MainWindowTests.Start())
+            {
+                Occultations occ = main.m_Occultations;
+                occ.lvEvents.Items[0].Selected = true;
+                MainWindowTests.Pump(() => occ.pnlEventDetails.Visible, 5000);
+                Assert.Equal(Color.Black, occ.lblStarMagnitude.ForeColor);
+
+                ToolStripMenuItem settings = (ToolStripMenuItem)main.MainMenuStrip.Items[1];
+                MainWindowTests.WithDialog<frmAdvancedSettings>(() => settings.DropDownItems[1].PerformClick(), f =>
+                {
+                    // The data page lives as long as the program: it may still hold the other test's tick.
+                    ucDataAndFiltering.Instance(null).cbxIncludeSatelites.Checked = OWConfig.Instance.ConsiderAsteroidSatelites;
+                    ((ucWarningThreshold)f.Controls.Find("ucWarningThreshold", true)[0]).nudStarMagn.Value = 4.5m;
+                    ((Button)f.Controls.Find("btnOK", true)[0]).PerformClick();
+                });
+                Assert.Equal(Color.Red, occ.lblStarMagnitude.ForeColor);
+                main.Close();
+            }
         }
     }
 }
