@@ -21,9 +21,7 @@ namespace OccultWatcher.Config
     internal sealed class OWConfig
     {
         /// <summary>
-        /// The data folder: OccultWatcher under the user's local application data, else C:\OccultWatcher,
-        /// else the program folder when neither can be created (the same root the back end's data
-        /// manager uses).
+        /// The data folder: the root the back end's data manager uses.
         /// </summary>
         public static readonly string DATABASE_PATH = GetDatabasePath();
 
@@ -450,29 +448,7 @@ namespace OccultWatcher.Config
         #region Load and save
         private static string GetDatabasePath()
         {
-            string root;
-            try
-            {
-                root = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-            }
-            catch (Exception)
-            {
-                root = null;
-            }
-            root = (root != null && Directory.Exists(root)) ? Path.GetFullPath(root + "\\OccultWatcher") : "C:\\OccultWatcher";
-            if (!Directory.Exists(root))
-            {
-                try
-                {
-                    Directory.CreateDirectory(root);
-                    File.SetAttributes(root, FileAttributes.Hidden);
-                }
-                catch (Exception)
-                {
-                    root = AppDomain.CurrentDomain.BaseDirectory;
-                }
-            }
-            return root.TrimEnd('\\', '/');
+            return new AlriLin.Core.Data.FileSystemDataManager().m_RootDirectory.TrimEnd('\\', '/');
         }
 
         private static string ConfigFileName
