@@ -102,8 +102,7 @@ namespace OccultWatcher.SavedCoordinatorUsers
                     type == typeof(DateTime) || type == typeof(TimeSpan) || type == typeof(Guid) || type == typeof(Nullable<>))
                     return true;
 
-                // The program's own assembly is built as App, not OccultWatcher.
-                if (type.Assembly.GetName().Name.StartsWith("OccultWatcher", StringComparison.OrdinalIgnoreCase) || type.Assembly == typeof(SavedSite).Assembly)
+                if (type.Assembly.GetName().Name.StartsWith("OccultWatcher", StringComparison.OrdinalIgnoreCase))
                     return true;
 
                 return type.Assembly == typeof(object).Assembly && type.Namespace == "System.Collections.Generic";

@@ -950,8 +950,6 @@ namespace AlriLin.Core.Gatherer
         #endregion
 
         #region internal static methods
-#if DEBUG_WATCH
-        // Left out of the build: nothing calls it, and the DebugWatch window it fills does not exist.
         internal static void DisplayDebugContext(GathererExecutionContext context, DebugWatch watchControl)
         {
             // Controls are only touched on their own UI thread; from another thread the call does
@@ -972,7 +970,6 @@ namespace AlriLin.Core.Gatherer
                 watchControl.tabContextStack.Tag = context.m_NodesContextStack;
             }
         }
-#endif
         #endregion
 
         #region ICloneable members
