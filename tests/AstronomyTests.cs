@@ -266,5 +266,32 @@ namespace Tests
             Assert.Equal(HorizonCheckResult.OK, UserHorizon.Instance.CheckUserHorizon(5, 200, cfg.ThresholdStarAltitude, out comment));
             cfg.Load();
         }
+
+        /// <summary>
+        /// At the first start, with no UserHorizon.txt, the template is written for the user to edit,
+        /// named after the home site's saved site, with an open horizon that the next start reads.
+        /// </summary>
+        [Fact]
+        public void FirstStartWritesAnOpenHorizonTemplateForTheHomeSite()
+        {
+            OWConfig cfg = OWConfig.Instance;
+            cfg.Load();
+            SiteEntry home = new SiteEntry();
+            home.Name = "Home";
+            cfg.SavedSites.Add(home);
+            cfg.HomeSite.SetSameSiteAs(home);
+            string file = Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory + @"\UserHorizon.txt");
+            File.Delete(file);
+            typeof(UserHorizon).TypeInitializer.Invoke(null, null);
+            Assert.Contains("Name = Home", File.ReadAllText(file));
+
+            // The next start reads it.
+            typeof(UserHorizon).GetField("Instance").SetValue(null, Activator.CreateInstance(typeof(UserHorizon), true));
+            Assert.True(UserHorizon.Instance.IsDefinedForCurrentSite);
+            string comment;
+            Assert.Equal(HorizonCheckResult.OK, UserHorizon.Instance.CheckUserHorizon(20, 200, cfg.ThresholdStarAltitude, out comment));
+            File.Delete(file);
+            cfg.Load();
+        }
     }
 }

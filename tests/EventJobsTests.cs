@@ -303,6 +303,8 @@ namespace Tests
                 }
                 Assert.NotNull(shown);
                 Assert.Contains("(1234) Testasteroid", shown.tbxDetails.Text);
+                // The time at the home site, as the list and the details panel show it.
+                Assert.Matches(@"Event time \(UT\): +\d{4} \w{3} \d\d, 19:59:[45]\d", shown.tbxDetails.Text);
                 Assert.False(pastShown);
                 Assert.Empty(answerer.Texts);
                 main.Close();

@@ -324,41 +324,30 @@ namespace Tests
             }
         }
 
-        private sealed class Capture : TraceListener
-        {
-            public readonly System.Text.StringBuilder Text = new System.Text.StringBuilder();
-            public override void Write(string message) { lock (Text) Text.Append(message); }
-            public override void WriteLine(string message) { lock (Text) Text.AppendLine(message); }
-        }
-
+        /// <summary>
+        /// F5 refreshes the feeds; with the unsigned skeleton scripts the refresh shows the cause
+        /// the code raised, then lists the events again.
+        /// </summary>
         [Fact]
-        public void RefreshWithTheSkeletonScriptsReportsTheSignatureError()
+        public void F5RefreshWithTheSkeletonScriptsShowsTheSignatureError()
         {
-            Capture trace = new Capture();
-            Trace.Listeners.Add(trace);
-            try
+            using (frmMain main = Start())
+            using (DialogAnswerer answerer = new DialogAnswerer(main))
             {
-                using (frmMain main = Start())
-                using (DialogAnswerer answerer = new DialogAnswerer(main))
-                {
-                    main.RefreshFeeds();
-                    Pump(() => answerer.Texts.Count > 0);
-                    Assert.Single(answerer.Texts);
-                    Assert.Contains("Error refreshing the events.", answerer.Texts[0]);
-                    lock (trace.Text)
-                        Assert.Contains("Signature verification failed!", trace.Text.ToString());
+                // F5 pressed in the list, as the window's message loop hands it on.
+                Message msg = Message.Create(main.m_Occultations.lvEvents.Handle, 0x100, (IntPtr)Keys.F5, IntPtr.Zero);
+                main.m_Occultations.lvEvents.PreProcessMessage(ref msg);
+                Pump(() => answerer.Texts.Count > 0);
+                Assert.Single(answerer.Texts);
+                Assert.Contains("Error refreshing the events.", answerer.Texts[0]);
+                Assert.Contains("Signature verification failed!", answerer.Texts[0]);
 
-                    // The list is loaded again afterwards, unchanged.
-                    WaitForList(main);
-                    Pump(() => false, 1000);
-                    Assert.Single(answerer.Texts);
-                    Assert.Equal(new[] { "(1234) Testasteroid" }, Listed(main));
-                    main.Close();
-                }
-            }
-            finally
-            {
-                Trace.Listeners.Remove(trace);
+                // The list is loaded again afterwards, unchanged.
+                WaitForList(main);
+                Pump(() => false, 1000);
+                Assert.Single(answerer.Texts);
+                Assert.Equal(new[] { "(1234) Testasteroid" }, Listed(main));
+                main.Close();
             }
         }
     }

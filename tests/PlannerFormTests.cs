@@ -173,5 +173,25 @@ namespace Tests
                 main.Close();
             }
         }
+
+        /// <summary>
+        /// Service Monitor under V2, which has no service trace: the failure is reported as the
+        /// options report the service's failures, and the program goes on.
+        /// </summary>
+        [Fact]
+        public void ServiceMonitorWithoutATraceReportsTheFailure()
+        {
+            PlannerTests.LogIn("admin@example.org", "pw3");
+            OWConfig.Instance.Flags |= 1;
+            OWConfig.Instance.Save();
+            using (frmMain main = new frmMain())
+            using (MainWindowTests.DialogAnswerer answerer = new MainWindowTests.DialogAnswerer(main))
+            {
+                main.Show();
+                ((ToolStripMenuItem)main.MainMenuStrip.Items[1]).DropDownItems[5].PerformClick();
+                Assert.Single(answerer.Texts);
+                main.Close();
+            }
+        }
     }
 }

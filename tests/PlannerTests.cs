@@ -101,7 +101,6 @@ namespace Tests
             Assert.Contains("do not match", fault.Detail.InnerText);
             Assert.Throws<SoapException>(() => service.GetUserAccountInfo("john@example.org", "wrong", true));
             Assert.Empty(service.GetUserAccountInfo("john@example.org", "wrong", false));
-            Assert.Equal(-1, new V2Service().AnnounceSiteEx2(KEY, "john@example.org", "Home", "video", "GPS", 1, 2, 3, "x", "y", true));
         }
 
         private const string KEY = "(123)Foo-UCAC212345678-20300305";

@@ -328,7 +328,10 @@ namespace Tests
                     Find<NumericUpDown>(settings, "nudDailyMin").Value = 45;
                     Find<RadioButton>(settings, "rbOutlook").Checked = true;
 
-                    settings.AcceptButton.PerformClick();
+                    // OK stands below the reminder page, where it can be clicked.
+                    Button ok = (Button)settings.AcceptButton;
+                    Assert.True(ok.Top >= Find<Control>(settings, "ucReminder").Bottom);
+                    ok.PerformClick();
                     Assert.Equal(DialogResult.OK, settings.DialogResult);
                 }
                 Assert.Equal(3, m_Cfg.RemindType);

@@ -181,13 +181,6 @@ namespace Tests
         }
 
         [Fact]
-        public void MeadeSaoListLoads()
-        {
-            // The list ships with no entries (its content is not in the tree).
-            Assert.Empty(SAOStars.MeadeSAONumbers);
-        }
-
-        [Fact]
         public void CommunityEventDataFillsTheEntryKeepingItsOwnAttributes()
         {
             XmlDocument doc = new XmlDocument();

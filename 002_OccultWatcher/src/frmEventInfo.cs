@@ -39,7 +39,11 @@ namespace OccultWatcher
             AddLine(sb, "Asteroid", evt.AsteroidName);
             AddLine(sb, "Star", evt.StarName);
             AddLine(sb, "Feed", feed != null ? feed.Title : evt.ScriptName);
-            AddLine(sb, "Event time (UT)", evt.DateTimeFrom.ToString("yyyy MMM dd, HH:mm:ss", CultureInfo.InvariantCulture));
+            // The time at the observer, rounded to the second, as the list's event time column shows it.
+            DateTime eventTime = evt.PathDistances.ClosestEntryByTime.UT;
+            if (eventTime.Millisecond >= 500)
+                eventTime = eventTime.AddSeconds(1);
+            AddLine(sb, "Event time (UT)", eventTime.ToString("yyyy MMM dd, HH:mm:ss", CultureInfo.InvariantCulture));
             AddLine(sb, "Error in time", evt.ErrorInTime.ToString("0.0", CultureInfo.InvariantCulture) + " s");
             AddLine(sb, "Star magnitude", evt.StarMagnitude.ToString("0.0", CultureInfo.InvariantCulture));
             AddLine(sb, "Asteroid magnitude", evt.AsteroidMagnitude.ToString("0.0", CultureInfo.InvariantCulture));

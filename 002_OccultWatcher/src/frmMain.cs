@@ -96,7 +96,8 @@ namespace OccultWatcher
 
             m_Menu = new MenuStrip();
             miFile = new ToolStripMenuItem();
-            miRefresh = new ToolStripMenuItem(null, null, miRefresh_Click, Keys.F5);
+            miRefresh = new ToolStripMenuItem(null, null, miRefresh_Click);
+            miRefresh.ShortcutKeys = Keys.F5;
             miExit = new ToolStripMenuItem(null, null, delegate { Close(); });
             miFile.DropDownItems.AddRange(new ToolStripItem[] { miRefresh, new ToolStripSeparator(), miExit });
             miSettings = new ToolStripMenuItem();
@@ -517,9 +518,8 @@ namespace OccultWatcher
 
         private void miAdvancedSettings_Click(object sender, EventArgs e)
         {
-            DialogResult result;
-            using (frmAdvancedSettings f = new frmAdvancedSettings(this))
-                result = f.ShowDialog(this);
+            // Not disposed: that would dispose the data page, one instance for the whole run.
+            DialogResult result = new frmAdvancedSettings(this).ShowDialog(this);
             if (result != DialogResult.OK && result != DialogResult.Retry)
                 return;
 
@@ -596,6 +596,10 @@ namespace OccultWatcher
             catch (System.Web.Services.Protocols.SoapException ex)
             {
                 MessageBox.Show(this, ex.Detail != null ? ex.Detail.InnerText : ex.Message, "OccultWatcher", MessageBoxButtons.OK, MessageBoxIcon.Stop);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(this, ex.Message, "OccultWatcher", MessageBoxButtons.OK, MessageBoxIcon.Stop);
             }
             finally
             {
@@ -679,7 +683,8 @@ namespace OccultWatcher
             if (main == null || main.IsDisposed || !main.IsHandleCreated)
                 return;
 
-            string text = context + "\r\n\r\n" + (ex != null ? ex.Message : string.Empty);
+            // The cause the code raised, not the wrappers around it.
+            string text = context + "\r\n\r\n" + (ex != null ? ex.GetBaseException().Message : string.Empty);
             main.BeginInvoke(new MethodInvoker(delegate
             {
                 MessageBox.Show(main, text, "OccultWatcher", MessageBoxButtons.OK, MessageBoxIcon.Error);

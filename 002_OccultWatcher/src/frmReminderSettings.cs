@@ -40,6 +40,9 @@ namespace OccultWatcher
 
             AcceptButton = btnOK;
             CancelButton = btnCancel;
+            // Scaled with the font as the reminder page is, so the buttons stay below it.
+            AutoScaleDimensions = new SizeF(6F, 13F);
+            AutoScaleMode = AutoScaleMode.Font;
             ClientSize = new Size(444, 371);
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;

@@ -191,9 +191,8 @@ namespace Shared.Notification
 						}
 					}
 
-                    // Pumps window messages pending on this thread, then waits 10 ms. An idle
-                    // worker therefore polls about 100 times a second.
-                    Application.DoEvents();
+                    // Waits 10 ms. An idle worker therefore polls about 100 times a second. (It owns
+                    // no window: under Mono, Application.DoEvents here pumped the UI thread's X queue.)
                     Thread.Sleep(10);
                 }
                 catch (Exception) { }
