@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using OccultWatcher;
 using OccultWatcher.Config;
 using OccultWatcher.Config.Translations;
 using OccultWatcher.Core;
@@ -43,13 +44,19 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// Options offers every built-in language by its own name (the root attribute of its
+        /// translation table), in the languages' order.
+        /// </summary>
         [Fact]
         public void EveryBuiltInLanguageLoadsAndTheyAreOfferedInOrder()
         {
-            ILanguageManager[] languages = LanguageManagerFactory.AvailableLanguages.ToArray();
-            Assert.Equal(11, languages.Length);
-            Assert.Equal(languages.OrderBy(l => l.Order).Select(l => l.Language), languages.Select(l => l.Language));
-            Assert.All(languages, l => Assert.Equal("OK", l.GetString("OK")));
+            OWConfig.Instance.Load();
+            using (frmOptions frm = new frmOptions())
+            {
+                Assert.Equal(new[] { "Беларуская", "简体中文", "繁體中文", "Čeština", "English", "Français", "Deutsch", "日本語", "Polski", "Русский", "Español" },
+                    frm.cbLanguage.Items.Cast<object>().Select(l => frm.cbLanguage.GetItemText(l)));
+            }
         }
     }
 }

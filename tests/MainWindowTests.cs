@@ -254,6 +254,25 @@ namespace Tests
             }
         }
 
+        /// <summary>
+        /// A new user reads English texts, not text keys: the list's column headers, and the
+        /// details caption naming the event's asteroid and star.
+        /// </summary>
+        [Fact]
+        public void ColumnHeadersAndDetailsCaptionAreEnglishTexts()
+        {
+            using (frmMain main = Start())
+            {
+                Occultations occ = main.m_Occultations;
+                Assert.All(occ.lvEvents.Columns.Cast<ColumnHeader>(), c => Assert.DoesNotMatch(@"^[\w-]+(\.[\w-]+)+$", c.Text));
+                occ.lvEvents.Items[0].Selected = true;
+                Pump(() => occ.pnlEventDetails.Visible, 5000);
+                EventEntry evt = (EventEntry)occ.lvEvents.Items[0].Tag;
+                Assert.Equal("(1234) Testasteroid occults " + evt.StarName, PlannerTests.Field<TextBox>(occ, "txtCaption").Text);
+                main.Close();
+            }
+        }
+
         [Fact]
         public void DeleteHidesAnEventAndCtrlShiftZBringsItBack()
         {
