@@ -122,8 +122,8 @@ namespace OccultWatcher.Config.Translations
             target.AddResource("Feed.NALowMag.Name", "North America Lower Magnitude Events");
             target.AddResource("Feed.NAmer.Description", "North America low probability asteroid occultations calculated using Occult C# by Chris Walker.");
             target.AddResource("Feed.NAmer.Name", "North America Low Probability Events");
-            target.AddResource("Feed.OWEvents.AcceptLinOccult", "Include the events of LinOccult personal predictions");
-            target.AddResource("Feed.OWEvents.AcceptPersonal", "Include the events of personal predictions");
+            target.AddResource("Feed.OWEvents.AcceptLinOccult", "LinOccult predictions");
+            target.AddResource("Feed.OWEvents.AcceptPersonal", "Personal predictions");
             target.AddResource("Feed.OWEvents.Description", "Planned Observations are all events for which someone has already announced a station. The events could be from any feed even if you are not subscribed for it. Personal predictions are not included by default but could be enabled if you right click and choose 'Properties'.");
             target.AddResource("Feed.OWEvents.Name", "Planned Observations (Global)");
             target.AddResource("Feed.OZNZ.Description", "OZNZ (pronounced oz-noz) Extras are published by Alex Morgan. These are low probability small asteroid events for the South-East Australia and New Zealand regions.");
