@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using System.Xml;
 using AlriLin.Core.Events;
 using OccultWatcher;
 using OccultWatcher.Config;
@@ -160,7 +161,6 @@ namespace Tests
                 Assert.True(copied.IndexOf("Hilltop") > 0 && copied.IndexOf("Hilltop") < copied.IndexOf("Backyard"));
 
                 // Right-click on the own station: delete it.
-                occ.m_AllServerEventsInfo = new Service().GetAllEventsInfo(true);
                 Rectangle own = marks.First(m => m.Value.Keys.Any(p => p.IsOwnPosition)).Key;
                 Call(occ, "pnlColorPath_MouseClick", bar, new MouseEventArgs(MouseButtons.Right, 1, own.X + 3, own.Y + 1, 0));
                 ContextMenuStrip popup = PlannerTests.Field<ContextMenuStrip>(occ, "ownSitePopUp");
@@ -169,6 +169,50 @@ namespace Tests
                 MainWindowTests.Pump(() => stations() != null && stations().Length == 1);
                 Assert.Equal(other, stations()[0].PositionId);
                 Assert.Single(new Service().SubmittedPositionsNoPredictionUpdatesCheck(key, true));
+                Assert.False(MyEventsCache.Instance.IsMyEvent(evt));
+                main.Close();
+            }
+        }
+
+        [Fact]
+        public void StationCountsComeWithTheListAndCancellingAllShowsTheNewOnes()
+        {
+            PlannerTests.LogIn("other@example.org", "pw1");
+            PlannerTests.LogIn("me@example.org", "pw2");
+            // The planner's store names coordinators.
+            string file = Path.Combine(m_Server.DataFolder, "planner.xml");
+            XmlDocument store = new XmlDocument();
+            store.Load(file);
+            ((XmlElement)store.SelectSingleNode("//Account[@Email='me@example.org']")).SetAttribute("Coordinator", "1");
+            store.Save(file);
+            OWConfig.Instance.Flags |= 1;
+            OWConfig.Instance.EventsListViewColumnsVisible.AddRange(new[] { EventColumn.COL_SUBMITTED_STATIONS, EventColumn.COL_MY_SUBMITTED_STATIONS });
+            OWConfig.Instance.Save();
+            using (frmMain main = new frmMain())
+            using (new MainWindowTests.DialogAnswerer(main))
+            {
+                main.Show();
+                Occultations occ = main.m_Occultations;
+                Func<int, string> shown = type => occ.lvEvents.Items.Count == 0 ? null : occ.lvEvents.Items[0].SubItems[
+                    occ.lvEvents.Columns.Cast<ColumnHeader>().ToList().FindIndex(c => c.Tag is EventColumn && ((EventColumn)c.Tag).ColumnType == type)].Text;
+                MainWindowTests.Pump(() => occ.lvEvents.Items.Count > 0 && occ.m_CurrentUserIsCoordinator);
+                Assert.True(occ.m_CurrentUserIsCoordinator);
+                EventEntry evt = ((EventEntry)occ.lvEvents.Items[0].Tag).MostReliablePrediction;
+                string key = Service.GetEventKey(evt, Service.EventKeyType.Old);
+                PlannerTests.Announce("other@example.org", "pw1", "Hilltop", 36.5f, 25.9f, 40f, key);
+                PlannerTests.Announce("me@example.org", "pw2", "Backyard", 36.4f, 25.7f, -10f, key);
+                PlannerTests.Announce("me@example.org", "pw2", "Roof", 36.41f, 25.75f, -5f, key);
+
+                // Listed again, as at the start: the counts come without any planner action.
+                main.LoadEvents(0);
+                MainWindowTests.Pump(() => shown(EventColumn.COL_SUBMITTED_STATIONS) == "3");
+                Assert.Equal("2", shown(EventColumn.COL_MY_SUBMITTED_STATIONS));
+
+                occ.lvEvents.Items[0].Selected = true;
+                MainWindowTests.Pump(() => PlannerTests.Field<SubmittedPossion[]>(occ, "m_SubmittedPositions") != null);
+                Call(occ, "miCancelAllStations_Click", occ, EventArgs.Empty);
+                MainWindowTests.Pump(() => shown(EventColumn.COL_SUBMITTED_STATIONS) == "1");
+                Assert.Equal("0", shown(EventColumn.COL_MY_SUBMITTED_STATIONS));
                 Assert.False(MyEventsCache.Instance.IsMyEvent(evt));
                 main.Close();
             }

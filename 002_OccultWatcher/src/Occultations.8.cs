@@ -84,9 +84,17 @@ namespace OccultWatcher
                     SafeDictionary<string, AllEventsInfo> allEventsInfo = message.Message as SafeDictionary<string, AllEventsInfo>;
                     if (allEventsInfo != null)
                         m_AllServerEventsInfo = allEventsInfo;
-                    ListViewItem item = message.Argument as ListViewItem;
-                    if (item != null && item.ListView == lvEvents && item.Tag is EventEntry)
+                    // Without a row the counts are for the whole list (frmMain.LoadEvents).
+                    List<ListViewItem> rows = new List<ListViewItem>();
+                    if (message.Argument is ListViewItem)
+                        rows.Add((ListViewItem)message.Argument);
+                    else
+                        foreach (ListViewItem row in lvEvents.Items)
+                            rows.Add(row);
+                    foreach (ListViewItem item in rows)
                     {
+                        if (item.ListView != lvEvents || !(item.Tag is EventEntry))
+                            continue;
                         EventEntry evt = (EventEntry)item.Tag;
                         for (int i = 0; i < lvEvents.Columns.Count && i < item.SubItems.Count; i++)
                         {

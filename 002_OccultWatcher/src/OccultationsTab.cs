@@ -145,7 +145,7 @@ namespace OccultWatcher
         /// <summary>
         /// Flag that gates coordinator-only behaviour in this tab.
         /// </summary>
-        private bool m_CurrentUserIsCoordinator;
+        internal bool m_CurrentUserIsCoordinator;
 
         private string m_EventKey;              // holds current event key in the event details panel
         /// <summary>

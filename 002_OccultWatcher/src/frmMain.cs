@@ -181,9 +181,11 @@ namespace OccultWatcher
                     if (string.IsNullOrEmpty(OWConfig.Instance.PlannerAccountName))
                         return;
                     bool isAdmin = service.IsAdmin();
+                    bool isCoordinator = service.IsCoordinator();
                     BeginInvoke(new MethodInvoker(delegate
                     {
                         miServiceMonitor.Visible = isAdmin;
+                        m_Occultations.m_CurrentUserIsCoordinator = isCoordinator;
                         OWUpgradeHelper.UpgradeNewAccountInfo(this, true, service);
                     }));
                 }
@@ -312,6 +314,25 @@ namespace OccultWatcher
                     }
                 }
             });
+
+            // The station counts of the events come from the planner beside the listing; message 8
+            // hands them to the list (rows listed later take them from there).
+            if (!string.IsNullOrEmpty(OWConfig.Instance.PlannerAccountName))
+            {
+                ThreadPool.QueueUserWorkItem(delegate
+                {
+                    try
+                    {
+                        Service service = new Service();
+                        if (service.IsConnectionAvailable)
+                            NotificationManager.PostMessage(m_Occultations, 8, service.GetAllEventsInfo(false), null);
+                    }
+                    catch (Exception ex)
+                    {
+                        Trace.WriteLine(DebugHelper.GetFullErrorDescription(ex));
+                    }
+                });
+            }
         }
 
         /// <summary>
