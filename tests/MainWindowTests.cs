@@ -77,7 +77,8 @@ namespace Tests
 
         /// <summary>
         /// Stores the sample blocks as a feed script does: ParseOCCELMNT fills the data entry,
-        /// DataManager saves it and EventManager records its event.
+        /// DataManager saves it and EventManager records the event of a new one (a stored one is
+        /// updated, so the sample can be dated anew).
         /// </summary>
         internal static void FillSampleStore(DateTime eventDate)
         {
@@ -98,7 +99,8 @@ namespace Tests
                 parse.SetParameterValue("TextData", string.Join("\r\n", block));
                 parse.Invoke();
                 int version = DataManager.Instance.SaveDataEntry(script, doc);
-                EventManager.Intance.RaiseOnDataEntryCreatedEvent(script, doc, version);
+                if (version == 1)
+                    EventManager.Intance.RaiseOnDataEntryCreatedEvent(script, doc, version);
             }
         }
 

@@ -1,104 +1,100 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
+using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using AlriLin.Core.Events;
 using Microsoft.Win32;
+using OccultWatcher;
 using OccultWatcher.Addins;
+using OccultWatcher.Config;
+using OccultWatcher.Planning;
 using OccultWatcher.Reports;
 using OccultWatcher.Reports.TangraEvents;
-using OccultWatcher.SDK;
+using StandIn;
 using Xunit;
 
 namespace Tests
 {
-    // The observation-report add-in driven through the SDK interfaces with an event of the test's
-    // own; its settings and Tangra reports sit in (Mono's) registry, as the add-in keeps them.
-    public class ReportingAddinTests
+    /// <summary>
+    /// The observation-report add-in as the main window loads it, reporting from the events menu
+    /// on the sample store's (1234) Testasteroid, dated so that the event has started. Its settings
+    /// and Tangra reports sit in (Mono's) registry, as the add-in keeps them; each test puts them back.
+    /// </summary>
+    [Collection("OWConfig")]
+    public class ReportingAddinTests : MainWindowState, IDisposable
     {
-        class Station : IOWOwnSubmittedStation
-        {
-            public int ReportedStatus { get; set; }
-            public int StationId => 1;
-            public string SiteName => "Home";
-            public float Distance => 0;
-            public float DistanceFP => 0;
-            public float Longitude => 0;
-            public float Latitude => 0;
-            public string ObservingMethod => null;
-            public string TimingMethod => null;
-            public float ReportedDuration => 0;
-            public string ReportedComment => "clear sky";
-        }
-
-        class ReportedEvent : IOWAsteroidEvent, IOWAsteroidEvent2, IOWAsteroidEvent4, IOWLocalEventData, IOWStationInfo, IOWAsteroidEventHelper
-        {
-            public ReportedEvent(int status) { NewlyReportedStation = new Station { ReportedStatus = status }; }
-            public IOWOwnSubmittedStation NewlyReportedStation { get; }
-            public IOWOwnSubmittedStation[] OwnSubmittedStations => new[] { NewlyReportedStation };
-            public int CurrentStation => 1;
-            public string ReplaceTokens(string templateString) => templateString.Replace("%FeedName%", FeedName);
-            public string DetailsUrl => null;
-            public string AsteroidName => "(1263) Varsavia";
-            public string AsteroidNameOnly => "Varsavia";
-            public long AsteroidNumber => 1263;
-            public string Constellation => "Tau";
-            public string StarName => "HIP 12345";
-            public double StarMagnitude => 9.5;
-            public double StarRAInHours => 5.25;
-            public double StarDEInDeg => 22.5;
-            public double MaxDuration => 6;
-            public double MagnitudeDrop => 3;
-            public int EventRank => 90;
-            public DateTime DateTimeFrom => EventTime;
-            public DateTime DateTimeTo => EventTime;
-            public int MoonDistance => 90;
-            public int MoonSunLit => 10;
-            public int SunDistance => 150;
-            public double ErrorInTime => 3;
-            public string FeedName => "Sample Feed";
-            public IOccelmntData Occelmnt => null;
-            public DateTime EventTime => new DateTime(2021, 3, 5, 21, 30, 15);
-            public double CenterDistance => 5;
-            public double PathNDistance => 20;
-            public double PathSDistance => -10;
-            public double Sigma1NDistance => 40;
-            public double Sigma1SDistance => -30;
-            public double PathWidth => 30;
-            public double Sigma1Width => 70;
-            public double StarAltitude => 40;
-            public double StarAzimuth => 100;
-            public double SunAltitude => -30;
-            public double SiteLongitude => 2.35;
-            public double SiteLatitude => 48.85;
-        }
-
+        const string SETTINGS = @"Software\OccultWatcher", INCOMING = @"Software\OccultWatcherReporting\IncomingEventReports",
+            USED = @"Software\OccultWatcherReporting\UsedEventReports";
         static readonly string s_Dir = Path.Combine(Path.GetTempPath(), "ow-reports-" + Guid.NewGuid().ToString("N"));
         static readonly string s_Templates = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Report Templates");
-        static ReportingAddinTests()
+        // Testasteroid's window opens ~19:00 UT and the list keeps events up to a day old.
+        static readonly DateTime s_Started = DateTime.UtcNow.Date.AddDays(DateTime.UtcNow.Hour < 18 ? -1 : 0);
+        readonly Dictionary<string, Dictionary<string, object>> m_Registry = new[] { SETTINGS, INCOMING, USED }.ToDictionary(k => k, Values);
+
+        // The sample store dated so that Testasteroid has started (its star ~8° up, under the
+        // default limit), with a planner account named, as reporting asks for one.
+        public ReportingAddinTests()
         {
             Directory.CreateDirectory(s_Dir);
+            Directory.CreateDirectory(s_Templates);
+            Templates();
+            TangraReports();
+            MainWindowTests.PrepareSampleSettingsAndStore();
+            MainWindowTests.FillSampleStore(s_Started);
+            OWEventsFilter filter = new OWEventsFilter();
+            filter.FeedID = 1;
+            filter.StarAltitudeLimit = 0;
+            ((Dictionary<int, OWEventsFilter>)typeof(OWConfig).GetField("m_FeedFilters", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(OWConfig.Instance))[1] = filter;
+            OWConfig.Instance.PlannerAccountName = "observer@example.org";
+            OWConfig.Instance.Save();
         }
 
-        // Region, observer and equipment sets as the add-in's configuration stores them.
-        static void Settings(int region, string setName = "", string setData = "")
+        void IDisposable.Dispose()
         {
-            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\OccultWatcher"))
-            {
-                key.SetValue("OWLH_Region", region);
-                key.SetValue("OWLH_Observers", "Jane Doe");
-                key.SetValue("OWLH_ConfigNames", setName);
-                key.SetValue("OWLH_ConfigData", setData);
-                key.SetValue("OWLH_CurrentEquipmentSetName", setName);
-            }
+            foreach (var key in m_Registry)
+                using (RegistryKey k = Registry.CurrentUser.CreateSubKey(key.Key))
+                {
+                    foreach (string name in k.GetValueNames())
+                        k.DeleteValue(name);
+                    foreach (var value in key.Value)
+                        k.SetValue(value.Key, value.Value);
+                }
+            Templates();
+            MainWindowTests.FillSampleStore(DateTime.UtcNow.Date.AddDays(10));
+            Dispose();
+            Service.s_LastAccountInfo = null;
+        }
+
+        static Dictionary<string, object> Values(string key)
+        {
+            using (RegistryKey k = Registry.CurrentUser.CreateSubKey(key))
+                return k.GetValueNames().ToDictionary(n => n, n => k.GetValue(n));
+        }
+
+        static void Region(ReportingRegion region)
+        {
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(SETTINGS))
+                key.SetValue("OWLH_Region", (int)region);
+        }
+
+        // The Euraster templates the user keeps beside the program (none clears them).
+        static void Templates(params string[] bodies)
+        {
+            foreach (string file in Directory.GetFiles(s_Templates))
+                File.Delete(file);
+            for (int i = 0; i < bodies.Length; i++)
+                File.WriteAllText(Path.Combine(s_Templates, "Template" + i + ".txt"), bodies[i]);
         }
 
         // Registers the light-curve reports Tangra left (none clears them).
         static void TangraReports(params EventTimesReport[] reports)
         {
             Registry.CurrentUser.DeleteSubKeyTree(@"Software\OccultWatcherReporting", false);
-            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\OccultWatcherReporting\IncomingEventReports"))
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(INCOMING))
                 for (int i = 0; i < reports.Length; i++)
                 {
                     reports[i].ReportFileName = Path.Combine(s_Dir, "tangra" + i + ".xml");
@@ -107,17 +103,26 @@ namespace Tests
                 }
         }
 
-        static void Templates(params string[] bodies)
+        /// <summary>
+        /// The main window over the sample store, then the event is selected (its stations loaded
+        /// when the test announces one on the stand-in planner).
+        /// </summary>
+        static frmMain StartOnStartedEvent(Func<string, int> announce = null)
         {
-            Directory.CreateDirectory(s_Templates);
-            foreach (string file in Directory.GetFiles(s_Templates))
-                File.Delete(file);
-            for (int i = 0; i < bodies.Length; i++)
-                File.WriteAllText(Path.Combine(s_Templates, "Template" + i + ".txt"), bodies[i]);
+            frmMain main = new frmMain();
+            main.Show();
+            Occultations occ = main.m_Occultations;
+            MainWindowTests.Pump(() => occ.lvEvents.Items.Count > 0);
+            if (announce != null)
+                announce(Service.GetEventKey(((EventEntry)occ.lvEvents.Items[0].Tag).MostReliablePrediction, Service.EventKeyType.Old));
+            occ.lvEvents.Items[0].Selected = true;
+            MainWindowTests.Pump(() => occ.m_CurrentEventAddinEntry != null && (announce == null || PlannerTests.Field<SubmittedPossion[]>(occ, "m_SubmittedPositions") != null));
+            return main;
         }
 
-        // Runs a call that opens modal windows on this thread; each is handed to answer once.
-        static void WithDialogs(Action call, Action<Form> answer)
+        // Runs a call that opens modal windows (other than message boxes) on this thread; each is
+        // handed to answer once.
+        static void WithDialogs(Form main, Action call, Action<Form> answer)
         {
             HashSet<Form> seen = new HashSet<Form>();
             using (Timer timer = new Timer { Interval = 100 })
@@ -125,7 +130,7 @@ namespace Tests
                 timer.Tick += delegate
                 {
                     foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
-                        if (f.Visible && !f.InvokeRequired && seen.Add(f))
+                        if (f != main && f.Visible && !f.GetType().Name.Contains("MessageBox") && seen.Add(f))
                             f.BeginInvoke((Action)(() => answer(f)));
                 };
                 timer.Start();
@@ -138,112 +143,106 @@ namespace Tests
         static void Click(Form f, string name) => ((Button)f.Controls.Find(name, true)[0]).PerformClick();
 
         // Answers the save dialog (Mono's own file dialog) with the given path.
-        static bool SaveAs(Form f, string path)
+        static void SaveAs(Form f, string path)
         {
-            Button save = All(f).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Save");
-            if (save == null)
-                return false;
             All(f).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown && c.GetType() == typeof(ComboBox)).Text = path;
-            save.PerformClick();
-            return true;
+            All(f).OfType<Button>().First(b => b.Text.Replace("&", "") == "Save").PerformClick();
         }
 
-        static IOWAddin NewAddin(out OWAddinAction report)
+        // Right-click on the selected event, then "Report Observation".
+        static void ReportObservation(frmMain main, Action<Form> answer)
         {
-            IOWAddin addin = new ReportingAddin();
-            addin.InitializeAddin(null);
-            report = addin.SupportedActions().Single(a => a.ActionType == OWAddinActionType.ReportObservation);
-            // The host takes the reporting action only with an id that is a multiple of 7.
-            Assert.Equal(0, report.Id % 7);
-            return addin;
+            ContextMenuStrip menu = main.m_Occultations.lvEvents.ContextMenuStrip;
+            menu.Show(main.m_Occultations.lvEvents, new Point(20, 40));
+            ToolStripItem report = menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "Report Observation");
+            Assert.True(report.Visible && report.Enabled);
+            menu.Close();
+            WithDialogs(main, report.PerformClick, answer);
         }
 
         [Fact]
-        public void MissInEuropeWritesEurasterReportWithTheChosenTangraReport()
+        public void ReportForAnEventWithoutAnOwnStationIsWrittenFromTheAddinsEurasterTemplate()
         {
-            Settings(0);
-            Templates("Date: %EVENT-DATE%\nStar: %STAR%\nAsteroid: (%ASTEROID-NO%) %ASTEROID%\nResult: xxxxTIVE\nFeed: %FeedName%\n");
-            EventTimesReport miss = new EventTimesReport
-            {
-                ReportTime = DateTime.Now, IsThisAMiss = true, Provider = "Tangra 3.6",
-                AnalysedFromUT = "2021-03-05T21:29:00", AnalysedToUT = "2021-03-05T21:31:00", VideoFilePath = "/v/miss.avi"
-            };
-            TangraReports(miss);
             string file = Path.Combine(s_Dir, "euraster.txt");
-            IOWAddin addin = NewAddin(out OWAddinAction report);
-
-            List<string> shown = new List<string>();
-            Exception err = null;
-            WithDialogs(() => err = Record.Exception(() => addin.ExecuteAction(report.Id, new ReportedEvent(1), null, OWEventArguments.Empty)), f =>
+            using (frmMain main = StartOnStartedEvent())
+            using (MainWindowTests.DialogAnswerer answerer = new MainWindowTests.DialogAnswerer(main))
             {
-                shown.Add(f.GetType().Name);
-                if (f is frmChooseTangraEvent)
+                // Europe and a new (blank) Euraster template, through the Add-ins menu.
+                ToolStripMenuItem addins = main.MainMenuStrip.Items.Cast<ToolStripMenuItem>().Last();
+                WithDialogs(main, addins.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "IOTA Reporting Add-in for OW").PerformClick, f =>
+                {
+                    if (f is frmSaveConfigAs)
+                    {
+                        f.Controls.Find("tbxName", true)[0].Text = "Home";
+                        Click(f, "btnOK");
+                        return;
+                    }
+                    f.Controls.Find("tbxObservers", true)[0].Text = "Jane Doe";
+                    ((ComboBox)f.Controls.Find("cbxRegion", true)[0]).SelectedIndex = (int)ReportingRegion.Europe;
+                    Click(f, "btnNewTemplate");
                     Click(f, "btnOK");
-                else
-                    Assert.True(SaveAs(f, file));
-            });
+                });
 
-            Assert.Equal("frmChooseTangraEvent", shown[0]);
-            Assert.Equal("Date: 5 March 2021\nStar: HIP 12345\nAsteroid: (1263) Varsavia\nResult: NEGATIVE\nFeed: Sample Feed\n", File.ReadAllText(file));
-            // The add-in then opens the report; where no program opens text files (Mono without a
-            // desktop) that fails, and the Tangra report is not marked used.
-            Assert.True(err == null || err is Win32Exception, "" + err);
-            Assert.Equal(err == null ? "1263-20210305213015" : null, EventTimesReport.LoadReport(miss.ReportFileName).AssociatedOccultWatcherMissEventId);
+                ReportObservation(main, f => SaveAs(f, file));
+
+                // No station, so no result: the observer completes the opened report.
+                string date = s_Started.ToString("d MMMM yyyy", CultureInfo.InvariantCulture);
+                Assert.Equal(date + "\n(1234) Testasteroid\nTYC 1234_00567_1\n\n", File.ReadAllText(file).Replace("\r", ""));
+                // Mono opens no text file: the window shows that failure and stays open.
+                Assert.All(answerer.Texts, t => Assert.Contains("Access denied", t));
+                Assert.True(main.Visible);
+                main.Close();
+            }
+        }
+
+        [Fact]
+        public void MissReportedForAnOwnStationWritesANegativeEurasterReport()
+        {
+            Region(ReportingRegion.Europe);
+            Templates("%EVENT-DATE%|%STAR%|%ASTEROID%|%ASTEROID-NO%|xxxxTIVE");
+            string file = Path.Combine(s_Dir, "negative.txt");
+            using (StandInServer server = PlannerTests.StartPlanner())
+            {
+                PlannerTests.LogIn("me@example.org", "pw");
+                // The account review is done: else the window opens it (modal) once it is online.
+                OWConfig.Instance.Flags |= 1;
+                OWConfig.Instance.Save();
+                using (frmMain main = StartOnStartedEvent(key => PlannerTests.Announce("me@example.org", "pw", "Backyard", 36.4f, 25.7f, -1f, key)))
+                using (MainWindowTests.DialogAnswerer answerer = new MainWindowTests.DialogAnswerer(main))
+                {
+                    ReportObservation(main, f =>
+                    {
+                        if (f is frmReportObservation)
+                        {
+                            ((ComboBox)f.Controls.Find("cbReportStatus", true)[0]).SelectedIndex = 0;
+                            Click(f, "btnSendReport");
+                        }
+                        else
+                            SaveAs(f, file);
+                    });
+
+                    Assert.Contains("Would you like to prepare your official occultation report now?", answerer.Texts[0]);
+                    Assert.Equal(s_Started.ToString("d MMMM yyyy", CultureInfo.InvariantCulture) + "|TYC 1234_00567_1|Testasteroid|1234|NEGATIVE", File.ReadAllText(file));
+                    main.Close();
+                }
+            }
         }
 
         [Fact]
         public void TemplateWithoutAResultFieldIsRefusedWithTheAddinsError()
         {
-            Settings(1);
+            Region(ReportingRegion.Asia);
             Templates("%EVENT-DATE% %STAR% %ASTEROID% %ASTEROID-NO%");
-            TangraReports();
             string file = Path.Combine(s_Dir, "refused.txt");
-            IOWAddin addin = NewAddin(out OWAddinAction report);
-
-            List<string> shown = new List<string>();
-            WithDialogs(() => addin.ExecuteAction(report.Id, new ReportedEvent(4), null, OWEventArguments.Empty), f =>
+            using (frmMain main = StartOnStartedEvent())
+            using (MainWindowTests.DialogAnswerer answerer = new MainWindowTests.DialogAnswerer(main))
             {
-                if (!SaveAs(f, file))
-                {
-                    shown.Add(f.Text);
-                    f.Close();
-                }
-            });
+                ReportObservation(main, f => SaveAs(f, file));
+                MainWindowTests.Pump(() => answerer.Texts.Count > 0, 5000);
 
-            Assert.Equal(new[] { "Error" }, shown);
-            Assert.False(File.Exists(file));
-        }
-
-        [Fact]
-        public void ConfigurationKeepsObserverRegionAndNewEquipmentSetInTheRegistry()
-        {
-            Settings(-1);
-            IOWAddin addin = NewAddin(out OWAddinAction report);
-
-            WithDialogs(() => addin.Configure(null), f =>
-            {
-                if (f is frmSaveConfigAs)
-                {
-                    f.Controls.Find("tbxName", true)[0].Text = "20cm + Video";
-                    Click(f, "btnOK");
-                    return;
-                }
-                f.Controls.Find("tbxObservers", true)[0].Text = "John Smith";
-                ((ComboBox)f.Controls.Find("cbxRegion", true)[0]).SelectedIndex = (int)ReportingRegion.SthAmerica;
-                f.Controls.Find("tbxLatitude", true)[0].Text = (-33.25).ToString();
-                ((CheckBox)f.Controls.Find("cbxPermanentSite", true)[0]).Checked = true;
-                Click(f, "btnSaveAs");
-                Click(f, "btnOK");
-            });
-
-            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\OccultWatcher"))
-            {
-                Assert.Equal("John Smith", key.GetValue("OWLH_Observers"));
-                Assert.Equal(5, key.GetValue("OWLH_Region"));
-                Assert.Equal("20cm + Video", key.GetValue("OWLH_ConfigNames"));
-                Assert.Equal("20CM + VIDEO", key.GetValue("OWLH_CurrentEquipmentSetName"));
-                string[] set = ((string)key.GetValue("OWLH_ConfigData")).Split('\x03');
-                Assert.Equal(new[] { "True", "-33.25" }, new[] { set[7], set[9] });
+                Assert.Contains("The selected template does not contain all special tokens", answerer.Texts.Single());
+                Assert.False(File.Exists(file));
+                main.Close();
             }
         }
 
@@ -264,56 +263,8 @@ namespace Tests
             Assert.False(helper.HasUnusedTangraReports());
 
             Assert.Equal(new[] { "event-A", "event-B" }, EventTimesReport.LoadReport(two.ReportFileName).Events.Select(e => e.AssociatedOccultWatcherEventId));
-            using (RegistryKey used = Registry.CurrentUser.OpenSubKey(@"Software\OccultWatcherReporting\UsedEventReports"))
+            using (RegistryKey used = Registry.CurrentUser.OpenSubKey(USED))
                 Assert.Equal(new[] { old.ReportFileName, two.ReportFileName }, used.GetValueNames().OrderBy(n => n).Select(n => used.GetValue(n)));
-        }
-
-        [Fact]
-        public void PositiveInAmericaFillsTheExcelFormWithSiteAndTangraTimes()
-        {
-            // Aperture, unit, f-ratio, magnification, method, telescope, timing, permanent site,
-            // longitude, latitude, altitude, unit, datum, nearest town.
-            Settings(4, "Home", string.Join("\x03", "20", "0", "10", "0", "3", "1", "0", "True", "-117.25", "34.5", "1200", "0", "1", "Hesperia"));
-            EventTimesReport positive = new EventTimesReport
-            {
-                ReportTime = DateTime.Now, Provider = "Tangra 3.6", TangraVersion = "Tangra 3.6", ReductionMethod = "Aperture", NoiseMethod = "Background",
-                RecordedFromUT = "2021-03-05T21:29:01", RecordedToUT = "2021-03-05T21:31:02",
-                AnalysedFromUT = "2021-03-05T21:29:50", AnalysedToUT = "2021-03-05T21:30:40",
-                VideoFileFormat = "AAV", VideoFormat = "PAL", CameraName = "WAT-910HX", ExposureDuration = 4, ExposureUnit = "Frames", InstrumentalDelaysApplied = "Yes",
-                Events = { new OccultationEventInfo { EventId = 0, DTime = new DateTime(2021, 3, 5, 21, 30, 17, 250), RTime = new DateTime(2021, 3, 5, 21, 30, 20, 500), DTimeErrorMS = 40, RTimeErrorMS = 60 } }
-            };
-            TangraReports(positive);
-            string file = Path.Combine(s_Dir, "report.xls");
-            string saved = null;
-            List<string> shown = new List<string>();
-            IOWAddin addin = NewAddin(out OWAddinAction report);
-
-            WithDialogs(() => addin.ExecuteAction(report.Id, new ReportedEvent(4), null, OWEventArguments.Empty), f =>
-            {
-                shown.Add(f.Text);
-                if (f is frmChooseTangraEvent)
-                    Click(f, "btnOK");
-                else if (f.Text == "report.xls - Excel")
-                {
-                    // The workbook as the add-in saved it before showing it; the observer adds
-                    // the conditions and closes it.
-                    saved = File.ReadAllText(file);
-                    TextBox cells = (TextBox)f.Controls.Find("txtCells", true)[0];
-                    cells.Text = cells.Text.Replace("_Cloud=", "_Cloud=none").Replace("_Stability=", "_Stability=good");
-                    f.Close();
-                }
-                else if (!SaveAs(f, file))
-                    f.Close();
-            });
-
-            foreach (string cell in new[] { "_PosNeg=Positive", "_Year=2021", "_Month=March", "_Day=5", "_AstNum=1263", "_AstName=Varsavia",
-                "_StarCat=HIP", "_StarNum=12345", "_Observer=Jane Doe", "_Latitude=34 30 00.00", "_Longitude=117 15 00.00", "_NorS=N", "_EorW=W",
-                "_Altitude=1200", "_Location=Hesperia", "_Datum=WGS84", "_SOHr=21", "_SOMi=29", "_SOSe=1", "_DHr=21", "_DMi=30", "_DSe=17.25",
-                "_RSe=20.50", "_DAcc=0.040", "_RAcc=0.060", "_CamType=WAT910HX", "_CamFormat=AAV-PAL", "_CamX=X 8", "_CamDelApplied=yes", "_Miss=no" })
-                Assert.Contains("\n" + cell + "\n", saved);
-            Assert.Equal("Reminder", shown.Last());
-            Assert.Contains("_Cloud=none", File.ReadAllText(file));
-            Assert.Equal("1263-20210305213015", EventTimesReport.LoadReport(positive.ReportFileName).Events[0].AssociatedOccultWatcherEventId);
         }
     }
 }

@@ -431,7 +431,15 @@ namespace OccultWatcher
 			{
 				// For events that are not the user's own, the reporting addin runs straight away
 				// with no server report.
-				m_ReportingAddin.Key.ExecuteAction(this.m_ReportingAddin.Value.Id, this.m_CurrentEventAddinEntry, this.ParentForm, SDK.OWEventArguments.Empty);
+				try
+				{
+					m_ReportingAddin.Key.ExecuteAction(this.m_ReportingAddin.Value.Id, this.m_CurrentEventAddinEntry, this.ParentForm, SDK.OWEventArguments.Empty);
+				}
+				catch (Exception ex)
+				{
+					Trace.WriteLine(DebugHelper.GetFullErrorDescription(ex));
+					MessageBox.Show(this, ex.Message, "Error running observation reporting adding", MessageBoxButtons.OK, MessageBoxIcon.Stop);
+				}
 			}
 		}
 		#endregion

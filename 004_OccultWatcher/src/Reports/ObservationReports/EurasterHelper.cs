@@ -86,7 +86,9 @@ namespace OccultWatcher.Reports.ObservationReports {
       string reportedStatus;
       // Only Negative and Positive map to a word; any other status leaves the xxxxTIVE token empty
       // in the report.
-      if (s_StationInfo.NewlyReportedStation.ReportedStatus == ObserverReportedStatus.Negative)
+      if (s_StationInfo.NewlyReportedStation == null)
+        reportedStatus = "";
+      else if (s_StationInfo.NewlyReportedStation.ReportedStatus == ObserverReportedStatus.Negative)
         reportedStatus = "NEGATIVE";
       else if (s_StationInfo.NewlyReportedStation.ReportedStatus == ObserverReportedStatus.Positive)
         reportedStatus = "POSITIVE";
