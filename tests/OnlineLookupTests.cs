@@ -22,7 +22,8 @@ namespace Tests
     /// <summary>
     /// The stand-in server with the VizieR, small-body and weather services, on a free
     /// 127.0.0.1 port, serving a copy of data/server; the program is pointed at it through its
-    /// settings. The weather service has no setting: its fixed address is sent to the stand-in.
+    /// settings. The weather service has no setting: its fixed address goes through the stand-in as
+    /// the proxy, as http_proxy sends it.
     /// </summary>
     public class StandInFixture : IDisposable
     {
@@ -32,7 +33,12 @@ namespace Tests
         private class Redirect : IWebRequestCreate
         {
             internal Uri Target;
-            public WebRequest Create(Uri uri) { return WebRequest.CreateDefault(new Uri(Target, uri.PathAndQuery)); }
+            public WebRequest Create(Uri uri)
+            {
+                WebRequest request = WebRequest.CreateDefault(uri);
+                request.Proxy = new WebProxy(Target);
+                return request;
+            }
         }
 
         static StandInFixture()

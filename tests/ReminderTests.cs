@@ -272,6 +272,11 @@ namespace Tests
                 MyEventsCache.Instance.ResetFollowUpEvent(first);
                 Assert.True(WaitFor(() => OutlookStandIn.Load().Appointments.Count == 1));
                 Assert.Equal(Service.GetEventKey(second, Service.EventKeyType.New), OutlookStandIn.Load().Appointments[0].UserProperties[0].Value);
+
+                // Clearing the calendar shows Outlook: a window is opened when it has none, never a second.
+                while (OutlookHelper.RemoveAllEventReminders() > 0) { }
+                Assert.Empty(OutlookStandIn.Load().Appointments);
+                Assert.Equal(1, new Microsoft.Office.Interop.Outlook.Application().Explorers.Count);
             }
         }
 

@@ -2,7 +2,7 @@
 // behind it: only the members the program calls (Config/OutlookHelper.cs, Config/OutlookChecker.cs,
 // utils.cs). There is no COM: the calendar's appointments, their user properties and the calendar
 // views are kept in an XML file (OutlookStandIn.CalendarFile), so what the program adds and removes can
-// be read back by a later run or a test.
+// be read back by a later run or a test; the windows (explorers) it opens, for the life of the process.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -267,13 +267,18 @@ namespace Microsoft.Office.Interop.Outlook
         }
     }
 
+    /// <summary>Outlook's windows: those Add opens stay open as long as this process.</summary>
     public class Explorers
     {
-        public int Count { get { return 0; } }
+        static readonly List<Explorer> s_Open = new List<Explorer>();
+
+        public int Count { get { return s_Open.Count; } }
 
         public Explorer Add(object folder, OlFolderDisplayMode displayMode)
         {
-            return new Explorer();
+            Explorer explorer = new Explorer();
+            s_Open.Add(explorer);
+            return explorer;
         }
     }
 

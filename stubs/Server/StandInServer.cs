@@ -1,6 +1,6 @@
 // Stand-in for the web services the program calls (the planner SOAP service, feed pages, the
-// small-body database, VizieR, the weather service, the update location). One HTTP server on
-// 127.0.0.1; each service is a handler in its own file. It works on what it is sent and on the
+// small-body database, VizieR, the weather service, the update location). One HTTP server for
+// this machine; each service is a handler in its own file. It works on what it is sent and on the
 // files in its data folder; the program is pointed at it through its own URL settings.
 using System;
 using System.Collections.Generic;
@@ -32,7 +32,9 @@ namespace StandIn
             Port = port;
             DataFolder = Path.GetFullPath(dataFolder);
             Directory.CreateDirectory(DataFolder);
-            m_Listener.Prefixes.Add(BaseUrl);
+            // Any host on the port: a request sent through it as a proxy (http_proxy) names the
+            // service's own host, such as the weather's fixed address; handlers go by path.
+            m_Listener.Prefixes.Add("http://+:" + port + "/");
             // The file handler comes last: it answers whatever no service claims.
             m_Handlers.Add(new FileHandler());
         }
@@ -70,6 +72,12 @@ namespace StandIn
         {
             try
             {
+                // The listener takes every address of the machine; only this machine is answered.
+                if (!IPAddress.IsLoopback(context.Request.RemoteEndPoint.Address))
+                {
+                    Reply(context, 403, "text/plain", "Forbidden");
+                    return;
+                }
                 foreach (IServiceHandler handler in m_Handlers)
                     if (handler.Handles(context.Request))
                     {
@@ -102,7 +110,7 @@ namespace StandIn
         }
 
         /// <summary>
-        /// Runs the server until Enter is pressed: Server.exe [port] [data folder] [planner shared key].
+        /// Runs the server until it is stopped (Ctrl+C or a signal): Server.exe [port] [data folder] [planner shared key].
         /// The planner service answers only when it is given the shared key the client uses.
         /// </summary>
         public static void Main(string[] args)
@@ -118,7 +126,7 @@ namespace StandIn
                     server.AddHandler(new PlannerService(args[2]));
                 server.Start();
                 Console.WriteLine("Listening on {0}, data in {1}", server.BaseUrl, server.DataFolder);
-                Console.ReadLine();
+                Thread.Sleep(Timeout.Infinite);
             }
         }
     }
