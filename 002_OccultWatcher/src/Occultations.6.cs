@@ -159,7 +159,7 @@ namespace OccultWatcher
 
                 File.WriteAllText(exportToCSVDialog.FileName, output.ToString());
                 // This opens the file with whatever application is associated with .csv.
-                Process.Start(exportToCSVDialog.FileName);
+                Utils.StartProcessSafe(exportToCSVDialog.FileName);
             }
         }
 
