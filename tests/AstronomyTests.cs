@@ -228,8 +228,10 @@ namespace Tests
     [Collection("OWConfig")]
     public class UserHorizonTests
     {
-        [Fact]
-        public void StarAgainstTheUserHorizonOfTheHomeSite()
+        private static readonly string s_File = Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory + @"\UserHorizon.txt");
+
+        /// <summary>The settings with the home site saved as "Home".</summary>
+        private static OWConfig HomeSavedAsHome()
         {
             OWConfig cfg = OWConfig.Instance;
             cfg.Load();
@@ -237,11 +239,23 @@ namespace Tests
             home.Name = "Home";
             cfg.SavedSites.Add(home);
             cfg.HomeSite.SetSameSiteAs(home);
-            cfg.ThresholdStarAltitude = 5;
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "UserHorizon.txt"),
-                Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory + @"\UserHorizon.txt"), true);
-            // The horizon is read when UserHorizon is first used; another test may have used it already.
+            return cfg;
+        }
+
+        /// <summary>Reads UserHorizon.txt again, as a start does.</summary>
+        private static void ReadHorizon()
+        {
             typeof(UserHorizon).GetField("Instance").SetValue(null, Activator.CreateInstance(typeof(UserHorizon), true));
+        }
+
+        [Fact]
+        public void StarAgainstTheUserHorizonOfTheHomeSite()
+        {
+            OWConfig cfg = HomeSavedAsHome();
+            cfg.ThresholdStarAltitude = 5;
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "UserHorizon.txt"), s_File, true);
+            // The horizon is read when UserHorizon is first used; another test may have used it already.
+            ReadHorizon();
 
             Assert.True(UserHorizon.Instance.IsDefinedForCurrentSite);
             string comment;
@@ -274,23 +288,17 @@ namespace Tests
         [Fact]
         public void FirstStartWritesAnOpenHorizonTemplateForTheHomeSite()
         {
-            OWConfig cfg = OWConfig.Instance;
-            cfg.Load();
-            SiteEntry home = new SiteEntry();
-            home.Name = "Home";
-            cfg.SavedSites.Add(home);
-            cfg.HomeSite.SetSameSiteAs(home);
-            string file = Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory + @"\UserHorizon.txt");
-            File.Delete(file);
+            OWConfig cfg = HomeSavedAsHome();
+            File.Delete(s_File);
             typeof(UserHorizon).TypeInitializer.Invoke(null, null);
-            Assert.Contains("Name = Home", File.ReadAllText(file));
+            Assert.Contains("Name = Home", File.ReadAllText(s_File));
 
             // The next start reads it.
-            typeof(UserHorizon).GetField("Instance").SetValue(null, Activator.CreateInstance(typeof(UserHorizon), true));
+            ReadHorizon();
             Assert.True(UserHorizon.Instance.IsDefinedForCurrentSite);
             string comment;
             Assert.Equal(HorizonCheckResult.OK, UserHorizon.Instance.CheckUserHorizon(20, 200, cfg.ThresholdStarAltitude, out comment));
-            File.Delete(file);
+            File.Delete(s_File);
             cfg.Load();
         }
     }
