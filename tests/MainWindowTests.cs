@@ -290,6 +290,7 @@ namespace Tests
                 WaitForList(main);
                 Assert.Single(answerer.Texts);
                 Assert.Empty(Listed(main));
+                Assert.False(occ.pnlEventDetails.Visible);
 
                 // Reloading keeps it hidden; Ctrl+Shift+Z shows it again.
                 main.LoadEvents(0);
@@ -299,6 +300,28 @@ namespace Tests
                 WaitForList(main);
                 Assert.Equal(2, answerer.Texts.Count);
                 Assert.Equal(new[] { "(1234) Testasteroid" }, Listed(main));
+                main.Close();
+            }
+        }
+
+        /// <summary>
+        /// Add to 'My Events' > follow-up puts the row under "Events for Follow-up"; undoing it
+        /// puts it back under "Events".
+        /// </summary>
+        [Fact]
+        public void FollowUpFromTheListMenuMovesTheRowToItsGroupAndBack()
+        {
+            using (frmMain main = Start())
+            {
+                Occultations occ = main.m_Occultations;
+                ListViewItem row = occ.lvEvents.Items[0];
+                row.Selected = true;
+                Pump(() => occ.pnlEventDetails.Visible, 5000);
+
+                PlannerTests.Field<ToolStripMenuItem>(occ, "miAddEventForFollowUp").PerformClick();
+                Assert.Equal("Events for Follow-up", row.Group.Header);
+                PlannerTests.Field<ToolStripMenuItem>(occ, "miUndoFollowUpEvent").PerformClick();
+                Assert.Equal("Events", row.Group.Header);
                 main.Close();
             }
         }

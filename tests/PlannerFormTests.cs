@@ -117,12 +117,18 @@ namespace Tests
                 string key = Service.GetEventKey(evt, Service.EventKeyType.Old);
                 int other = PlannerTests.Announce("other@example.org", "pw1", "Hilltop", 36.5f, 25.9f, 40f, key);
                 PlannerTests.Announce("me@example.org", "pw2", "Backyard", 36.4f, 25.7f, -10f, key);
+                // Followed up before: its own station moves it to my events.
+                MyEventsCache.Instance.RegisterFollowUpEvent(evt);
 
                 Func<SubmittedPossion[]> stations = () => PlannerTests.Field<SubmittedPossion[]>(occ, "m_SubmittedPositions");
                 occ.lvEvents.Items[0].Selected = true;
                 MainWindowTests.Pump(() => stations() != null);
                 Assert.Equal(2, stations().Length);
-                Assert.True(MyEventsCache.Instance.IsMyEvent(evt));
+                Assert.True(MyEventsCache.Instance.IsMyEvent(evt) && !MyEventsCache.Instance.IsFollowUpEvent(evt));
+                occ.SetEventGroup(occ.lvEvents.Items[0], evt);
+                Assert.Equal("My Events", occ.lvEvents.Items[0].Group.Header);
+                // Moved to another group, the row is selected anew and its stations fetched again.
+                MainWindowTests.Pump(() => stations() != null);
 
                 // The path bar marks each station, with its tooltip.
                 Control bar = PlannerTests.Field<Panel>(occ, "pnlColorPath");

@@ -333,9 +333,10 @@ namespace Tests
                     Find<NumericUpDown>(settings, "nudDailyMin").Value = 45;
                     Find<RadioButton>(settings, "rbOutlook").Checked = true;
 
-                    // OK stands below the reminder page, where it can be clicked.
+                    // OK and Cancel stand below the reminder page, whole inside the window.
                     Button ok = (Button)settings.AcceptButton;
                     Assert.True(ok.Top >= Find<Control>(settings, "ucReminder").Bottom);
+                    Assert.True(ok.Bottom <= settings.ClientSize.Height && ((Button)settings.CancelButton).Right <= settings.ClientSize.Width);
                     ok.PerformClick();
                     Assert.Equal(DialogResult.OK, settings.DialogResult);
                 }

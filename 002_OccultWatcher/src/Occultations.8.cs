@@ -132,15 +132,16 @@ namespace OccultWatcher
         {
             string key = "All";
             string header = LanguageManagerFactory.LanguageManager.GetString("Occultations.grpAllEvents", "Events");
-            if (MyEventsCache.Instance.IsMyEvent(evt))
-            {
-                key = "My";
-                header = LanguageManagerFactory.LanguageManager.GetString("Occultations.grpMyEvents", "My Events");
-            }
-            else if (MyEventsCache.Instance.IsFollowUpEvent(evt))
+            // Every cached entry is "my event", follow-ups included; a follow-up is asked first.
+            if (MyEventsCache.Instance.IsFollowUpEvent(evt))
             {
                 key = "FollowUp";
                 header = LanguageManagerFactory.LanguageManager.GetString("Occultations.grpFollowUpEvents", "Events for Follow-up");
+            }
+            else if (MyEventsCache.Instance.IsMyEvent(evt))
+            {
+                key = "My";
+                header = LanguageManagerFactory.LanguageManager.GetString("Occultations.grpMyEvents", "My Events");
             }
 
             ListViewGroup group = lvEvents.Groups[key];
@@ -431,7 +432,7 @@ namespace OccultWatcher
                 SubmittedPossion[] positions = service.SubmittedPositions(evt, true);
 
                 // An event with own stations is one of "my events" (kept, grouped and reminded).
-                if (!MyEventsCache.Instance.IsMyEvent(evt) && Array.Exists(positions, delegate(SubmittedPossion pos) { return pos.IsOwnPosition; }))
+                if ((!MyEventsCache.Instance.IsMyEvent(evt) || MyEventsCache.Instance.IsFollowUpEvent(evt)) && Array.Exists(positions, delegate(SubmittedPossion pos) { return pos.IsOwnPosition; }))
                 {
                     MyEventsCache.Instance.RegisterMyEvent(evt);
                     MyEventsCache.Instance.Save();

@@ -290,6 +290,9 @@ namespace OccultWatcher
 
             lock (m_Occultations.m_SyncRoot)
             {
+                // Under Mono Items.Clear() raises no SelectedIndexChanged; clearing the selection
+                // first lets the list's handler hide the details of the event no longer listed.
+                m_Occultations.lvEvents.SelectedItems.Clear();
                 m_Occultations.lvEvents.Items.Clear();
                 m_Occultations.lvEvents.Groups.Clear();
                 m_Rows.Clear();

@@ -55,6 +55,18 @@ namespace OccultWatcher
         }
 
         /// <summary>
+        /// Places the buttons under the page once it is scaled and laid out, and sizes the window
+        /// to hold both.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            btnCancel.Location = new Point(m_Reminder.Right - btnCancel.Width, m_Reminder.Bottom + 6);
+            btnOK.Location = new Point(btnCancel.Left - 6 - btnOK.Width, m_Reminder.Bottom + 6);
+            ClientSize = new Size(m_Reminder.Right, btnOK.Bottom + 8);
+        }
+
+        /// <summary>
         /// Saves the page (it may refuse, e.g. when the user cancels removing the Outlook
         /// reminders), stores the configuration and restarts the reminder engine with it.
         /// </summary>

@@ -102,15 +102,20 @@ namespace OccultWatcher.Planning
         }
 
         /// <summary>
-        /// Keeps an event found to have own stations on the planner.
+        /// Keeps an event found to have own stations on the planner; a follow-up event is moved to
+        /// my events.
         /// </summary>
         public void RegisterMyEvent(EventEntry evt)
         {
             lock (m_Entries)
             {
-                if (Find(evt) != null)
+                MyEventEntry entry = Find(evt);
+                if (entry != null && !entry.IsFollowUpEvent)
                     return;
-                m_Entries.Add(new MyEventEntry(evt));
+                if (entry != null)
+                    entry.ResetFollowUpEvent();
+                else
+                    m_Entries.Add(new MyEventEntry(evt));
             }
             NotificationManager.PostMessage(this, MSG_ID_REGISTER_MY_EVENT, evt);
         }
