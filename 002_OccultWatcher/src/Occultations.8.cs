@@ -432,11 +432,8 @@ namespace OccultWatcher
                 SubmittedPossion[] positions = service.SubmittedPositions(evt, true);
 
                 // An event with own stations is one of "my events" (kept, grouped and reminded).
-                if ((!MyEventsCache.Instance.IsMyEvent(evt) || MyEventsCache.Instance.IsFollowUpEvent(evt)) && Array.Exists(positions, delegate(SubmittedPossion pos) { return pos.IsOwnPosition; }))
-                {
-                    MyEventsCache.Instance.RegisterMyEvent(evt);
+                if (Array.Exists(positions, delegate(SubmittedPossion pos) { return pos.IsOwnPosition; }) && MyEventsCache.Instance.RegisterMyEvent(evt))
                     MyEventsCache.Instance.Save();
-                }
                 NotificationManager.PostMessage(this, MSG_PLANNER_SUBMITTED_SITES_AVAILABLE, positions, evt);
             }
             catch (Exception ex)

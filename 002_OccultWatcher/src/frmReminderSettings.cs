@@ -24,12 +24,10 @@ namespace OccultWatcher
 
             m_Reminder.Location = new Point(0, 0);
 
-            btnOK.Location = new Point(276, 338);
             btnOK.Size = new Size(75, 23);
             btnOK.Text = LanguageManagerFactory.LanguageManager.GetString("OK");
             btnOK.Click += new EventHandler(btnOK_Click);
 
-            btnCancel.Location = new Point(357, 338);
             btnCancel.Size = new Size(75, 23);
             btnCancel.Text = LanguageManagerFactory.LanguageManager.GetString("CANCEL");
             btnCancel.DialogResult = DialogResult.Cancel;
@@ -43,7 +41,6 @@ namespace OccultWatcher
             // Scaled with the font as the reminder page is, so the buttons stay below it.
             AutoScaleDimensions = new SizeF(6F, 13F);
             AutoScaleMode = AutoScaleMode.Font;
-            ClientSize = new Size(444, 371);
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;
             MinimizeBox = false;

@@ -103,21 +103,22 @@ namespace OccultWatcher.Planning
 
         /// <summary>
         /// Keeps an event found to have own stations on the planner; a follow-up event is moved to
-        /// my events.
+        /// my events. False when it already was one of my events (nothing changed).
         /// </summary>
-        public void RegisterMyEvent(EventEntry evt)
+        public bool RegisterMyEvent(EventEntry evt)
         {
             lock (m_Entries)
             {
                 MyEventEntry entry = Find(evt);
                 if (entry != null && !entry.IsFollowUpEvent)
-                    return;
+                    return false;
                 if (entry != null)
                     entry.ResetFollowUpEvent();
                 else
                     m_Entries.Add(new MyEventEntry(evt));
             }
             NotificationManager.PostMessage(this, MSG_ID_REGISTER_MY_EVENT, evt);
+            return true;
         }
 
         public void ResetFollowUpEvent(EventEntry evt)
