@@ -179,6 +179,29 @@ namespace Tests
                 Find<Button>(window, "btnViewEvent").PerformClick();
                 Assert.True(WaitFor(() => viewed != null));
                 Assert.Equal(Service.GetEventKey(soon, Service.EventKeyType.New), viewed);
+
+                // The reminder time raised to 5 days while the program runs: an event 94 hours
+                // ahead is shown with "3 days before" chosen (the snooze list follows the settings).
+                using (var settings = new frmReminderSettings())
+                {
+                    settings.Show();
+                    Find<ComboBox>(settings, "cbxMinHrDays").SelectedIndex = 2;
+                    Find<NumericUpDown>(settings, "nudIndividualValue").Value = 5;
+                    ((Button)settings.AcceptButton).PerformClick();
+                }
+                Assert.True(WaitFor(() => !window.Visible));
+                MyEventsCache.Instance.ResetFollowUpEvent(soon);
+                MyEventsCache.Instance.ResetFollowUpEvent(later);
+                EventEntry far = FollowUpEvent(94 * 60);
+                StartEngine(far);
+                Check();
+                Assert.True(WaitFor(() => window.Visible && list.Items.Count == 1));
+                // Activated, as the window manager activates the shown window.
+                typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { EventArgs.Empty });
+                Assert.Equal(9, Find<ComboBox>(window, "cbxNewRemiderTime").SelectedIndex);
+                Find<Button>(window, "btnSnooze").PerformClick();
+                Assert.False(window.Visible);
+                Assert.Equal("B", OWProfile.ProfileEventProps(Script)[far.EventId][Reminder.KEY_SNOOZE_TIME_TYPE]);
             }
         }
 

@@ -59,6 +59,13 @@ namespace OccultWatcher
             lvEvents.Columns[1].Text = LanguageManagerFactory.LanguageManager.GetString("frmReminder.lvEvents.1");
             lvEvents.Columns[2].Text = LanguageManagerFactory.LanguageManager.GetString("StationSort.lvStations.11.Short");
 
+            FillSnoozeTimes();
+
+            btnSnooze.Focus();
+        }
+
+        private void FillSnoozeTimes()
+        {
             // The list is rebuilt from translations numbered from 1, so position i-1 must match
             // STANDARD_REMINDER_TIMES[i-1]. SetNextAppropriateSnoozeTimeIndex selects index 6, so
             // at least seven entries are required.
@@ -70,8 +77,6 @@ namespace OccultWatcher
             {
                 cbxNewRemiderTime.Items.Add(LanguageManagerFactory.LanguageManager.GetString(string.Format("frmReminder.cbxNewReniderTime.Items.{0}", i)));
             }
-
-            btnSnooze.Focus();
         }
 
         /// <summary>
@@ -484,6 +489,8 @@ namespace OccultWatcher
             // visible.
             if (message.Sender is ucReminder && message.MessageId == ucReminder.MSG_REMINDER_SETTINGS_UPDATED)
             {
+                FillSnoozeTimes();
+
                 if (Visible)
                 {
                     Hide();
