@@ -701,9 +701,9 @@ namespace OccultWatcher.Addins
                             magnitude = "  mag(combined): " + event2.Occelmnt.CombinedMagnitude.ToString("0.0");
                         else
                             magnitude = "  mag: " + astEvent.StarMagnitude.ToString("0.0");
-                        // event2 is dereferenced here without a null check, so the host must
-                        // provide IOWAsteroidEvent2.
-                        args.Append("eventInfo=" + astEvent.AsteroidName + " occults " + astEvent.StarName + magnitude + "  alt: " + ((int)Math.Round(localEvent.StarAltitude)).ToString() + "°  dir: " + GetStarDirection(userSettings, localEvent.StarAzimuth) + " *** " + localEvent.EventTime.ToString("dd MMM") + " at " + localEvent.EventTime.ToString("HH:mm:ss UT") + "  +/- " + event2.ErrorInTime.ToString("0.0") + " s   duration: " + astEvent.MaxDuration.ToString("0.0") + " s   drop: " + astEvent.MagnitudeDrop.ToString("0.0") + " mag;");
+                        // The time error is included only when the host provides
+                        // IOWAsteroidEvent2.
+                        args.Append("eventInfo=" + astEvent.AsteroidName + " occults " + astEvent.StarName + magnitude + "  alt: " + ((int)Math.Round(localEvent.StarAltitude)).ToString() + "°  dir: " + GetStarDirection(userSettings, localEvent.StarAzimuth) + " *** " + localEvent.EventTime.ToString("dd MMM") + " at " + localEvent.EventTime.ToString("HH:mm:ss UT") + (event2 != null ? "  +/- " + event2.ErrorInTime.ToString("0.0") + " s" : "") + "   duration: " + astEvent.MaxDuration.ToString("0.0") + " s   drop: " + astEvent.MagnitudeDrop.ToString("0.0") + " mag;");
 
                         // Is an instance of C2a is already running
                         // **********************************
