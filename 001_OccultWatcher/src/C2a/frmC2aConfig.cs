@@ -220,15 +220,107 @@ namespace OccultWatcher.C2a
                     return false;
                 }
             }
+	
+            double fieldX = 0, fieldY = 0, rotation = 0, timeBefore = 0;
+
+            // Field size
+			try
+			{
+				// Clearing X first lets the catch block tell which box failed. If parsing X
+				// throws, X is still 0 and gets focus; any later failure leaves X nonzero, so Y
+				// gets focus.
+				fieldX = 0;
+				// double.Parse uses the current culture, and the constructor fills the box with
+				// ToString in the same culture, so a saved value round-trips. "1.5" may be
+				// rejected where the comma is the decimal separator.
+				fieldX = double.Parse(this.txtFieldSizeX.Text);
+				// Zero and negatives are rejected; the exception only routes to the catch, where
+				// its message is not shown.
+				if (fieldX <= 0)
+				{
+					fieldX = 0;
+					throw new System.ArgumentOutOfRangeException(this.m_ParentAddin.GetResourceString("C2A.Error001", "X field value must be positive"));
+				}
+
+				fieldY = 0;
+				fieldY = double.Parse(this.txtFieldSizeY.Text);
+				if (fieldY <= 0)
+				{
+					fieldY = 0;
+					throw new System.ArgumentOutOfRangeException(this.m_ParentAddin.GetResourceString("C2A.Error002", "Y field value must be positive"));
+				}
+            }
+            catch
+			{
+				MessageBox.Show(this.m_ParentAddin.m_HostInfo.Window, this.m_ParentAddin.GetResourceString("C2A.Error003", "Field size specification is incorrect. Please enter positive float numbers."), this.m_ParentAddin.GetResourceString("C2A.ProgramName", "C2A Add-in for Occult Watcher"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+				// X is 0 here only when X failed, so every other failure puts focus on Y.
+				if (fieldX == 0)
+				{
+					this.txtFieldSizeX.SelectAll();
+					this.txtFieldSizeX.Focus();
+				}
+				else
+				{
+					this.txtFieldSizeY.SelectAll();
+					this.txtFieldSizeY.Focus();
+				}
+				return false;
+			}
+
+            // Rotation
+			try
+			{
+				// Rotation is parsed and checked even when its box is disabled for the altazimuth
+				// map, so bad text there still blocks OK.
+				rotation = double.Parse(this.txtFieldRotation.Text);
+				// Both bounds are exclusive: -359.9 and 359.9 pass, -360 and 360 fail.
+				if (rotation <= -360)
+				{
+					rotation = 0;
+					throw new System.ArgumentOutOfRangeException(this.m_ParentAddin.GetResourceString("C2A.Error004", "Rotation value must be greater than -360°"));
+				}
+				if (rotation >= 360)
+				{
+					rotation = 0;
+					throw new System.ArgumentOutOfRangeException(this.m_ParentAddin.GetResourceString("C2A.Error005", "Rotation value must be smaller than 360°"));
+				}
+			}
+			catch
+			{
+				MessageBox.Show(this.m_ParentAddin.m_HostInfo.Window, this.m_ParentAddin.GetResourceString("C2A.Error006", "Field rotation specification is incorrect. Please enter a valid float number between -360 and +360."), this.m_ParentAddin.GetResourceString("C2A.ProgramName", "C2A Add-in for Occult Watcher"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+				this.txtFieldRotation.SelectAll();
+				this.txtFieldRotation.Focus();
+				return false;
+			}
+
+			// Time before
+			try
+			{
+				// The bounds are inclusive: -96 and 96 are accepted, 96.01 is not.
+				timeBefore = double.Parse(this.txtTimeBefore.Text);
+				if (timeBefore < -96 || timeBefore > 96)
+				{
+					timeBefore = 0;
+					throw new System.ArgumentOutOfRangeException(this.m_ParentAddin.GetResourceString("C2A.Error007" , "Time before occultation must be between -96 and +96 hours"));
+				}
+			}
+			catch
+			{
+				MessageBox.Show(this.m_ParentAddin.m_HostInfo.Window, this.m_ParentAddin.GetResourceString("C2A.Error008" , "Time before occultation specification is incorrect. Please enter a valid float number between -96 and +96."), this.m_ParentAddin.GetResourceString("C2A.ProgramName", "C2A Add-in for Occult Watcher"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+				this.txtTimeBefore.SelectAll();
+				this.txtTimeBefore.Focus();
+				return false;
+			}
+
             // String.Compare orders null before any string, so an empty box still replaces a null
             // path.
             if (string.Compare(this.txtC2awPath.Text, this.m_ParentAddin.m_C2awPath) != 0)
                 this.m_ParentAddin.m_C2awPath = this.txtC2awPath.Text;
-	
+
 			// Asteroid display
 			this.m_ParentAddin.m_C2awDisplayAsteroid = this.chkDisplayAsteroid.Checked;
-            // Settings are written to the add-in as this method goes, so a later failure returns
-            // false with everything above already stored.
+            // Settings are written to the add-in only once every field above has been checked,
+            // so a failure leaves the stored values untouched.
             this.m_ParentAddin.m_C2awLoadAsteroid = this.chkLoadAsteroid.Checked;
 
             // Catalog policy
@@ -257,94 +349,10 @@ namespace OccultWatcher.C2a
             else
                 this.m_ParentAddin.m_C2awMapType = 1;
 
-            // Field size
-			try
-			{
-				// Clearing X first lets the catch block tell which box failed. If parsing X
-				// throws, X is still 0 and gets focus; any later failure leaves X nonzero, so Y
-				// gets focus.
-				this.m_ParentAddin.m_C2awFieldX = 0;
-				// double.Parse uses the current culture, and the constructor fills the box with
-				// ToString in the same culture, so a saved value round-trips. "1.5" may be
-				// rejected where the comma is the decimal separator.
-				this.m_ParentAddin.m_C2awFieldX = double.Parse(this.txtFieldSizeX.Text);
-				// Zero and negatives are rejected; the exception only routes to the catch, where
-				// its message is not shown.
-				if (this.m_ParentAddin.m_C2awFieldX <= 0)
-				{
-					this.m_ParentAddin.m_C2awFieldX = 0;
-					throw new System.ArgumentOutOfRangeException(this.m_ParentAddin.GetResourceString("C2A.Error001", "X field value must be positive"));
-				}
-
-				this.m_ParentAddin.m_C2awFieldY = 0;
-				this.m_ParentAddin.m_C2awFieldY = double.Parse(this.txtFieldSizeY.Text);
-				if (this.m_ParentAddin.m_C2awFieldY <= 0)
-				{
-					this.m_ParentAddin.m_C2awFieldY = 0;
-					throw new System.ArgumentOutOfRangeException(this.m_ParentAddin.GetResourceString("C2A.Error002", "Y field value must be positive"));
-				}
-            }
-            catch
-			{
-				MessageBox.Show(this.m_ParentAddin.m_HostInfo.Window, this.m_ParentAddin.GetResourceString("C2A.Error003", "Field size specification is incorrect. Please enter positive float numbers."), this.m_ParentAddin.GetResourceString("C2A.ProgramName", "C2A Add-in for Occult Watcher"), MessageBoxButtons.OK, MessageBoxIcon.Error);
-				// X is 0 here only when X failed, so every other failure puts focus on Y.
-				if (this.m_ParentAddin.m_C2awFieldX == 0)
-				{
-					this.txtFieldSizeX.SelectAll();
-					this.txtFieldSizeX.Focus();
-				}
-				else
-				{
-					this.txtFieldSizeY.SelectAll();
-					this.txtFieldSizeY.Focus();
-				}
-				return false;
-			}
-
-            // Rotation
-			try
-			{
-				// Rotation is parsed and checked even when its box is disabled for the altazimuth
-				// map, so bad text there still blocks OK.
-				this.m_ParentAddin.m_C2awRotation = double.Parse(this.txtFieldRotation.Text);
-				// Both bounds are exclusive: -359.9 and 359.9 pass, -360 and 360 fail.
-				if (this.m_ParentAddin.m_C2awRotation <= -360)
-				{
-					this.m_ParentAddin.m_C2awRotation = 0;
-					throw new System.ArgumentOutOfRangeException(this.m_ParentAddin.GetResourceString("C2A.Error004", "Rotation value must be greater than -360°"));
-				}
-				if (this.m_ParentAddin.m_C2awRotation >= 360)
-				{
-					this.m_ParentAddin.m_C2awRotation = 0;
-					throw new System.ArgumentOutOfRangeException(this.m_ParentAddin.GetResourceString("C2A.Error005", "Rotation value must be smaller than 360°"));
-				}
-			}
-			catch
-			{
-				MessageBox.Show(this.m_ParentAddin.m_HostInfo.Window, this.m_ParentAddin.GetResourceString("C2A.Error006", "Field rotation specification is incorrect. Please enter a valid float number between -360 and +360."), this.m_ParentAddin.GetResourceString("C2A.ProgramName", "C2A Add-in for Occult Watcher"), MessageBoxButtons.OK, MessageBoxIcon.Error);
-				this.txtFieldRotation.SelectAll();
-				this.txtFieldRotation.Focus();
-				return false;
-			}
-
-			// Time before
-			try
-			{
-				// The bounds are inclusive: -96 and 96 are accepted, 96.01 is not.
-				this.m_ParentAddin.m_C2awTimeBefore = double.Parse(this.txtTimeBefore.Text);
-				if (this.m_ParentAddin.m_C2awTimeBefore < -96 || this.m_ParentAddin.m_C2awTimeBefore > 96)
-				{
-					this.m_ParentAddin.m_C2awTimeBefore = 0;
-					throw new System.ArgumentOutOfRangeException(this.m_ParentAddin.GetResourceString("C2A.Error007" , "Time before occultation must be between -96 and +96 hours"));
-				}
-			}
-			catch
-			{
-				MessageBox.Show(this.m_ParentAddin.m_HostInfo.Window, this.m_ParentAddin.GetResourceString("C2A.Error008" , "Time before occultation specification is incorrect. Please enter a valid float number between -96 and +96."), this.m_ParentAddin.GetResourceString("C2A.ProgramName", "C2A Add-in for Occult Watcher"), MessageBoxButtons.OK, MessageBoxIcon.Error);
-				this.txtTimeBefore.SelectAll();
-				this.txtTimeBefore.Focus();
-				return false;
-			}
+            this.m_ParentAddin.m_C2awFieldX = fieldX;
+            this.m_ParentAddin.m_C2awFieldY = fieldY;
+            this.m_ParentAddin.m_C2awRotation = rotation;
+            this.m_ParentAddin.m_C2awTimeBefore = timeBefore;
 
 			return true;
 		}
