@@ -57,7 +57,7 @@ namespace OccultWatcher.Addins
         private int m_ChordOffset;
         private double m_MoonAltitude;
         private double m_Probability;
-        private int m_NewlySubmittedStationIndex;
+        private int m_NewlySubmittedStationIndex = -1;
         private double m_CombinedMagnitude;
         private int m_CurrentStationId=-1;
 
