@@ -67,10 +67,11 @@ namespace OccultWatcher.Addins
         /// </summary>
         static EventReceiversManager()
         {
-            // The static constructor starts one endless foreground STA thread on first use of the
-            // class. The loop never exits, so this thread can keep the process alive after the
-            // main form closes unless something else ends the process.
+            // The static constructor starts one endless background STA thread on first use of the
+            // class. The loop never exits, but as a background thread it does not keep the
+            // process alive after the main form closes.
             s_WorkerThread = new Thread(new ThreadStart(EventReceiversWorker));
+            s_WorkerThread.IsBackground = true;
             s_WorkerThread.Priority = System.Threading.ThreadPriority.Normal;
             s_WorkerThread.SetApartmentState(ApartmentState.STA);
             s_WorkerThread.Start();		
@@ -197,25 +198,32 @@ namespace OccultWatcher.Addins
         /// <param name="evtArgs">The event to pass to the registered addins.</param>
         private static void FireEvents(OWEventArguments evtArgs)
         {
-            // The lock is held while addin code runs, so a slow addin blocks enqueueing on the UI
-            // thread and blocks RegisterAddins. An addin that synchronously waits on the UI
-            // thread, which may itself be waiting for this lock, can deadlock.
+            // The receivers are copied under the lock and addin code runs outside it, so a slow
+            // addin does not block enqueueing on the UI thread or RegisterAddins.
+            List<KeyValuePair<OWAddinAction, IOWAddin>> receivers = null;
+            IWin32Window mainForm = null;
             lock (s_SyncRoot)
             {
                 if (s_RegisteredEventReceivers != null && s_RegisteredEventReceivers.Count > 0)
                 {
-                    foreach (KeyValuePair<OWAddinAction, IOWAddin> kvp in s_RegisteredEventReceivers)
+                    receivers = new List<KeyValuePair<OWAddinAction, IOWAddin>>(s_RegisteredEventReceivers);
+                    mainForm = s_MainForm;
+                }
+            }
+
+            if (receivers != null)
+            {
+                foreach (KeyValuePair<OWAddinAction, IOWAddin> kvp in receivers)
+                {
+                    try
                     {
-                        try
-                        {
-                            // Each addin gets its own try/catch, so one failing addin does not
-                            // stop the later ones from receiving the same event.
-                            kvp.Value.ExecuteAction(kvp.Key.Id, evtArgs.AsteroidData, s_MainForm, evtArgs);
-                        }
-                        catch (Exception err)
-                        {
-                            frmMain.ReportError("Error running addin.", err);
-                        }
+                        // Each addin gets its own try/catch, so one failing addin does not
+                        // stop the later ones from receiving the same event.
+                        kvp.Value.ExecuteAction(kvp.Key.Id, evtArgs.AsteroidData, mainForm, evtArgs);
+                    }
+                    catch (Exception err)
+                    {
+                        frmMain.ReportError("Error running addin.", err);
                     }
                 }
             }
@@ -273,7 +281,7 @@ namespace OccultWatcher.Addins
                 {
                     foreach (IOWAddin addin in loadedAddins)
                     {
-                        // Addin code runs under the lock here too, so SupportedActions must not
+                        // Addin code runs under the lock here, so SupportedActions must not
                         // wait on event delivery.
                         foreach (OWAddinAction action in addin.SupportedActions())
                         {
