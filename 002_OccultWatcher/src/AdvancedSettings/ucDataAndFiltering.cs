@@ -272,7 +272,7 @@ namespace OccultWatcher.AdvancedSettings
             int cntFeed = 0;
 
             DateTime deleteEventsOlderThan = DateTime.Now.
-                    AddDays(-1 * OWConfig.Instance.DeleteEventsOlderThan);
+                    AddDays(-1 * s_LastUsedSpaceDays);
 
             NotificationManager.PostMessage(this,
                (byte)3, FeedManager.Instance.FeedsCount + 1, (Boolean)true);
