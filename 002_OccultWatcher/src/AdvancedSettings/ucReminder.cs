@@ -273,8 +273,8 @@ namespace OccultWatcher.AdvancedSettings
 				}
 				else
 				{
-					cbxEmailReminder.Checked = true;
 					nudEmailDays.Value = numRemindDays;
+					cbxEmailReminder.Checked = true;
 				}
 			}
 			catch (Exception x)
@@ -459,7 +459,7 @@ namespace OccultWatcher.AdvancedSettings
 			{
 				// The account service is contacted only when email reminders are on now or were on
 				// before.
-				if (cbxEmailReminder.Checked || origEmailReminder)
+				if (cbxEmailReminder.Enabled && (cbxEmailReminder.Checked || origEmailReminder))
 				{
 					Service service = new Service();
 
