@@ -346,6 +346,8 @@ namespace OccultWatcher.Config
                 m_EventBackgroundGreen = Color.Honeydew;
                 m_AllEventsBackground = Color.FromArgb(255, 244, 245, 255);
                 m_StationsColor = Color.Gray;
+                m_StarAltitude = Color.DarkOrange;
+                m_SunAltitude = Color.DarkBlue;
 
                 m_ShadowBlueBrush = Brushes.PaleTurquoise;
                 m_SigmaRedBrush = Brushes.MistyRose;
@@ -366,6 +368,8 @@ namespace OccultWatcher.Config
                 m_EventBackgroundGreen = Color.Honeydew;
                 m_AllEventsBackground = Color.FromArgb(255, 244, 245, 255);
                 m_StationsColor = Color.Navy;
+                m_StarAltitude = Color.DarkOrange;
+                m_SunAltitude = Color.DarkBlue;
 
                 m_ShadowBlueBrush = Brushes.MediumTurquoise;
                 m_SigmaRedBrush = Brushes.LightCoral;
