@@ -22,7 +22,7 @@ namespace OccultWatcher
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             Application.Run(new frmMain());
-            // The reminder engine's timer thread is a foreground thread that never ends.
+            // Ends the process at once, without waiting for threads that are still at work.
             Environment.Exit(0);
         }
     }

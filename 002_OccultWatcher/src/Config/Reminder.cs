@@ -72,7 +72,7 @@ namespace OccultWatcher.Config
 
         /// <summary>
         /// The timer thread starts the first time the class is touched, independent of whether
-        /// reminders are enabled; it is not a background thread and never exits its loop.
+        /// reminders are enabled; it is a background thread and never exits its loop.
         /// </summary>
         static Reminder()
         {
@@ -83,6 +83,7 @@ namespace OccultWatcher.Config
                     if (s_TimerThread == null)
                     {
                         s_TimerThread = new System.Threading.Thread(ReminderWorker);
+                        s_TimerThread.IsBackground = true;
                         s_TimerThread.Start();
                     }
                 }
