@@ -491,7 +491,7 @@ namespace OccultWatcher
                         {
                             if (hasOccEntry)
                             {
-                                double dist = PathInterpolator.GetDistance(prevLongFrom, prevLatFrom, lat, lon);
+                                double dist = PathInterpolator.GetDistance(prevLongFrom, prevLatFrom, lon, lat);
                                 // Gaps longer than PATH_RESOLUTION between two samples are filled
                                 // by bisecting in time before the current point is appended. This
                                 // keeps the inserted points ahead of it in the line.
@@ -855,7 +855,7 @@ namespace OccultWatcher
                                 {
                                     if (hasOccEntry)
                                     {
-                                        double dist = PathInterpolator.GetDistance(prevLongFrom, prevLatFrom, lat, lon);
+                                        double dist = PathInterpolator.GetDistance(prevLongFrom, prevLatFrom, lon, lat);
                                         if (dist > PATH_RESOLUTION / 5)
                                         {
                                             // prevTime is used, not time − step, because the t0
