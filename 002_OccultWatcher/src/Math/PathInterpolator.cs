@@ -70,9 +70,8 @@ namespace OccultWatcher.Math
                         {
                             int addDay = 0;
                             // Hours above 23 roll into the next day. Example: "25 10 00" becomes
-                            // 01:10:00 on the day after EventTimeFrom. Using Day + 1 on the last
-                            // day of a month makes the DateTime constructor throw, and that entry
-                            // gets MaxValue.
+                            // 01:10:00 on the day after EventTimeFrom, also across month and year
+                            // ends.
                             if (Int32.Parse(timestampParts[0]) > 23)
                             {
                                 timestampParts[0] = (Int32.Parse(timestampParts[0]) - 24).ToString();
@@ -80,10 +79,10 @@ namespace OccultWatcher.Math
                             }
 
                             DateTime entryTime = new DateTime(eventTime.Year,
-                                eventTime.Month, eventTime.Day + addDay,
+                                eventTime.Month, eventTime.Day,
                                 Int32.Parse(timestampParts[0]),
                                 Int32.Parse(timestampParts[1]),
-                                Int32.Parse(timestampParts[2]));
+                                Int32.Parse(timestampParts[2])).AddDays(addDay);
                             // A time more than 3 hours before the event start is taken to belong
                             // to the next day. Example: event at 23:30, entry 00:15 → 00:15 + 3 h
                             // = 03:15, which is still before 23:30, so one day is added.
@@ -1340,7 +1339,7 @@ namespace OccultWatcher.Math
                     // DateTime.MaxValue marks an entry with no usable time, so no UT is
                     // interpolated from it.
                     if (C.UT != DateTime.MaxValue && A.UT != DateTime.MaxValue)
-                        closestEntry.UT = A.UT.AddTicks((int)(fraction * (C.UT.Ticks - A.UT.Ticks)));
+                        closestEntry.UT = A.UT.AddTicks((long)(fraction * (C.UT.Ticks - A.UT.Ticks)));
 
                     // Star azimuth is interpolated as a plain number, so a segment that crosses
                     // 0°/360° blends across the full circle.
