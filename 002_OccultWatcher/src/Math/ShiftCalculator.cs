@@ -52,7 +52,7 @@ namespace OccultWatcher.Math
                 this.HasShifted = true;
                 this.IsOnEarth = false;
                 this.Value = System.Math.Abs(distance);
-                this.Direction = System.Math.Sign(distance);
+                this.Direction = double.IsNaN(distance) ? 0 : System.Math.Sign(distance);
                 this.IsValid = !double.IsNaN(distance);
             }
         }
