@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Globalization;
 using System.Xml.Serialization;
 
 namespace OccultWatcher.Occult
@@ -331,9 +332,9 @@ namespace OccultWatcher.Occult
 
 			if (!Int32.TryParse(InLine.Substring(45, 2), out rAmins))
 				rAmins = 0;
-			// Doubles parse with the thread's current culture, so the decimal separator in the
-			// file has to match it.
-			if (!double.TryParse(InLine.Substring(47, 7), out rAsecs))
+			// Doubles parse with the invariant culture, so the file's decimal separator is a point
+			// whatever the machine's locale.
+			if (!double.TryParse(InLine.Substring(47, 7), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out rAsecs))
 				rAsecs = 0;
 
 			// The sign is kept apart from the degrees because a declination between 0 and -1
@@ -347,24 +348,24 @@ namespace OccultWatcher.Occult
 			if (!Int32.TryParse(InLine.Substring(57, 2), out dECmins))
 				dECmins = 0;
 
-			if (!double.TryParse(InLine.Substring(59, 6), out dECsecs))
+			if (!double.TryParse(InLine.Substring(59, 6), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dECsecs))
 				dECsecs = 0;
 
-			if (!double.TryParse(InLine.Substring(65, 6), out midT))
+			if (!double.TryParse(InLine.Substring(65, 6), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out midT))
 				midT = 0;
 
-			if (!double.TryParse(InLine.Substring(71, 8), out d_RA))
+			if (!double.TryParse(InLine.Substring(71, 8), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out d_RA))
 				this.dRA = 0;
-			if (!double.TryParse(InLine.Substring(79, 8), out d2_RA))
+			if (!double.TryParse(InLine.Substring(79, 8), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out d2_RA))
 				this.d2RA = 0;
-			if (!double.TryParse(InLine.Substring(87, 7), out d_Dec))
+			if (!double.TryParse(InLine.Substring(87, 7), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out d_Dec))
 				this.dDec = 0;
-			if (!double.TryParse(InLine.Substring(94, 7), out d2_Dec))
+			if (!double.TryParse(InLine.Substring(94, 7), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out d2_Dec))
 				this.d2Dec = 0;
 
 			// On failure TryParse already leaves 0, so parallax is the only field whose fallback
 			// (1) changes the result.
-			if (!double.TryParse(InLine.Substring(101, 7), out parallax))
+			if (!double.TryParse(InLine.Substring(101, 7), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out parallax))
 				parallax = 1;
 
 			if (!Int32.TryParse(InLine.Substring(127, 4), out updateYear))
@@ -446,20 +447,20 @@ namespace OccultWatcher.Occult
 			st.Append(starID.PadRight(13).Substring(0, 13));
 			st.AppendFormat("{0,2:F0}", rAhrs);
 			st.AppendFormat("{0,2:F0}", rAmins);
-			st.AppendFormat("{0,7:F4}", rAsecs);
+			st.AppendFormat(CultureInfo.InvariantCulture, "{0,7:F4}", rAsecs);
 			if (dECsign) st.Append(" "); else st.Append("-");
 			st.AppendFormat("{0,2:F0}", dECdeg);
 			st.AppendFormat("{0,2:F0}", dECmins);
-			st.AppendFormat("{0,6:F3}", dECsecs);
-			st.AppendFormat("{0,5:F1}", midT);
+			st.AppendFormat(CultureInfo.InvariantCulture, "{0,6:F3}", dECsecs);
+			st.AppendFormat(CultureInfo.InvariantCulture, "{0,5:F1}", midT);
 			st.Append(" ");
 			// Substring keeps exactly the 8 columns Decode reads; 0.123456 becomes "+0.12346", but
 			// a value of 10 or more is cut, e.g. 12.345678 gives "+12.3456".
-			st.Append(this.dRA.ToString("+0.00000;-0.00000").Substring(0, 8)); // +0.00000
-			st.Append(this.d2RA.ToString("+0.00000;-0.00000").Substring(0, 8)); // +0.00000
-			st.Append(this.dDec.ToString("+0.0000;-0.0000").Substring(0, 7)); // +0.0000
-			st.Append(this.d2Dec.ToString("+0.0000;-0.0000").Substring(0, 7)); // +0.0000
-			st.AppendFormat("{0,7:F4}", parallax);
+			st.Append(this.dRA.ToString("+0.00000;-0.00000", CultureInfo.InvariantCulture).Substring(0, 8)); // +0.00000
+			st.Append(this.d2RA.ToString("+0.00000;-0.00000", CultureInfo.InvariantCulture).Substring(0, 8)); // +0.00000
+			st.Append(this.dDec.ToString("+0.0000;-0.0000", CultureInfo.InvariantCulture).Substring(0, 7)); // +0.0000
+			st.Append(this.d2Dec.ToString("+0.0000;-0.0000", CultureInfo.InvariantCulture).Substring(0, 7)); // +0.0000
+			st.AppendFormat(CultureInfo.InvariantCulture, "{0,7:F4}", parallax);
 			// Columns 108 to 126 are not decoded, so blanks keep the update date at column 127.
 			st.Append("".PadRight(19));
 			// A zero year means no update date; the 10 blanks keep the edit date at column 139
