@@ -91,8 +91,9 @@ internal static class OccultUtilities
         var T = (JD_0 - 2451545.0) / 36525.0;
         var ST = 100.46061837 + 36000.770053608 * T + 0.00038793 * T * T;
         ST = ST + 360.985647 * (JD - JD_0);
-        // The % operator keeps the sign, so a negative sum stays negative.
+        // The % operator keeps the sign, so a negative sum is shifted back into 0-360.
         ST %= 360;
+        if (ST < 0) ST += 360;
         if (Apparent)
         {
             AstroUtilities.Nutation(JD, out var dLongitude_arc, out _, out var ObliquityRad);
