@@ -699,7 +699,7 @@ namespace OccultWatcher
                     // Runs even when the single selected item has no Tag, so m_CurrentEvent then
                     // still holds the previously shown event and only the link visibility is
                     // refreshed from it.
-                    if (!m_CurrentEvent.IsAsteroidalEvent)
+                    if (m_CurrentEvent == null || !m_CurrentEvent.IsAsteroidalEvent)
                     {
                         this.imgGoogleKMLFile.Visible = false;
                         this.lnkGE.Visible = false;
