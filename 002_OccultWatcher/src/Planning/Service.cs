@@ -969,9 +969,9 @@ namespace OccultWatcher.Planning {
 
 		/// <summary>
 		/// Feeds are fetched once per process and shared. The double null check under s_SyncRoot
-		/// ensures only one thread performs the fetch. If the fetch throws before the list is
-		/// created, the field stays null and the next call retries. If the fetch succeeds but
-		/// returns nothing, an empty list is cached.
+		/// ensures only one thread performs the fetch. If the fetch throws, the field stays null
+		/// and the next call retries. If the fetch succeeds but returns nothing, an empty list is
+		/// cached.
 		/// </summary>
 		public List<FeedEntry> GetAvailableFeeds(bool throwExceptions) {
 			if(s_AvailableFeeds == null){
@@ -981,7 +981,7 @@ namespace OccultWatcher.Planning {
 						if(s_AvailableFeeds == null) {
 							CheckIsAlive();
 							string xmlInfoFeeds = m_ServiceProxy.GetAvailableFeeds();
-							s_AvailableFeeds = new List<FeedEntry>();
+							List<FeedEntry> feeds = new List<FeedEntry>();
 							if(xmlInfoFeeds != null) {
 								XmlDocument xmlInfoFeedsDoc = new XmlDocument();
 								xmlInfoFeedsDoc.XmlResolver = null;
@@ -989,9 +989,10 @@ namespace OccultWatcher.Planning {
 								foreach(XmlNode feedNode in xmlInfoFeedsDoc.SelectNodes("/Feeds/Feed")) {
 									// Every feed from the service is tagged with the source
 									// "Online".
-									s_AvailableFeeds.Add(new FeedEntry(feedNode, "Online"));
+									feeds.Add(new FeedEntry(feedNode, "Online"));
 								}
 							}
+							s_AvailableFeeds = feeds;
 						}
 					}
 				} catch (Exception) {
