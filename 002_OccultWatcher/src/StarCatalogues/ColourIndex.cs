@@ -146,7 +146,7 @@ namespace OccultWatcher.StarCatalogues
 
         public static double GetRFromVAndVR(double v, double vr)
         {
-            return vr - v;
+            return v - vr;
         }
 
         public static double GetVFromBAndVR(double r, double vr)
