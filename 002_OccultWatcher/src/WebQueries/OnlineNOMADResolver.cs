@@ -8,6 +8,7 @@ using System.IO;
 using System.Text;
 using System.Web;
 using System.Diagnostics;
+using System.Globalization;
 
 using OccultWatcher.Config;
 using AlriLin.Core;
@@ -51,8 +52,8 @@ namespace OccultWatcher.WebQueries
                 double mi_d = (raHours - hr) * 60;
                 int mi = (int)mi_d;
                 double se = (mi_d - mi) * 60;
-                // The sign is taken before Abs and applied only to the degrees, so a declination
-                // between 0 and -1 degree loses its minus sign (sign * 0 is 0).
+                // The sign is taken before Abs and written as a prefix to the degrees, so a
+                // declination between 0 and -1 degree keeps its minus sign.
                 int sign = decDegrees < 0 ? -1 : +1;
                 decDegrees = System.Math.Abs(decDegrees);
                 int dg = (int)decDegrees;
@@ -63,8 +64,8 @@ namespace OccultWatcher.WebQueries
                 // into the minutes.
                 string tmp = string.Format(
                     "{0} {1} {2} {3} {4} {5}",
-                    hr, mi, se.ToString("0.0"), /*RA*/
-                    sign * dg, am, as_d.ToString("0.0")  /*DEC*/);
+                    hr, mi, se.ToString("0.0", CultureInfo.InvariantCulture), /*RA*/
+                    (sign < 0 ? "-" : "") + dg, am, as_d.ToString("0.0", CultureInfo.InvariantCulture)  /*DEC*/);
                 // The spaces must be URL-encoded because the position goes into a form-encoded
                 // body.
                 string position = HttpUtility.UrlEncode(tmp);
@@ -208,8 +209,8 @@ namespace OccultWatcher.WebQueries
                 double as_d = (am_d - am) * 60;
                 string tmp2 = string.Format(
                     "{0} {1} {2} {3} {4} {5}",
-                    hr, mi, se.ToString("0.0"), /*RA*/
-                    sign * dg, am, as_d.ToString("0.0")  /*DEC*/);
+                    hr, mi, se.ToString("0.0", CultureInfo.InvariantCulture), /*RA*/
+                    (sign < 0 ? "-" : "") + dg, am, as_d.ToString("0.0", CultureInfo.InvariantCulture)  /*DEC*/);
                 string position = HttpUtility.UrlEncode(tmp2);
 
                 // VizieR query to request all columns from NOMAD1 and related catalogs
