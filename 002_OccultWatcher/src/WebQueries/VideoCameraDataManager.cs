@@ -316,9 +316,8 @@ namespace OccultWatcher.WebQueries
                 if (context != null)
                 {
                     context.StarNumber = Convert.ToString(props["UCAC4Number"]);
-                    // This holds the inverse of the availability flag, so it is true when colours
-                    // were not stored.
-                    context.ColoursAvailable = !true.Equals(props[EVENT_PROPS_KEY_COLOUR_AVAILABLE]) && !"True".Equals(props[EVENT_PROPS_KEY_COLOUR_AVAILABLE]);
+                    // This mirrors the availability flag, so it is true when colours were stored.
+                    context.ColoursAvailable = true.Equals(props[EVENT_PROPS_KEY_COLOUR_AVAILABLE]) || "True".Equals(props[EVENT_PROPS_KEY_COLOUR_AVAILABLE]);
                 }
                 return instrMag;
             }
@@ -420,9 +419,10 @@ namespace OccultWatcher.WebQueries
                 // is then built as V + colour, so only the B-V path applies.
                 double colour = lcdbEntry != null ? lcdbEntry.GetEffectiveBVColour() : 0.75;    // Average
                 double vEstimate = asteroidMagnitude;
-                asteroidMagnitude = CalculateInstrumentalMagnitude(vEstimate, vEstimate + colour, null, null, OWConfig.Instance.InstumentalMagsSelectedCameraId, out context);
-                if (!double.IsNaN(asteroidMagnitude))
+                double astMag = CalculateInstrumentalMagnitude(vEstimate, vEstimate + colour, null, null, OWConfig.Instance.InstumentalMagsSelectedCameraId, out context);
+                if (!double.IsNaN(astMag))
                 {
+                    asteroidMagnitude = astMag;
                     // We're happy to use instrumental magnitudes, since we've now transformed everything.
                     usesInstrumentalMagDrop = true;
                     usesInstrumentalCombMag = true;
