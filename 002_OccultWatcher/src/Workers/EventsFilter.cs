@@ -31,11 +31,12 @@ namespace OccultWatcher.Workers
         private object m_SyncRoot = new object();
         
         /// <summary>
-        /// Guards only s_EventsToCheck. The included and excluded lists are used by the worker
-        /// thread and by ReceieveMessage without this lock.
+        /// Guards s_EventsToCheck and s_AllDoneRequested. The included and excluded lists are used
+        /// by the worker thread and by ReceieveMessage under a lock on s_AlreadyIncludedEvents.
         /// </summary>
         private static object s_SyncRoot = new object();
         private static List<EventEntry> s_EventsToCheck = new List<EventEntry>();
+        private static bool s_AllDoneRequested;
         /// <summary>
         /// Events already posted for inclusion in the current run, used for duplicate detection.
         /// They are cleared when frmMain announces a new run.
@@ -129,11 +130,15 @@ namespace OccultWatcher.Workers
                     m_NumberFeedsDoneThisRun++;
                     Trace.WriteLineIf(TraceSwitches.EventsFilter.TraceVerbose, 
                         string.Format("EventsFilter: {0}/{1} feeds done", m_NumberFeedsDoneThisRun,m_NumberFeedsTotalThisRun));
-                    // Uses equality, so "all done" is posted once, when the count reaches the
-                    // total. Extra done messages after that post nothing.
+                    // Uses equality, so "all done" is requested once, when the count reaches the
+                    // total; the worker posts it after the events queued so far are checked.
+                    // Extra done messages after that post nothing.
                     if (m_NumberFeedsDoneThisRun == m_NumberFeedsTotalThisRun)
                     {
-                        NotificationManager.PostMessage(this, MSGID_ALL_EVENTS_DONE, null, null);
+                        lock (s_SyncRoot)
+                        {
+                            s_AllDoneRequested = true;
+                        }
                     }
                 }
             }
@@ -144,8 +149,11 @@ namespace OccultWatcher.Workers
             {
                 m_NumberFeedsTotalThisRun = (int)message.Message;
                 m_NumberFeedsDoneThisRun = 0;
-                s_AlreadyIncludedEvents.Clear();
-                s_AlreadyExcludedEvents.Clear();
+                lock (s_AlreadyIncludedEvents)
+                {
+                    s_AlreadyIncludedEvents.Clear();
+                    s_AlreadyExcludedEvents.Clear();
+                }
             }
         }
 
@@ -159,17 +167,27 @@ namespace OccultWatcher.Workers
             List<EventEntry> checkedevents = new List<EventEntry>();
             while (true)
             {
+                bool allDone;
                 checkedevents.Clear();
                 lock (s_SyncRoot)
                 {
                     checkedevents.AddRange(s_EventsToCheck);
                     s_EventsToCheck.Clear();
+                    allDone = s_AllDoneRequested;
+                    s_AllDoneRequested = false;
                 }
                 foreach (EventEntry ev in checkedevents)
                 {
-                    Instance.CheckEvent(ev);
+                    lock (s_AlreadyIncludedEvents)
+                    {
+                        Instance.CheckEvent(ev);
+                    }
                     // Writes the field directly rather than through the locked property.
                     Instance.m_ProcessedEventsThisRun++;
+                }
+                if (allDone)
+                {
+                    NotificationManager.PostMessage(Instance, MSGID_ALL_EVENTS_DONE, null, null);
                 }
                 Thread.Sleep(100);
             }
