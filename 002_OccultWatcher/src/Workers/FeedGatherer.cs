@@ -82,10 +82,10 @@ namespace OccultWatcher.Workers
                     job.Parameters.Add("MonitoredRegion", "");
                     job.Parameters.Add("BASE_URL", feed.FeedBaseUrl);
                     job.Parameters.Add("SETTINGS", feed.Settings);
-                    // Coordinates are formatted with the current culture. Under a comma-decimal
-                    // culture the script receives "12,3456".
-                    job.Parameters.Add("LONGITUDE", OWConfig.Instance.ObserverSiteLongitude.ToString("0.0000"));
-                    job.Parameters.Add("LATITUDE", OWConfig.Instance.ObserverSiteLatitude.ToString("0.0000"));
+                    // Coordinates are formatted with the invariant culture, so the script always
+                    // receives a period as the decimal separator.
+                    job.Parameters.Add("LONGITUDE", OWConfig.Instance.ObserverSiteLongitude.ToString("0.0000", System.Globalization.CultureInfo.InvariantCulture));
+                    job.Parameters.Add("LATITUDE", OWConfig.Instance.ObserverSiteLatitude.ToString("0.0000", System.Globalization.CultureInfo.InvariantCulture));
                     NotificationManager.PostMessage(this, MSGID_GATHER_FEED_START, true, feed);
                     job.Gather(OWConfig.Instance.GathererMethodUseProcessor ? GatheringMethod.UseDotNetXslProcessor : GatheringMethod.UseMsXml);
                     NotificationManager.PostMessage(this, MSGID_GATHER_FEED_SUCCESS, null, feed);
