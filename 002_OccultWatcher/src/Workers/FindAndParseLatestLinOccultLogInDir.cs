@@ -92,6 +92,7 @@ namespace OccultWatcher.Workers
                                 // parsed. Keep this call ahead of the Parse loop.
                                 LinOccultEntry.FindCurrentDataVersion(aryRawTexts[0]);
 
+                                m_Content.RemoveAll();
                                 XmlElement elLinOccult = m_Content.CreateElement("linoccult");
                                 m_Content.AppendChild(elLinOccult);
 
@@ -189,6 +190,7 @@ namespace OccultWatcher.Workers
                         // A file that fails is logged and the loop moves on to the next older
                         // file. A file without markers is passed over silently.
                         Trace.WriteLine(DebugHelper.GetFullErrorDescription(ex));
+                        m_Content.RemoveAll();
                     }
                 }
             }
