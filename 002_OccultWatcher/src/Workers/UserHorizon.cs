@@ -242,10 +242,10 @@ namespace OccultWatcher.Workers
                         }
                         // Start new configuration 
                         configName = comment;
-                        // comments is not cleared here, so it keeps growing across configurations
-                        // while the azimuth and altitude lists restart.
+                        // comments, like the azimuth and altitude lists, restarts for each configuration.
                         lAzimuths.Clear();
                         lAltitiudes.Clear();
+                        comments.Clear();
                     }
                     else if (type == LineType.HorizonPoint)
                     {
@@ -417,10 +417,15 @@ namespace OccultWatcher.Workers
                 try
                 {
                     // int.Parse uses the current culture and accepts surrounding spaces; an
-                    // overflowing value raises OverflowException, which is not caught here.
+                    // overflowing value raises OverflowException, which is reported as invalid.
                     az = int.Parse(arr[0]);
                 }
                 catch (FormatException)
+                {
+                    m_ParserErrors.Add(string.Format("{1}: '{0}' is not a valid azimuth value", arr[0], configName));
+                    return LineType.Invalid;
+                }
+                catch (OverflowException)
                 {
                     m_ParserErrors.Add(string.Format("{1}: '{0}' is not a valid azimuth value", arr[0], configName));
                     return LineType.Invalid;
@@ -430,6 +435,11 @@ namespace OccultWatcher.Workers
                     alt = int.Parse(arr[1]);
                 }
                 catch (FormatException)
+                {
+                    m_ParserErrors.Add(string.Format("{1}: '{0}' is not a valid altitude value", arr[1], configName));
+                    return LineType.Invalid;
+                }
+                catch (OverflowException)
                 {
                     m_ParserErrors.Add(string.Format("{1}: '{0}' is not a valid altitude value", arr[1], configName));
                     return LineType.Invalid;
