@@ -530,15 +530,16 @@ namespace OccultWatcher
                                     {
                                         var it = lvEvents.Items[itemNum];
 
-                                        evt = it.SubItems[0].Tag as EventEntry;
+                                        var itemEvt = it.SubItems[0].Tag as EventEntry;
 
-                                        if (null != evt)
+                                        if (null != itemEvt)
                                         {
 
-                                            var key = Planning.Service.GetEventKey(evt, Planning.Service.EventKeyType.Old);
+                                            var key = Planning.Service.GetEventKey(itemEvt, Planning.Service.EventKeyType.Old);
 
                                             if (key == memberNames[0])
                                             {
+                                                evt = itemEvt;
                                                 lvEvents.Items.Remove(it);
                                             }
                                         }
