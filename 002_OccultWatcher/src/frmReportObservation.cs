@@ -366,6 +366,11 @@ namespace OccultWatcher
 					}
 
 					ReportedStatus = GetStatusForReportingFromSelectedComboBoxItem();
+					if (ReportedStatus == 0)
+					{
+						cbReportStatus.Focus();
+						return;
+					}
 					// Status 5 is the last combo item, where cbComment is the visible comment box.
 					if (ReportedStatus == 5)
 					{
