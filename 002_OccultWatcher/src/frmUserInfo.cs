@@ -651,6 +651,7 @@ namespace OccultWatcher
 			// 
 			// pageAccount
 			// 
+			pageAccount.Controls.Add(btnDelete);
 			pageAccount.Controls.Add(btnChangeEmail);
 			pageAccount.Controls.Add(cbxResetPassword);
 			pageAccount.Controls.Add(gbxPassword);
@@ -678,7 +679,6 @@ namespace OccultWatcher
 			// 
 			// gbxPassword
 			// 
-			gbxPassword.Controls.Add(btnDelete);
 			gbxPassword.Controls.Add(lblPassword);
 			gbxPassword.Controls.Add(pnlRepeatPassword);
 			gbxPassword.Controls.Add(tbxPassword);
@@ -691,7 +691,7 @@ namespace OccultWatcher
 			// 
 			// btnDelete
 			// 
-			btnDelete.Location = new Point(6, 109);
+			btnDelete.Location = new Point(12, 182);
 			btnDelete.Name = "btnDelete";
 			btnDelete.Size = new Size(114, 23);
 			btnDelete.TabIndex = 39;
