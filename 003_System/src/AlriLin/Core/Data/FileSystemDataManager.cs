@@ -933,6 +933,10 @@ namespace AlriLin.Core.Data
                     }
 
                     doc.Save(indexFileName);
+                    lock (m_SyncObj)
+                    {
+                        m_DataXmlDocs[scriptName] = doc;
+                    }
                 }
                 else
                 {
