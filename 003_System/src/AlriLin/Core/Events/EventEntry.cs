@@ -143,6 +143,7 @@ namespace AlriLin.Core.Events
         {
             get
             {
+                EnsureDataEntry();
                 return m_Occelmnt != null && (m_Occelmnt.ProblemsFlagSet || m_Occelmnt.ProblemsFlagUCAC3Set);
             }
         }
@@ -340,6 +341,7 @@ namespace AlriLin.Core.Events
         {
             get
             {
+                EnsureDataEntry();
                 if (this.m_Occelmnt != null)
                 {
                     return this.m_Occelmnt.CombinedMagnitude;
@@ -382,6 +384,7 @@ namespace AlriLin.Core.Events
         {
             get
             {
+                EnsureDataEntry();
                 if (this.m_Occelmnt != null)
                 {
                     return this.m_Occelmnt.AsteroidMagnitude;
@@ -845,9 +848,9 @@ namespace AlriLin.Core.Events
             {
                 if (m_AsteroidNameOnly == null)
                 {
-                    if (this.m_Handler != null)
+                    if (this.Handler != null)
                     {
-                        this.m_AsteroidNameOnly = this.m_Handler.DisplayName;
+                        this.m_AsteroidNameOnly = this.Handler.DisplayName;
                     }
                     else
                     {
