@@ -240,9 +240,9 @@ namespace AlriLin.Core.Gatherer
                 throw new ArgumentNullException("'node' must have a value.");
             }
 
-            // Unlike the other Add methods this one uses Add, so a repeated node name throws
-            // ArgumentException.
-            m_SingleNodeList.Add(nodeName, new DataContext(node));
+            // Like the other Add methods this one assigns through the indexer, so a repeated node
+            // name replaces the earlier node.
+            m_SingleNodeList[nodeName] = new DataContext(node);
         }
 
         public void DeclareConstant(AlriLin.Core.Gatherer.BE.Const instructions)
@@ -940,9 +940,8 @@ namespace AlriLin.Core.Gatherer
 
         internal void PopCurrentContent(string contentName)
         {
-            // Only HTML content is popped, yet SetCurrentContent also pushes binary content, so
-            // binary contexts stay on the stack until InitNewStep clears it.
-            if (m_HtmlContentList.ContainsKey(contentName))
+            // HTML and binary content are both popped, matching what SetCurrentContent pushes.
+            if (m_HtmlContentList.ContainsKey(contentName) || m_BinaryContentList.ContainsKey(contentName))
             {
                 m_NodesContextStack.Pop();
             }
@@ -1030,6 +1029,18 @@ namespace AlriLin.Core.Gatherer
             foreach (int key in source.m_HtmlContentLastUpdatedList.Keys)
             {
                 m_HtmlContentLastUpdatedList.Add(key, source.m_HtmlContentLastUpdatedList[key]);
+            }
+
+            //binary content
+            foreach (string key in source.m_BinaryContentList.Keys)
+            {
+                m_BinaryContentList.Add(key, source.m_BinaryContentList[key]);
+            }
+
+            //last updated times of binary content
+            foreach (int key in source.m_BinaryContentLastUpdatedList.Keys)
+            {
+                m_BinaryContentLastUpdatedList.Add(key, source.m_BinaryContentLastUpdatedList[key]);
             }
 
             //node lists content
