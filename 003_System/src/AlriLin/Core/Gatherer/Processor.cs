@@ -603,9 +603,9 @@ namespace AlriLin.Core.Gatherer
         private T Deserialize<T>(XPathNavigator node)
         {
             System.Xml.Serialization.XmlSerializer ser = new System.Xml.Serialization.XmlSerializer(typeof(T));
-            // ASCII encoding turns any non-ASCII character in the script to '?' before it is
-            // deserialized.
-            return (T)ser.Deserialize(new System.IO.MemoryStream(System.Text.Encoding.ASCII.GetBytes(node.OuterXml)));
+            // The node's XML text is deserialized directly, so every character in the script is
+            // kept as written.
+            return (T)ser.Deserialize(new System.IO.StringReader(node.OuterXml));
         }
     }
 }
