@@ -160,7 +160,11 @@ namespace AlriLin.Core.Gatherer
 									// dropped, the error flag is set so Process throws once the
 									// whole script has run, and execution continues with the next
 									// step.
-									CacheManager.ClearCacheContent(m_ExecutionContext, new Uri(uri));
+									Uri		cacheUri;
+									if (Uri.TryCreate(uri, UriKind.Absolute, out cacheUri))
+									{
+										CacheManager.ClearCacheContent(m_ExecutionContext, cacheUri);
+									}
 									m_ExecutionContext.ErrorGettingHTTPContent = true;
 									Debuging.DebugWatcher.Instance.SendExceptionDebugNotification(string.Format("Error getting HTTP file {0}. {1}", uri, DebugHelper.GetFullErrorDescription(ex)), ex, (GathererExecutionContext)(((ICloneable)m_ExecutionContext).Clone()));
                                     return OperationResults.ContinueAfterFailure;
@@ -521,9 +525,9 @@ namespace AlriLin.Core.Gatherer
 		T Deserialize<T>(XmlNode node)
 		{
 			XmlSerializer		ser = new XmlSerializer(typeof(T));
-			// ASCII encoding replaces non-ASCII characters in the XML with '?' before they reach
-			// the serializer.
-			return (T)ser.Deserialize(new MemoryStream(System.Text.Encoding.ASCII.GetBytes(node.OuterXml)));
+			// UTF-8 encoding keeps every character of the XML intact when it reaches the
+			// serializer.
+			return (T)ser.Deserialize(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(node.OuterXml)));
 		}
 		#endregion
 	}
