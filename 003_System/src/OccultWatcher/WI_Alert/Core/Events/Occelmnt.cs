@@ -378,9 +378,9 @@ namespace OccultWatcher.WI_Alert.Core.Events {
 					m_MidTimeUT += 24;
 					m_EventJD -= 1.0;
 				}
-				// The window spans only half of EarthSemiDuration, centred on the mid-time.
-				m_EventDateTimeFrom = m_EventDate.AddHours(m_EarthSemiDuration / -2);
-				m_EventDateTimeTo = m_EventDate.AddHours(m_EarthSemiDuration / 2);
+				// The window spans EarthSemiDuration either side of the mid-time.
+				m_EventDateTimeFrom = m_EventDate.AddHours(-m_EarthSemiDuration);
+				m_EventDateTimeTo = m_EventDate.AddHours(m_EarthSemiDuration);
 			}
 			else
 			{
