@@ -134,7 +134,7 @@ namespace Shared
 			rngCrypto.GetNonZeroBytes(rngBytes);
 
 			for(int i=0; i < rngBytes.Length; i++)
-				rngBytes[i] = (byte)(' ' + (rngBytes[i] % 160));
+				rngBytes[i] = (byte)(' ' + (rngBytes[i] % 95));
 
 			return Encoding.ASCII.GetString(rngBytes);
 		}
