@@ -162,7 +162,7 @@ namespace Shared
 				output.Append("\r\nState: ");
 				output.Append(conn.State.ToString());
 				output.Append("\r\nServer Version: ");
-				output.Append(conn.ServerVersion);
+				output.Append(conn.State == ConnectionState.Open ? conn.ServerVersion : "Unavailable");
 				output.Append("\r\nWorkstation Id: ");
 				output.Append(conn.WorkstationId);
 				output.Append("\r\nConnection String: ");
