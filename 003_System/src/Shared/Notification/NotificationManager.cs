@@ -157,13 +157,13 @@ namespace Shared.Notification
 						using (TimedLock lck = TimedLock.Lock(s_Subscriptions, LCK_ThreadMain_2))
                         {
                             int send_count = 0;
-                            foreach (KeyValuePair<SubscriberStruct, long> kvp in s_Subscriptions)
+                            foreach (KeyValuePair<SubscriberStruct, long> kvp in new List<KeyValuePair<SubscriberStruct, long>>(s_Subscriptions))
                             {
                                 // Matches the exact runtime type only. Subscribing to a base type
                                 // does not receive messages from a derived sender.
                                 if (kvp.Key.Sender.Equals(message.Sender.GetType()))
                                 {
-                                    long mask = s_Subscriptions[kvp.Key];
+                                    long mask = kvp.Value;
                                     // A message is sent when any bit of its MessageBitMask is in
                                     // the subscription mask. A mask of 0 never matches.
                                     if (0 != (mask & message.MessageBitMask))
@@ -231,9 +231,10 @@ namespace Shared.Notification
                             if ((deliveryPolicyInterface != null && deliveryPolicyInterface.DeliveryPolicy == DeliverPolicyWhenControlIsHidden.Retry) ||
                                 deliveryPolicyInterface == null)
                             {
-                                // The default retry timeout is one minute.
+                                // The default retry timeout is one minute. A zero timeout retries until the
+                                // control has a handle again.
                                 TimeSpan retrytimeout = (deliveryPolicyInterface != null)? deliveryPolicyInterface.RetryTimeOut: new TimeSpan(0, 1, 0);
-                                if (message.ReceivedTimeStamp.Add(retrytimeout).CompareTo(DateTime.Now) < 0)
+                                if (retrytimeout == TimeSpan.Zero || message.ReceivedTimeStamp.Add(retrytimeout).CompareTo(DateTime.Now) > 0)
                                 {
                                     message.MarkSheduledForRetry();
                                     s_RetryList.Add(new KeyValuePair<SubscriberStruct, NotificationMessage>(receiverObj, message));
