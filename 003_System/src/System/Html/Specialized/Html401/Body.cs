@@ -20,7 +20,7 @@ namespace System.Html.Specialized.Html401
         /// The closing tag is optional and may only be implied while the body sits inside an HTML
         /// element.
         /// </summary>
-        internal override bool AllowNestedElements { get { return false; } }
+        internal override bool AllowNestedElements { get { return true; } }
         internal override bool IsHeadLevelElement { get { return false; } }
         internal override bool IsInlineElement { get { return false; } }
         internal override bool IsStructureModuleElement { get { return true; } }
