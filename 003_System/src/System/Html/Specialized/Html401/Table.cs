@@ -38,7 +38,7 @@ namespace System.Html.Specialized.Html401
 
         internal override bool IsInlineElement
         {
-            get { return true; }
+            get { return false; }
         }
 
         internal override bool IsStructureModuleElement
