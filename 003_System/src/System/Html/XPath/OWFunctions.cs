@@ -200,11 +200,11 @@ namespace System.Html.XPath
                 return string.IsNullOrEmpty(replacedPatternValue);
             }
 
-            // The pattern becomes an anchored regex: '.' is escaped first so the '.' produced for
+            // The pattern becomes an anchored regex: it is escaped first so the '.' produced for
             // '_' stays a wildcard, '_' matches one character and '%' any run; other regex
-            // characters in the pattern still keep their regex meaning.
+            // characters in the pattern match literally.
             Regex regex = new Regex(string.Format(System.Globalization.CultureInfo.InvariantCulture, "^{0}$",
-                replacedPatternValue.Replace(".", "\\.").Replace("_", ".").Replace("%", ".*")));
+                Regex.Escape(replacedPatternValue).Replace("_", ".").Replace("%", ".*")));
 
             return regex.IsMatch(targetValue);
         }
@@ -675,9 +675,9 @@ namespace System.Html.XPath
             // XPath numbers arrive as double and are truncated toward zero before use as a count.
             int counter = (int)(double)args[1];
 
-            // This returns counter - 1 characters, so left("abcde", 3) gives "ab"; a count of 0
-            // throws.
-            return checkString.Substring(0, counter - 1);
+            // This returns counter characters, so left("abcde", 3) gives "abc"; a count of 0
+            // gives an empty string.
+            return checkString.Substring(0, counter);
         }
 
         private string Right(object[] args)
@@ -685,9 +685,8 @@ namespace System.Html.XPath
             string checkString = (string)args[0];
             int counter = (int)(double)args[1];
 
-            // This drops the first counter characters rather than keeping the last ones, so
-            // right("abcde", 2) gives "cde".
-            return checkString.Substring(counter);
+            // This keeps the last counter characters, so right("abcde", 2) gives "de".
+            return checkString.Substring(checkString.Length - counter);
         }
     }
 }
