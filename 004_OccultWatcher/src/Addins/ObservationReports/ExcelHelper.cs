@@ -944,7 +944,8 @@ namespace OccultWatcher.Addins.ObservationReports
 			string s_starNum = string.Empty;
 			if (starName.StartsWith("UCAC2", StringComparison.InvariantCultureIgnoreCase) ||
 				starName.StartsWith("2UCAC", StringComparison.InvariantCultureIgnoreCase) ||
-				starName.StartsWith("UCAC3", StringComparison.InvariantCultureIgnoreCase))
+				starName.StartsWith("UCAC3", StringComparison.InvariantCultureIgnoreCase) ||
+				starName.StartsWith("UCAC4", StringComparison.InvariantCultureIgnoreCase))
 			{
 				s_starNum = reg.Replace(starName.Substring(5), string.Empty);
 			}
