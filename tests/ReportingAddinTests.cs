@@ -187,7 +187,7 @@ namespace Tests
 
                 // No station, so no result: the observer completes the opened report.
                 string date = s_Started.ToString("d MMMM yyyy", CultureInfo.InvariantCulture);
-                Assert.Equal(date + "\n(1234) Testasteroid\nTYC 1234_00567_1\n\n", File.ReadAllText(file).Replace("\r", ""));
+                Assert.Equal(date + "\n(1234) Testasteroid\nTYC 1234-00567-1\n\n", File.ReadAllText(file).Replace("\r", ""));
                 // Mono opens no text file: the window shows that failure and stays open.
                 Assert.All(answerer.Texts, t => Assert.Contains("Access denied", t));
                 Assert.True(main.Visible);
@@ -222,7 +222,7 @@ namespace Tests
                     });
 
                     Assert.Contains("Would you like to prepare your official occultation report now?", answerer.Texts[0]);
-                    Assert.Equal(s_Started.ToString("d MMMM yyyy", CultureInfo.InvariantCulture) + "|TYC 1234_00567_1|Testasteroid|1234|NEGATIVE", File.ReadAllText(file));
+                    Assert.Equal(s_Started.ToString("d MMMM yyyy", CultureInfo.InvariantCulture) + "|TYC 1234-00567-1|Testasteroid|1234|NEGATIVE", File.ReadAllText(file));
                     main.Close();
                 }
             }

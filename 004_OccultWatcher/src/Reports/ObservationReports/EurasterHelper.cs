@@ -53,9 +53,9 @@ namespace OccultWatcher.Reports.ObservationReports {
 
       string officialDesignationPart;
 
-      // Hyphens in the star name become underscores so the name can sit between the
-      // underscore-separated parts of the default file name.
-      var star = ExcelHelper.FormatStarName(s_AstEvent.StarName, out officialDesignationPart).Replace("-", "_");
+      // Hyphens in the star name become underscores in the default file name so the name can sit
+      // between its underscore-separated parts.
+      var star = ExcelHelper.FormatStarName(s_AstEvent.StarName, out officialDesignationPart);
       officialDesignationPart = officialDesignationPart.Replace("x", "").Replace("-", "").Trim();
 
       // The format string "yyyMMdd" gives a four-digit year for current dates, so an event on 5
@@ -64,7 +64,7 @@ namespace OccultWatcher.Reports.ObservationReports {
         s_SiteData.EventTime.ToString("yyyMMdd"),
         s_AstEvent.AsteroidNumber,
         officialDesignationPart,
-        star);
+        star.Replace("-", "_"));
 
       if (!Directory.Exists(ExcelHelper.REPORTS_PATH)) {
         Directory.CreateDirectory(ExcelHelper.REPORTS_PATH);
