@@ -97,6 +97,7 @@ namespace OccultWatcher.Workers
                             items.Add(item);
                         }
 
+                        m_Content.RemoveAll();
                         XmlElement elOccelmnts = m_Content.CreateElement("occelmnts");
                         m_Content.AppendChild(elOccelmnts);
 
