@@ -640,7 +640,7 @@ namespace OccultWatcher
                     if (string.IsNullOrEmpty(OWConfig.Instance.PlannerPasswordHash))
                         canReport = true;
 
-                    canReport = m_ReportingAddin.Key != null;
+                    canReport = isMyEvent ? canReport : m_ReportingAddin.Key != null;
                 }
             }
 
