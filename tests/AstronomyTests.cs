@@ -117,6 +117,7 @@ namespace Tests
             Assert.Equal(1234, occ.AsteroidNumber);
             Assert.Equal("Testasteroid", occ.AsteroidName);
             Assert.Equal(new DateTime(2024, 3, 15, 20, 0, 0), occ.EventDateTime);
+            Assert.Equal(2 * occ.EarthSemiDuration, (occ.EventDateTimeTo - occ.EventDateTimeFrom).TotalHours, 4);
             Assert.InRange(occ.FPlaneDec, 19.88483 - 0.003, 19.88483 + 0.003);
 
             bool valid;
@@ -175,6 +176,25 @@ namespace Tests
             Assert.InRange(north[1].TravelDistanceFromObserver, 99, 102);
             Assert.InRange(south[1].TravelDistanceFromObserver, 0, 0.5);
             Assert.InRange(north[0].ObserverStarAltitude, 80, 90);
+        }
+
+        /// <summary>
+        /// A path given as Path nodes, for an event late on the last day of a month: the path
+        /// times past midnight, written from 24 hours on, fall on the first of the next month.
+        /// </summary>
+        [Fact]
+        public void PathTimesPastMidnightAtAMonthEndFallOnTheNextMonth()
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml("<DataEntry Id='PATH-1' TimeStamp='1/1/2024 10:00:00' EventTimeFrom='2024-01-31T23:55:00' EventTimeTo='2024-02-01T00:05:00'>" +
+                "<Path UT='23 59 00'><Center Longitude='10' Latitude='20'/></Path>" +
+                "<Path UT='24 01 00'><Center Longitude='11' Latitude='20'/></Path></DataEntry>");
+            DataManager.Instance.SaveDataEntry("AstronomyTests", doc);
+            var evt = new EventEntry("AstronomyTests", 2, "PATH-1", 0, DateTime.Now, DateTime.Now.AddDays(30));
+
+            var interpolator = new PathInterpolator(evt, true);
+            Assert.Equal(2, interpolator.PathEntries.Count);
+            Assert.Equal(new DateTime(2024, 2, 1, 0, 1, 0), interpolator.PathEntries.Last.Value.UT);
         }
 
         [Fact]
@@ -270,6 +290,12 @@ namespace Tests
             Assert.StartsWith("3° from user horizon obstruction.", comment);
             cfg.UserHorizonWarnCloseToObstruct = 2;
             Assert.Equal(HorizonCheckResult.TooClose, UserHorizon.Instance.CheckUserHorizon(13, 200, cfg.ThresholdStarAltitude, out comment));
+
+            // Another configuration with comments of its own before it leaves the oak's comment in place.
+            File.WriteAllText(s_File, "Name = Other\n0,20 # Wall\n360,20 # Wall\n" + File.ReadAllText(s_File));
+            ReadHorizon();
+            Assert.Equal(HorizonCheckResult.Obstructed, UserHorizon.Instance.CheckUserHorizon(30, 100, cfg.ThresholdStarAltitude, out comment));
+            Assert.Contains("Oak tree", comment);
 
             // A home site with no configuration in the file is not checked.
             SiteEntry other = new SiteEntry();

@@ -138,6 +138,35 @@ namespace Tests
             }
         }
 
+        /// <summary>Cancel after OK was refused for a bad field size leaves the add-in's settings as they were.</summary>
+        [Fact]
+        public void CancelAfterARefusedFieldSizeKeepsTheSettings()
+        {
+            using (frmMain main = MainWindowTests.Start())
+            using (MainWindowTests.DialogAnswerer answerer = new MainWindowTests.DialogAnswerer(main))
+            {
+                ToolStripMenuItem addins = main.MainMenuStrip.Items.Cast<ToolStripMenuItem>().Last();
+                string fieldX = null, reopened = null;
+                WithConfigDialog(() => addins.DropDownItems[0].PerformClick(), f =>
+                {
+                    fieldX = f.Controls.Find("txtFieldSizeX", true)[0].Text;
+                    f.Controls.Find("txtFieldSizeX", true)[0].Text = fieldX + "5";
+                    f.Controls.Find("txtFieldSizeY", true)[0].Text = "x";
+                    ((Button)f.Controls.Find("btnOK", true)[0]).PerformClick();
+                    ((Button)f.Controls.Find("btnCancel", true)[0]).PerformClick();
+                });
+                Assert.Contains("Field size specification is incorrect.", answerer.Texts.Single());
+
+                WithConfigDialog(() => addins.DropDownItems[0].PerformClick(), f =>
+                {
+                    reopened = f.Controls.Find("txtFieldSizeX", true)[0].Text;
+                    ((Button)f.Controls.Find("btnCancel", true)[0]).PerformClick();
+                });
+                Assert.Equal(fieldX, reopened);
+                main.Close();
+            }
+        }
+
         [Fact]
         public void LanguageChosenInTheOptionsReachesTheAddin()
         {

@@ -67,6 +67,7 @@ namespace Tests
                 "<If Test=\"$Id = 'skip'\"><ContinueForEachNode/></If>" +
                 "<DataEntry Id='concat($Prefix, $Id)' TimeStamp='string(td[2])'>" +
                 "<SetAttribute Name='Label' Value='label($Id, str:upper($Name))'/>" +
+                "<SetAttribute Name='Ends' Value='concat(str:left($Name, 3), &quot;|&quot;, str:right($Name, 2))'/>" +
                 "<Expires ExpirationType='Never'/>" +
                 "</DataEntry></ForEachNode></" + retrieveElement + "></GatheringDefinition>";
         }
@@ -123,6 +124,7 @@ namespace Tests
 
             Assert.Equal("1:ALPHA", Label("E-1"));
             Assert.Equal("3:GAMMA", Label("E-3"));
+            Assert.Equal("alp|ha", DataManager.Instance.GetDataEntry("TestFeed", "E-1").DocumentElement.GetAttribute("Ends"));
             Assert.Null(Label("E-skip"));
             Assert.Equal(2, DataManager.Instance.GetEvents("TestFeed", 10, 10).Count);
         }

@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Xml;
 using System.Xml.Serialization;
 using OccultWatcher.Config;
@@ -106,6 +108,19 @@ namespace Tests
             OnlineNOMADResolver.FindCrossReference(5.5125, 22.258333, out nomad, out usnob, out ucac2, out tycho2);
             Assert.Equal(new[] { "NOMAD 1122-0091234", "USNO-B1 1122-0091234", "UCAC2 40112345", "TYC 1301-00123-1" },
                 new[] { nomad, usnob, ucac2, tycho2 });
+
+            // the same under a culture that writes decimal commas
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                OnlineNOMADResolver.FindCrossReference(5.5125, 22.258333, out nomad, out usnob, out ucac2, out tycho2);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.Equal("NOMAD 1122-0091234", nomad);
 
             // a Tycho-2 column without a hyphen is a Hipparcos number; "0" is no entry
             OnlineNOMADResolver.FindCrossReference(86.93912 / 15, 1.421944, out nomad, out usnob, out ucac2, out tycho2);

@@ -31,7 +31,7 @@ namespace Tests
             USED = @"Software\OccultWatcherReporting\UsedEventReports";
         static readonly string s_Dir = Path.Combine(Path.GetTempPath(), "ow-reports-" + Guid.NewGuid().ToString("N"));
         static readonly string s_Templates = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Report Templates");
-        // Testasteroid's window opens ~19:00 UT and the list keeps events up to a day old.
+        // Testasteroid's window opens ~18:00 UT and the list keeps events up to a day old.
         static readonly DateTime s_Started = DateTime.UtcNow.Date.AddDays(DateTime.UtcNow.Hour < 18 ? -1 : 0);
         readonly Dictionary<string, Dictionary<string, object>> m_Registry = new[] { SETTINGS, INCOMING, USED }.ToDictionary(k => k, Values);
 
@@ -210,10 +210,14 @@ namespace Tests
                 using (frmMain main = StartOnStartedEvent(key => PlannerTests.Announce("me@example.org", "pw", "Backyard", 36.4f, 25.7f, -1f, key)))
                 using (MainWindowTests.DialogAnswerer answerer = new MainWindowTests.DialogAnswerer(main))
                 {
+                    DialogResult unchosen = DialogResult.Abort;
                     ReportObservation(main, f =>
                     {
                         if (f is frmReportObservation)
                         {
+                            // Send before a status is chosen keeps the window open.
+                            Click(f, "btnSendReport");
+                            unchosen = f.DialogResult;
                             ((ComboBox)f.Controls.Find("cbReportStatus", true)[0]).SelectedIndex = 0;
                             Click(f, "btnSendReport");
                         }
@@ -221,6 +225,7 @@ namespace Tests
                             SaveAs(f, file);
                     });
 
+                    Assert.Equal(DialogResult.None, unchosen);
                     Assert.Contains("Would you like to prepare your official occultation report now?", answerer.Texts[0]);
                     Assert.Equal(s_Started.ToString("d MMMM yyyy", CultureInfo.InvariantCulture) + "|TYC 1234-00567-1|Testasteroid|1234|NEGATIVE", File.ReadAllText(file));
                     main.Close();
