@@ -1,3 +1,0 @@
-namespace Shared.VisieR.Lib
-{
-}
