@@ -82,12 +82,12 @@ namespace OccultWatcher.Math
         public static Shift ComputeShift(EventEntry previous, EventEntry next)
         {
             // B.- Retrieve the occelmnst we should have for the next event version
-            // C.- Retrieve also for the previous the occelmnts we should have (issue CC.1 && CC.2)
-            // D.- Retrieve all the lat&long calculated for the previous occelmnts (issue CC.3)
-            // E.- Try to compute the shift using the bessel star (issue CC.4) and optionally if
-            // that fails try to use alternative methods (issue CC.5)
+            // C.- Retrieve also for the previous the occelmnts we should have
+            // D.- Retrieve all the lat&long calculated for the previous occelmnts
+            // E.- Try to compute the shift using the bessel star and optionally if
+            // that fails try to use alternative methods
             // F.- Negative or Positive Shift (or even better if we can compute the shift with the moon
-            // using the bearing) (issue CC.5)
+            // using the bearing)
 
             try
             {
@@ -97,7 +97,7 @@ namespace OccultWatcher.Math
                     previous.Occelmnts != null &&
                     next.Occelmnts.EarthSemiDuration * previous.Occelmnts.EarthSemiDuration == 0)
                 {
-                    // CC.4 Try to compute the shift using the bessel star
+                    // Try to compute the shift using the bessel star
                     // Compute the distance for the star from the previous to the second occelment
                     double distance = System.Math.Sqrt(
                                         System.Math.Pow(next.Occelmnts.BessX - previous.Occelmnts.BessX, 2) +
@@ -136,7 +136,7 @@ namespace OccultWatcher.Math
                     if (double.IsNaN(longFirst) || double.IsNaN(latFirst) ||
                         double.IsNaN(longSecond) || double.IsNaN(latSecond))
                     {
-                        // CC.5 Try with FundPlane
+                        // Try with FundPlane
                         if (previous.Occelmnts == null ||
                                   next.Occelmnts == null)
                         {
