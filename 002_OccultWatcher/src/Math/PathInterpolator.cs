@@ -636,8 +636,8 @@ namespace OccultWatcher.Math
                     }
                     else
                     {
-                        double lastDuration;
-                        double currDuration = Double.MaxValue;
+                        double sampleDistance;
+                        double closestDistance = Double.MaxValue;
                         double closestTimediffTInsideShadow = Double.NaN;
 
                         double beginTInterval = tInsideShadow;
@@ -654,12 +654,12 @@ namespace OccultWatcher.Math
                                     out vLatitude, out vLongitude);
                                 if (isInside)
                                 {
-                                    lastDuration = GetDistance(vLongitude, vLatitude,
+                                    sampleDistance = GetDistance(vLongitude, vLatitude,
                                         m_FundplanPos.LongitudeObs, m_FundplanPos.LatitudeObs);
 
-                                    if (lastDuration < currDuration)
+                                    if (sampleDistance < closestDistance)
                                     {
-                                        currDuration = lastDuration;
+                                        closestDistance = sampleDistance;
                                         closestTimediffTInsideShadow = timediffTInsideShadow;
 
                                         // Bearing
@@ -682,9 +682,9 @@ namespace OccultWatcher.Math
                             endTInterval = closestTimediffTInsideShadow + stepTInterval;
                             stepTInterval = 0.0001;
                         }
-                        // currDuration still being MaxValue means no sample hit the Earth, so NaN
+                        // closestDistance still being MaxValue means no sample hit the Earth, so NaN
                         // is stored. NaN in the cache means the next call recomputes.
-                        m_TravelDistance = (currDuration == Double.MaxValue ? Double.NaN : System.Math.Round(currDuration, 1));
+                        m_TravelDistance = (closestDistance == Double.MaxValue ? Double.NaN : System.Math.Round(closestDistance, 1));
                     }
                 }
                 bearing = m_TravelDistanceBearing;
@@ -1251,14 +1251,14 @@ namespace OccultWatcher.Math
             // minT is passed by ref, so it starts at 0 as the seed time for the minimum-distance
             // solver.
             double minT = 0;
-            double lngMin, latMin, elongMax, gamma, distanceCurr, bearing;
-            FundPlane.GetTforMinimumDistance(m_Occelmnt, siteLongitude, siteLatitude, 0, ref minT, out lngMin, out latMin,
-                out elongMax, out gamma, out distanceCurr, out bearing);
+            double hourAngle, minDistance, x, y, z, zSun;
+            FundPlane.GetTforMinimumDistance(m_Occelmnt, siteLongitude, siteLatitude, 0, ref minT, out hourAngle, out minDistance,
+                out x, out y, out z, out zSun);
             FundPlane.CentrePathByTime(m_Occelmnt, minT, 0, out isInside, out latXXX, out longXXX);
             if (isInside)
             {
                 NSPositions.ClosestCenterPositionByTime = new PathEntry(new FundamentalPlanPosition(
-                    siteLongitude, siteLatitude, longXXX, latXXX, m_Occelmnt, minT, 0, latMin));
+                    siteLongitude, siteLatitude, longXXX, latXXX, m_Occelmnt, minT, 0, minDistance));
             }
             else
             {
