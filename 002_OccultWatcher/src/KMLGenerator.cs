@@ -984,8 +984,8 @@ namespace OccultWatcher
                         XmlElement startPath, XmlElement endPath, TransitionDirection type, double earthLatFrom, double earthLongFrom, double earthLatTo, double earthLongTo)
         {
             if (TraceSwitches.PathBuilder.TraceInfo) SysTrace.WriteLine(string.Format("Building {0} transition details from {1:f3} to {2:f3}", type, distanceFrom, distanceTo));
-            double latFrom;
-            double latTo;
+            double timeFrom;
+            double timeTo;
             List<TransitionEntry> transitionElements = new List<TransitionEntry>();
             double distance = PathInterpolator.GetDistance(earthLongFrom, earthLatFrom, earthLongTo, earthLatTo);
             double distanceFactor = distanceTo - distanceFrom;
@@ -1001,8 +1001,8 @@ namespace OccultWatcher
             {
                 distanceFactor /= 2;
                 current = current + coarse1 * distanceFactor;
-                FundPlane.GetOnEarthPathLimitEx(occ, current, -1, out latFrom, out earthLatFrom, out earthLongFrom);
-                FundPlane.GetOnEarthPathLimitEx(occ, current, 1, out latTo, out earthLatTo, out earthLongTo);
+                FundPlane.GetOnEarthPathLimitEx(occ, current, -1, out timeFrom, out earthLatFrom, out earthLongFrom);
+                FundPlane.GetOnEarthPathLimitEx(occ, current, 1, out timeTo, out earthLatTo, out earthLongTo);
                 if (!(double.IsNaN(earthLongFrom) || double.IsNaN(earthLatFrom) || double.IsNaN(earthLongTo) || double.IsNaN(earthLatTo)))
                 {
                     double dist = PathInterpolator.GetDistance(prevLongFrom, prevLatFrom, earthLongFrom, earthLatFrom);

@@ -167,7 +167,7 @@ namespace OccultWatcher
             }
             else
             {
-                double travelDistance;
+                double bearing;
                 string directions;
 
                 // Without an on-Earth distance, the absolute fundamental-plane distance is shown,
@@ -182,23 +182,23 @@ namespace OccultWatcher
                 }
                 else
                 {
-                    pathEntry.GetTravelDistance(out travelDistance);
+                    pathEntry.GetTravelDistance(out bearing);
 
                     directions = string.Empty;
-                    if (!double.IsNaN(travelDistance))
+                    if (!double.IsNaN(bearing))
                     {
                         // Turns the bearing to the opposite direction before it is named, for
                         // example 30 becomes 210 and 200 becomes 20.
-                        if (travelDistance < 180)
+                        if (bearing < 180)
                         {
-                            travelDistance = travelDistance + 180;
+                            bearing = bearing + 180;
                         }
                         else
                         {
-                            travelDistance = travelDistance - 180;
+                            bearing = bearing - 180;
                         }
 
-                        directions = string.Format(" ({0})", OWConfig.Instance.GetStarDirection(travelDistance));
+                        directions = string.Format(" ({0})", OWConfig.Instance.GetStarDirection(bearing));
                     }
 
                     centerFPDistance = System.Math.Abs(pathEntry.OnEarthDistance);

@@ -124,8 +124,8 @@ namespace OccultWatcher.Addins
                 // fundamental plane distance instead.
                 if (evtData.Occelmnts.EarthSemiDuration > 0)
                 {
-                    double maxDurTime;
-                    m_TravelDistance = distances.ClosestEntry.GetTravelDistance(out maxDurTime);
+                    double bearing;
+                    m_TravelDistance = distances.ClosestEntry.GetTravelDistance(out bearing);
                     // A NaN travel distance is replaced only while the star is above the horizon;
                     // below it NaN is passed on.
                     if (Double.IsNaN(m_TravelDistance) && distances.ClosestEntry.StarAltitude > 0)
