@@ -231,18 +231,18 @@ namespace OccultWatcher
                     {
                         DateTime dtFrom = new DateTime(dtTicksFrom);
 
-                        int cloudsPecentage;
-                        int seeing;
-                        int transparancy;
-                        int prec;
+                        int cloudCover;
+                        int liftedIndex;
+                        int airTemp;
+                        int wind;
 
                         Planning.SevenTimerWeather.WeatherForcasteForLocation(longitude, latitude, dtFrom,
-                            out cloudsPecentage,
-                            out seeing,
-                            out transparancy,
-                            out prec);
+                            out cloudCover,
+                            out liftedIndex,
+                            out airTemp,
+                            out wind);
 
-                        eventDict[key] = cloudsPecentage;
+                        eventDict[key] = cloudCover;
                     }
                 }
 
