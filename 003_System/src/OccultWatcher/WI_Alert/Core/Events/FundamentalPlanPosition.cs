@@ -39,16 +39,16 @@ namespace OccultWatcher.WI_Alert.Core.Events {
             this.EventTimeUT = occ.EventDateTime.AddHours(this.DeltaT);
             this.Occelmnts = occ;
 
-            double dX, dY, dZ, dR, xdum;
+            double separation, x, y, z, zSun;
             // Readonly fields can be filled through out only inside a constructor, so this call
             // cannot move to a helper method.
-            this.MinDistance = FundPlane.GetFPDistanceForTime(occ, longitudeObs, latitudeObs, 0, ta, out dX, out this.H1, out dZ, out dR, out dY, out xdum);
+            this.MinDistance = FundPlane.GetFPDistanceForTime(occ, longitudeObs, latitudeObs, 0, ta, out separation, out this.H1, out x, out y, out z, out zSun);
             // Asin turns the sine into degrees, e.g. 0.5 gives 30. Star and sun altitudes are each
             // stored twice with equal values.
-            this.ObserverStarAltitude = System.Math.Asin(dY) * 180 / System.Math.PI;
-            this.ObserverSunAltitude = System.Math.Asin(xdum) * 180 / System.Math.PI;
-            this.StarAltitude = System.Math.Asin(dY) * 180 / System.Math.PI;
-            this.SunAltitude = System.Math.Asin(xdum) * 180 / System.Math.PI;
+            this.ObserverStarAltitude = System.Math.Asin(z) * 180 / System.Math.PI;
+            this.ObserverSunAltitude = System.Math.Asin(zSun) * 180 / System.Math.PI;
+            this.StarAltitude = ObserverStarAltitude;
+            this.SunAltitude = ObserverSunAltitude;
             
 
             double mra, mdecl, az;
@@ -84,12 +84,12 @@ namespace OccultWatcher.WI_Alert.Core.Events {
             // Passed by ref and overwritten with the hour offset of minimum distance, which then
             // drives DeltaT and EventTimeUT.
             double minTaHr = 0; // this value will be obtained after the call
-            double d1,d2,d3,d4;
-            FundPlane.GetTforMinimumDistance(occ, longitudeObs, latitudeObs, 0, ref minTaHr, out this.H1, out this.MinDistance, out d1, out d2, out d3, out d4);
+            double x, y, z, zSun;
+            FundPlane.GetTforMinimumDistance(occ, longitudeObs, latitudeObs, 0, ref minTaHr, out this.H1, out this.MinDistance, out x, out y, out z, out zSun);
             this.DeltaT = minTaHr;
             this.EventTimeUT = occ.EventDateTime.AddHours(this.DeltaT);
-            this.ObserverStarAltitude = System.Math.Asin(d3) * 180 / System.Math.PI;
-            this.ObserverSunAltitude = System.Math.Asin(d4) * 180 / System.Math.PI;
+            this.ObserverStarAltitude = System.Math.Asin(z) * 180 / System.Math.PI;
+            this.ObserverSunAltitude = System.Math.Asin(zSun) * 180 / System.Math.PI;
             this.StarAltitude = ObserverStarAltitude;
             this.SunAltitude = ObserverSunAltitude;
 

@@ -796,16 +796,16 @@ namespace OccultWatcher.WI_Alert.Core.Events {
 		(double siteLongitude, double siteLatitude)
 		{
 			double EventTick = 0;
-			double longitude, latitude;
-			double distance, positionAngle;
-			double vh, vaz;
+			double x, y;
+			double hourAngle, minDistance;
+			double z, zSun;
 
 			// Finds the tick offset, in hours from EventDateTime, that gives the closest approach
 			// to the site.
 			FundPlane.GetTforMinimumDistance(this,
-			siteLongitude, siteLatitude, 0, ref EventTick, out distance, out positionAngle, out latitude, out longitude, out vh, out vaz);
-			double vdh = System.Math.Asin(vh) * 180 / System.Math.PI;
-			double vda = System.Math.Asin(vaz) * 180 / System.Math.PI;
+			siteLongitude, siteLatitude, 0, ref EventTick, out hourAngle, out minDistance, out x, out y, out z, out zSun);
+			double starAltitude = System.Math.Asin(z) * 180 / System.Math.PI;
+			double sunAltitude = System.Math.Asin(zSun) * 180 / System.Math.PI;
 			DateTime EventTickDateTime = EventDateTime.AddHours(EventTick);
 
 			double moonRA, moonDE;
@@ -817,7 +817,7 @@ namespace OccultWatcher.WI_Alert.Core.Events {
 				out altitude, out azimuth);
 
 			return new FundamentalPlanPosition(siteLongitude, siteLatitude, this, EventTick,
-				distance, positionAngle, vdh, vda, altitude);
+				hourAngle, minDistance, starAltitude, sunAltitude, altitude);
 		}
 
 
