@@ -190,7 +190,7 @@ namespace OccultWatcher.WI_Alert.Core.Events
             Double CosD2, b, c, d, F4, F6, DishX, DishY, Zeta2;
             Double OccStardDE, CosD1, H1;
             Double OccStarAlpha;
-            Double ShadowSizeadKm;
+            Double ShadowRadiusInEarthRadii;
 
             LongitudeDeg = 0.0;
             LatitudeDeg = 0.0;
@@ -200,15 +200,15 @@ namespace OccultWatcher.WI_Alert.Core.Events
                 #region Compute Offsets
 
                 //  Calculate cross track corrections
-                ShadowSizeadKm = occ.AsteroidDiameterAugmented / 2 / EARTH_RADIUS;
+                ShadowRadiusInEarthRadii = occ.AsteroidDiameterAugmented / 2 / EARTH_RADIUS;
 
                 c = occ.BessXPrim + 2 * occ.BessXSec * Ta;
                 d = occ.BessYPrim + 2 * occ.BessYSec * Ta;
                 // Direction of the shadow's motion; subtracting 90 degrees makes the shift
                 // cross-track.
                 OccStarAlpha = System.Math.Atan2(d, c);
-                Y_Shift = ShadowSizeadKm * System.Math.Sin(OccStarAlpha - System.Math.PI / 2) * System.Math.Sign(LimitID);
-                X_Shift = ShadowSizeadKm * System.Math.Cos(OccStarAlpha - System.Math.PI / 2) * System.Math.Sign(LimitID);
+                Y_Shift = ShadowRadiusInEarthRadii * System.Math.Sin(OccStarAlpha - System.Math.PI / 2) * System.Math.Sign(LimitID);
+                X_Shift = ShadowRadiusInEarthRadii * System.Math.Cos(OccStarAlpha - System.Math.PI / 2) * System.Math.Sign(LimitID);
 
                 // Path +/- number of adjacent 
                 if (System.Math.Abs(LimitID) == 2)
@@ -219,13 +219,13 @@ namespace OccultWatcher.WI_Alert.Core.Events
                 }
                 else if (System.Math.Abs(LimitID) == 3)
                 {
-                    Y_Shift = (3 * occ.HalfWidthAugmentation * ShadowSizeadKm - 2 * ShadowSizeadKm) * System.Math.Sin(OccStarAlpha - System.Math.PI / 2) * System.Math.Sign(LimitID);
-                    X_Shift = (3 * occ.HalfWidthAugmentation * ShadowSizeadKm - 2 * ShadowSizeadKm) * System.Math.Cos(OccStarAlpha - System.Math.PI / 2) * System.Math.Sign(LimitID);
+                    Y_Shift = (3 * occ.HalfWidthAugmentation * ShadowRadiusInEarthRadii - 2 * ShadowRadiusInEarthRadii) * System.Math.Sin(OccStarAlpha - System.Math.PI / 2) * System.Math.Sign(LimitID);
+                    X_Shift = (3 * occ.HalfWidthAugmentation * ShadowRadiusInEarthRadii - 2 * ShadowRadiusInEarthRadii) * System.Math.Cos(OccStarAlpha - System.Math.PI / 2) * System.Math.Sign(LimitID);
                 }
                 else if (System.Math.Abs(LimitID) == 4)
                 {
-                    Y_Shift = (2 * occ.HalfWidthAugmentation * ShadowSizeadKm - ShadowSizeadKm) * System.Math.Sin(OccStarAlpha - System.Math.PI / 2) * System.Math.Sign(LimitID);
-                    X_Shift = (2 * occ.HalfWidthAugmentation * ShadowSizeadKm - ShadowSizeadKm) * System.Math.Cos(OccStarAlpha - System.Math.PI / 2) * System.Math.Sign(LimitID);
+                    Y_Shift = (2 * occ.HalfWidthAugmentation * ShadowRadiusInEarthRadii - ShadowRadiusInEarthRadii) * System.Math.Sin(OccStarAlpha - System.Math.PI / 2) * System.Math.Sign(LimitID);
+                    X_Shift = (2 * occ.HalfWidthAugmentation * ShadowRadiusInEarthRadii - ShadowRadiusInEarthRadii) * System.Math.Cos(OccStarAlpha - System.Math.PI / 2) * System.Math.Sign(LimitID);
                 }
                 else if (System.Math.Abs(LimitID) == 5)
                 {
@@ -286,9 +286,9 @@ namespace OccultWatcher.WI_Alert.Core.Events
         {
             Double occStardDE = occ.FPlaneDec / RADIAN;
 
-            Double shadowSizeadKm = occ.AsteroidDiameterAugmented / 2 / EARTH_RADIUS;
+            Double shadowRadiusInEarthRadii = occ.AsteroidDiameterAugmented / 2 / EARTH_RADIUS;
 
-            Double X_Shift = centralDistanceInShadowRadii * shadowSizeadKm;
+            Double X_Shift = centralDistanceInShadowRadii * shadowRadiusInEarthRadii;
             Double h1, c2, d2, CosD1, CosD2;
             
             
@@ -369,9 +369,9 @@ namespace OccultWatcher.WI_Alert.Core.Events
         {
             Double occStardDE = occ.FPlaneDec / RADIAN;
 
-            Double shadowSizeadKm = occ.AsteroidDiameterAugmented / 2 / EARTH_RADIUS;
+            Double shadowRadiusInEarthRadii = occ.AsteroidDiameterAugmented / 2 / EARTH_RADIUS;
 
-            Double X_Shift = centralDistanceInShadowRadii * shadowSizeadKm;
+            Double X_Shift = centralDistanceInShadowRadii * shadowRadiusInEarthRadii;
             Double h1, c2, d2, CosD1, CosD2;
 
             int sign = System.Math.Sign(directionSign);
