@@ -163,10 +163,10 @@ namespace OccultWatcher.WebQueries
         {
             // The result is discarded here; the 2 is the same search radius used by the direct
             // queries.
-            Shared.VisieR.Lib.CatalogQuery.GetStarsInRegion(
+            Shared.VizieR.Lib.CatalogQuery.GetStarsInRegion(
                 raJ2000Hours, decJ2000Degrees,
                 2,
-                Shared.VisieR.Lib.VizierEquinox.J2000,
+                Shared.VizieR.Lib.VizierEquinox.J2000,
                 OWConfig.Instance.CrossReferenceSearchCatalogsString);
                 
         }
@@ -175,10 +175,10 @@ namespace OccultWatcher.WebQueries
             double raJ2000Hours,
             double decJ2000Degrees)
         {
-            return Shared.VisieR.Lib.CatalogQuery.GetStarsXmlInRegion(
+            return Shared.VizieR.Lib.CatalogQuery.GetStarsXmlInRegion(
                 raJ2000Hours, decJ2000Degrees,
                 2,
-                Shared.VisieR.Lib.VizierEquinox.J2000,
+                Shared.VizieR.Lib.VizierEquinox.J2000,
                 OWConfig.Instance.CrossReferenceSearchCatalogsString);
         }
 

@@ -18,8 +18,8 @@ namespace OccultWatcher.StarCatalogues.UCAC4
             try
             {
                 XmlDocument xmlDoc = new XmlDocument();
-                xmlDoc.LoadXml(Shared.VisieR.Lib.CatalogQuery.GetStarsXmlInRegion(
-                    raDeg2000 / 15.0, deDeg2000, 2, Shared.VisieR.Lib.VizierEquinox.J2000, "I/322A/out"));
+                xmlDoc.LoadXml(Shared.VizieR.Lib.CatalogQuery.GetStarsXmlInRegion(
+                    raDeg2000 / 15.0, deDeg2000, 2, Shared.VizieR.Lib.VizierEquinox.J2000, "I/322A/out"));
                 return new UCAC4VOTABLE(xmlDoc);
             }
             catch (Exception ex)

@@ -1,4 +1,4 @@
-namespace Shared.VisieR.Lib
+namespace Shared.VizieR.Lib
 {
     /// <summary>
     /// precession model to be used when computing star's coordinates

@@ -7,7 +7,7 @@ using System.Text;
 using System.Web;
 using System.Xml;
 
-namespace Shared.VisieR.Lib
+namespace Shared.VizieR.Lib
 {
     /// <summary>
     /// A cone search in VizieR catalogues, sent to the VizieR URL of the settings; the answer is

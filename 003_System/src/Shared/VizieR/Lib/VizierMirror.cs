@@ -1,4 +1,4 @@
-namespace Shared.VisieR.Lib
+namespace Shared.VizieR.Lib
 {
     /// <summary>
     /// vizier mirrors available for oubtaining star data

@@ -1,4 +1,4 @@
-namespace Shared.VisieR.Lib
+namespace Shared.VizieR.Lib
 {
 	/// <summary>
 	/// One star row from a VizieR catalogue. Numbers are kept as the catalogue gives them, so read
@@ -11,7 +11,7 @@ namespace Shared.VisieR.Lib
 	{
 		public CatalogConfigEntry CatalogParserInfo;
 		/*
-		 * Star-Name on VisieR WEB site.
+		 * Star-Name on VizieR WEB site.
 		 * Shown in headline when choosing a catalog.
 		 */
 		public string StarName;

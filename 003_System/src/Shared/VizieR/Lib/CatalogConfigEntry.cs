@@ -1,4 +1,4 @@
-namespace Shared.VisieR.Lib
+namespace Shared.VizieR.Lib
 {
     /// <summary>
     /// Tells which catalogue's output a <see cref="StarEntry"/> was read from.
