@@ -747,10 +747,8 @@ namespace OccultWatcher.Math
                 StarAltitude = fundPos.StarAltitude;
                 MoonAltitude = fundPos.MoonAltitude;
                 Ta = fundPos.DeltaT;
-                double tmp1, tmp2;
                 xephem.AltAzCoords(fundPos.Occelmnts.StarRAHours * 15, fundPos.Occelmnts.StarDEDeg, Latitude, Longitude, 
-                    UT, out tmp1, out tmp2);
-                StarAzimuth = tmp2;
+                    UT, out _, out StarAzimuth);
 
                 xephem.AltAzCoords(fundPos.Occelmnts.StarRAHours * 15, fundPos.Occelmnts.StarDEDeg, ObserverLatitude, ObserverLongitude,
                     UT, out ObserverStarAltitude, out ObserverStarAzimuth);
@@ -1758,16 +1756,11 @@ namespace OccultWatcher.Math
 
         /// <summary>
         /// Haversine distance in km on a sphere of radius EARTH_RADIUS. Inputs are in degrees. The
-        /// result is always ≥ 0 because sign stays 1. Example: 1° of latitude along a meridian ≈
+        /// result is always ≥ 0. Example: 1° of latitude along a meridian ≈
         /// 6371 * π / 180 ≈ 111.2 km.
         /// </summary>
         public static double GetDistance(double long1, double lat1, double long2, double lat2)
         {
-            if (Double.IsNaN(long1) || Double.IsNaN(lat1) || Double.IsNaN(long2) || Double.IsNaN(lat2))
-            {
-                StackTrace stackTrace = new StackTrace(1);
-            }
-
             const double R = EARTH_RADIUS; // km
             double dLat = (lat2 - lat1) * System.Math.PI / 180.0;
             double dLon = (long2 - long1) * System.Math.PI / 180.0;
@@ -1777,8 +1770,7 @@ namespace OccultWatcher.Math
             // Using Atan2 rather than Asin keeps the result accurate for points that are nearly
             // opposite each other.
             double c = 2 * System.Math.Atan2(System.Math.Sqrt(a), System.Math.Sqrt(1 - a));
-            int sign = 1;
-            return sign * R * c;        
+            return R * c;        
         }
 
         public static bool GetSigma2Sigma3Limit3(PathEntry entry, ref double sigma2Long, ref double sigma2Lat,
