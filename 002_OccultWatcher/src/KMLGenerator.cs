@@ -789,22 +789,22 @@ namespace OccultWatcher
                     {
                         XmlElement lineChord = AddLineElement(xmlDoc, "#000000", "1", LineType.Chord);
 
-                        double D, G1, G2, t0, chordLong, chordLat, FI1, FI2, DE1;
+                        double chordDistance, t0, chordLong, chordLat;
                         t0 = 0;
                         // Uses the exact position only for the observer's own chord. Other
                         // observers' chords use the degraded coordinates.
                         chordLat = chord.IsOwnPosition ? chord.Latitude : chord.LatitudeDegraded;
                         chordLong = chord.IsOwnPosition ? chord.Longitude : chord.LongitudeDegraded;
-                        FundPlane.GetTforMinimumDistance(eventEntry.Occelmnts, chordLong, chordLat, 0, ref t0, out G1, out G2, out D, out FI1, out FI2, out DE1);
+                        FundPlane.GetTforMinimumDistance(eventEntry.Occelmnts, chordLong, chordLat, 0, ref t0, out _, out chordDistance, out _, out _, out _, out _);
 
                         if (!double.IsNaN(t0))
                         {
                             // Turns the cross-track distance into asteroid radii, the unit that
                             // the FundPlane path calls take here.
-                            G2 /= (eventEntry.Occelmnts.AsteroidDiameterAugmented / 2);
+                            chordDistance /= (eventEntry.Occelmnts.AsteroidDiameterAugmented / 2);
 
-                            FundPlane.GetOnEarthPathLimitEx(eventEntry.Occelmnts, G2, -1, out timeFrom, out latFrom, out longFrom);
-                            FundPlane.GetOnEarthPathLimitEx(eventEntry.Occelmnts, G2, 1, out timeTo, out latTo, out longTo);
+                            FundPlane.GetOnEarthPathLimitEx(eventEntry.Occelmnts, chordDistance, -1, out timeFrom, out latFrom, out longFrom);
+                            FundPlane.GetOnEarthPathLimitEx(eventEntry.Occelmnts, chordDistance, 1, out timeTo, out latTo, out longTo);
                             // Chords use at most 20 base points and a finer gap limit,
                             // PATH_RESOLUTION / 5, than the main path lines.
                             int nPoints = System.Math.Min(20, (int)System.Math.Round(System.Math.Abs(timeTo - timeFrom) / 0.00001));
@@ -849,7 +849,7 @@ namespace OccultWatcher
                                 }
                                 if (!isT0)
                                 {
-                                    FundPlane.CentrePathByTimeEx(eventEntry.Occelmnts, time, G2, out hasData, out lat, out lon);
+                                    FundPlane.CentrePathByTimeEx(eventEntry.Occelmnts, time, chordDistance, out hasData, out lat, out lon);
                                 }
                                 if (hasData)
                                 {
@@ -860,7 +860,7 @@ namespace OccultWatcher
                                         {
                                             // prevTime is used, not time − step, because the t0
                                             // point breaks the even spacing.
-                                            BuildPathDetailByTime(eventEntry.Occelmnts, prevTime, time, G2, xmlDoc, lineChord, prevLatFrom, prevLongFrom, lat, lon, PATH_RESOLUTION / 5);
+                                            BuildPathDetailByTime(eventEntry.Occelmnts, prevTime, time, chordDistance, xmlDoc, lineChord, prevLatFrom, prevLongFrom, lat, lon, PATH_RESOLUTION / 5);
                                         }
                                     }
                                     lineChord.AppendChild(NewPointElement(xmlDoc, lon, lat));

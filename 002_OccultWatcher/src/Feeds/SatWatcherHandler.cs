@@ -355,21 +355,21 @@ namespace OccultWatcher.Feeds
                 // in percent at T4.
                 if (double.IsNaN(m_MoonPhase))
                 {
-                    double raM, dM, deg, AZ, ALT, a1, Ma1;
+                    double raM, dM, parallax, moonLongitude, moonLatitude, elongation, positionAngle;
 
                     double jdT4 = AstroUtilities.DateTimeToJD(m_T4);
 
-                    AstroUtilities.QuickMoon(jdT4, out raM, out dM, out deg, out AZ, out ALT);
+                    AstroUtilities.QuickMoon(jdT4, out raM, out dM, out parallax, out moonLongitude, out moonLatitude);
 
                     double raPlanet = 0.0, dPlanet = 0.0, degrPlanet = 0.0;
                     // Planet 3 is passed to QuickPlanet here, and its angular distance from the
                     // Moon gives the phase angle used below.
                     AstroUtilities.QuickPlanet(jdT4, 3, true, out raPlanet, out dPlanet, out degrPlanet);
 
-                    AstroUtilities.Distance(raM, dM, raPlanet, dPlanet, out a1, out Ma1);
+                    AstroUtilities.Distance(raM, dM, raPlanet, dPlanet, out elongation, out positionAngle);
 
-                    // Phase percent from elongation, e.g. a1 = pi/2 radians gives 50.
-                    m_MoonPhase = 50.0 * (1 - System.Math.Cos(a1));
+                    // Phase percent from elongation, e.g. elongation = pi/2 radians gives 50.
+                    m_MoonPhase = 50.0 * (1 - System.Math.Cos(elongation));
                 }
                 return m_MoonPhase;
             }
