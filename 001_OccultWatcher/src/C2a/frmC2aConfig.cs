@@ -226,10 +226,9 @@ namespace OccultWatcher.C2a
             // Field size
 			try
 			{
-				// Clearing X first lets the catch block tell which box failed. If parsing X
+				// X starts at 0, which lets the catch block tell which box failed. If parsing X
 				// throws, X is still 0 and gets focus; any later failure leaves X nonzero, so Y
 				// gets focus.
-				fieldX = 0;
 				// double.Parse uses the current culture, and the constructor fills the box with
 				// ToString in the same culture, so a saved value round-trips. "1.5" may be
 				// rejected where the comma is the decimal separator.
@@ -242,11 +241,9 @@ namespace OccultWatcher.C2a
 					throw new System.ArgumentOutOfRangeException(this.m_ParentAddin.GetResourceString("C2A.Error001", "X field value must be positive"));
 				}
 
-				fieldY = 0;
 				fieldY = double.Parse(this.txtFieldSizeY.Text);
 				if (fieldY <= 0)
 				{
-					fieldY = 0;
 					throw new System.ArgumentOutOfRangeException(this.m_ParentAddin.GetResourceString("C2A.Error002", "Y field value must be positive"));
 				}
             }
@@ -276,12 +273,10 @@ namespace OccultWatcher.C2a
 				// Both bounds are exclusive: -359.9 and 359.9 pass, -360 and 360 fail.
 				if (rotation <= -360)
 				{
-					rotation = 0;
 					throw new System.ArgumentOutOfRangeException(this.m_ParentAddin.GetResourceString("C2A.Error004", "Rotation value must be greater than -360°"));
 				}
 				if (rotation >= 360)
 				{
-					rotation = 0;
 					throw new System.ArgumentOutOfRangeException(this.m_ParentAddin.GetResourceString("C2A.Error005", "Rotation value must be smaller than 360°"));
 				}
 			}
@@ -300,7 +295,6 @@ namespace OccultWatcher.C2a
 				timeBefore = double.Parse(this.txtTimeBefore.Text);
 				if (timeBefore < -96 || timeBefore > 96)
 				{
-					timeBefore = 0;
 					throw new System.ArgumentOutOfRangeException(this.m_ParentAddin.GetResourceString("C2A.Error007" , "Time before occultation must be between -96 and +96 hours"));
 				}
 			}
