@@ -130,6 +130,9 @@ namespace Tests
             Assert.InRange(lat, 26.2319 - 0.01, 26.2319 + 0.01);
             FundPlane.CentrePathByTime(occ, 0, 1, out valid, out lat, out lon);
             Assert.InRange(lat, 25.3245 - 0.01, 25.3245 + 0.01);
+            // A line one shadow radius out lies half the (augmented) diameter further on the plane.
+            Assert.Equal(FundPlane.GetFPDistanceForTime(occ, 36.4233, 25.7780, 0, 0) + occ.AsteroidDiameterAugmented / 2,
+                FundPlane.GetFPDistanceForTime(occ, 36.4233, 25.7780, 1, 0), 3);
 
             // A site on the north limit is half the 100 km width from the centre line, one on the
             // south limit as far on the other side; the star stands high for both.

@@ -124,7 +124,7 @@ namespace OccultWatcher.WI_Alert.Core.Events
             Double d1 = System.Math.Sqrt(d2 * d2 + d3 * d3);
 
             // Minimum distance 0 = center line, positive north of line
-            Double MinDistance = (Zeta * d3 - Beta * d2) / d1 - centralDistanceInShadowRadii * occ.AsteroidDiameterAugmented / 2.0;
+            Double MinDistance = (Zeta * d3 - Beta * d2) / d1 - centralDistanceInShadowRadii * occ.AsteroidDiameterAugmented / 2.0 / EARTH_RADIUS;
             MinDistance = -MinDistance;
             
             // update index
@@ -160,7 +160,7 @@ namespace OccultWatcher.WI_Alert.Core.Events
             Double d1 = System.Math.Sqrt(d2 * d2 + d3 * d3);
 
             // Minimum distance 0 = center line, positive north of line
-            Double MinDistance = (Zeta * d3 - Beta * d2) / d1 - centralDistanceInShadowRadii * occ.AsteroidDiameterAugmented / 2.0;
+            Double MinDistance = (Zeta * d3 - Beta * d2) / d1 - centralDistanceInShadowRadii * occ.AsteroidDiameterAugmented / 2.0 / EARTH_RADIUS;
             MinDistance = -MinDistance;
 
             // update index
