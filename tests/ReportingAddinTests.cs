@@ -211,6 +211,7 @@ namespace Tests
                 using (MainWindowTests.DialogAnswerer answerer = new MainWindowTests.DialogAnswerer(main))
                 {
                     DialogResult unchosen = DialogResult.Abort;
+                    var entry = main.m_Occultations.m_CurrentEventAddinEntry;
                     ReportObservation(main, f =>
                     {
                         if (f is frmReportObservation)
@@ -226,6 +227,9 @@ namespace Tests
                     });
 
                     Assert.Equal(DialogResult.None, unchosen);
+                    // The add-in read the station's distance on Earth: the plane's offset over the scale factor.
+                    OccultWatcher.SDK.IOWOwnSubmittedStation station = ((OccultWatcher.SDK.IOWStationInfo)entry).OwnSubmittedStations.Single();
+                    Assert.Equal(-1 / ((OccultWatcher.SDK.IOWAsteroidEvent2)entry).Occelmnt.VerticalScaleFactor, station.Distance, 4);
                     Assert.Contains("Would you like to prepare your official occultation report now?", answerer.Texts[0]);
                     Assert.Equal(s_Started.ToString("d MMMM yyyy", CultureInfo.InvariantCulture) + "|TYC 1234-00567-1|Testasteroid|1234|NEGATIVE", File.ReadAllText(file));
                     main.Close();

@@ -205,7 +205,7 @@ namespace OccultWatcher.Addins
             {
                 if(sp.IsOwnPosition)
                 {
-                    m_OwnStations.Add(new IOWOwnSubmittedStationImpl(sp));
+                    m_OwnStations.Add(new IOWOwnSubmittedStationImpl(sp, m_OccelmntData));
                 }
             }
         }
@@ -734,14 +734,16 @@ namespace OccultWatcher.Addins
     class IOWOwnSubmittedStationImpl : IOWOwnSubmittedStation
     {
         private SubmittedPossion m_Position;
+        private IOccelmntData m_Occelmnt;
         private bool m_HasCustomData;
         private int m_CustomStatus;
         private double m_CustomDuration;
         private string m_CustomComment;
 
-        public IOWOwnSubmittedStationImpl(SubmittedPossion position)
+        public IOWOwnSubmittedStationImpl(SubmittedPossion position, IOccelmntData occelmnt)
         {
             m_Position = position;
+            m_Occelmnt = occelmnt;
         }
 
         internal void SetCustomReportData(int status, double duration, string comment)
@@ -767,8 +769,9 @@ namespace OccultWatcher.Addins
 
         public float Distance
         {
-            // Returns DistanceFP too, so Distance and DistanceFP always match.
-            get { return m_Position.DistanceFP; }
+            // The fundamental-plane offset over the vertical scale factor is the distance on Earth,
+            // as the station list shows it; without element data the offset itself.
+            get { return m_Occelmnt == null ? m_Position.DistanceFP : (float)(m_Position.DistanceFP / m_Occelmnt.VerticalScaleFactor); }
         }
 
         public float DistanceFP
