@@ -68,6 +68,7 @@ namespace Tests
                 "<DataEntry Id='concat($Prefix, $Id)' TimeStamp='string(td[2])'>" +
                 "<SetAttribute Name='Label' Value='label($Id, str:upper($Name))'/>" +
                 "<SetAttribute Name='Ends' Value='concat(str:left($Name, 3), &quot;|&quot;, str:right($Name, 2))'/>" +
+                "<SetAttribute Name='Uid' Value='str:unique-id(translate($Name, &quot;alphgm&quot;, &quot;ééééèè&quot;))'/>" +
                 "<Expires ExpirationType='Never'/>" +
                 "</DataEntry></ForEachNode></" + retrieveElement + "></GatheringDefinition>";
         }
@@ -125,6 +126,9 @@ namespace Tests
             Assert.Equal("1:ALPHA", Label("E-1"));
             Assert.Equal("3:GAMMA", Label("E-3"));
             Assert.Equal("alp|ha", DataManager.Instance.GetDataEntry("TestFeed", "E-1").DocumentElement.GetAttribute("Ends"));
+            // Names as long in letters beyond ASCII ("ééééé", "èéèèé") get ids of their own.
+            Assert.NotEqual(DataManager.Instance.GetDataEntry("TestFeed", "E-1").DocumentElement.GetAttribute("Uid"),
+                DataManager.Instance.GetDataEntry("TestFeed", "E-3").DocumentElement.GetAttribute("Uid"));
             Assert.Null(Label("E-skip"));
             Assert.Equal(2, DataManager.Instance.GetEvents("TestFeed", 10, 10).Count);
         }

@@ -265,7 +265,7 @@ namespace System.Html.XPath
 
             using (SHA1Managed myAlgorithm = new SHA1Managed())
             {
-                byte[] targetBytes = myAlgorithm.ComputeHash(System.Text.Encoding.ASCII.GetBytes(value));
+                byte[] targetBytes = myAlgorithm.ComputeHash(System.Text.Encoding.UTF8.GetBytes(value));
                 // Base64 output can hold '/', which is swapped for '-' so the id can sit in a path
                 // or file name; '+' and '=' are kept.
                 return Convert.ToBase64String(targetBytes).Replace('/', '-');

@@ -199,9 +199,7 @@ namespace System.Html.XPath
 
             using (SHA1Managed sha1 = new SHA1Managed())
             {
-                // Encoding.ASCII turns every non-ASCII character into '?', so strings that differ
-                // only in those characters get the same id.
-                byte[] hash = sha1.ComputeHash(Encoding.ASCII.GetBytes(value));
+                byte[] hash = sha1.ComputeHash(Encoding.UTF8.GetBytes(value));
                 // A 20-byte SHA-1 hash gives 28 Base64 characters. '/' becomes '-', while '+' and
                 // '=' stay.
                 return Convert.ToBase64String(hash).Replace('/', '-');
