@@ -149,12 +149,15 @@ namespace Tests
         [Fact]
         public void SaoFieldIsQueriedWithAllItsOutputColumns()
         {
-            XmlDocument field = new SAO().GetFieldByRADEC(0, 0, 4);
+            // RA in hours: SAO 1 stands at 0.021238 deg, +82.69495 deg; SAO 94027 at 83 deg, +22.29 deg.
+            XmlDocument field = new SAO().GetFieldByRADEC(0.021238 / 15, 82.69495, 4);
 
             XmlNodeList names = field.SelectNodes("//*[local-name() = 'FIELD']/@name");
             Assert.Equal(new[] { "_r", "SAO", "RAB1950", "DEB1950" }, names.Cast<XmlNode>().Select(n => n.Value));
             XmlNodeList rows = field.SelectNodes("//*[local-name() = 'TR']");
             Assert.Equal(new[] { "1", "2" }, rows.Cast<XmlNode>().Select(r => r.ChildNodes[1].InnerText));
+            rows = new SAO().GetFieldByRADEC(83.0 / 15, 22.29, 1).SelectNodes("//*[local-name() = 'TR']");
+            Assert.Equal(new[] { "94027" }, rows.Cast<XmlNode>().Select(r => r.ChildNodes[1].InnerText));
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System.Xml;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace OccultWatcher.Workers
 {
@@ -15,12 +16,11 @@ namespace OccultWatcher.Workers
             postRequest.Add("-out.max", "20");
             postRequest.Add("-out.form", "XML-VOTable");
             postRequest.Add("-order", "I");
-            // The query centre and radius are fixed here, so the ra, dec and radiusInDegrees
-            // arguments do not change the query.
-            postRequest.Add("-c", "00 00 05.097 +82 41 41.82");
+            // The centre in decimal degrees, ra being in hours.
+            postRequest.Add("-c", string.Format(CultureInfo.InvariantCulture, "{0:0.000000} {1:+0.000000;-0.000000}", ra * 15.0, dec));
             postRequest.Add("-c.eq", "J2000");
             postRequest.Add("-oc.form", "sexa");
-            postRequest.Add("-c.r", "4");
+            postRequest.Add("-c.r", radiusInDegrees.ToString(CultureInfo.InvariantCulture));
             postRequest.Add("-c.u", "deg");
             postRequest.Add("-c.geom", "r");
             postRequest.Add("-out.add", "_r");
