@@ -10,14 +10,12 @@ namespace OccultWatcher.Addins.ObservationReports
 		static private EquipmentSet s_NewSet;
 		/// <summary>
 		/// The static constructor runs once, so every caller of NewSet gets this same shared
-		/// instance; editing it through a setter changes the placeholder for all of them, because
-		/// it is built editable.
+		/// instance; it is built read-only, so its setters leave the placeholder as it is.
 		/// </summary>
 		static EquipmentSet()
 		{
-			s_NewSet = new EquipmentSet();
-			// The name is written to the field directly so it is set even if the set were ever
-			// made read-only.
+			s_NewSet = new EquipmentSet(true);
+			// The name is written to the field directly, as the set is read-only.
 			s_NewSet.m_ConfigurationName = "< New Configuration >";
 		}// EquipmentSet()
 
