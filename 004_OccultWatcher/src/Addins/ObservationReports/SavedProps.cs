@@ -65,11 +65,9 @@ namespace OccultWatcher.Addins.ObservationReports {
     }
 
     public static IDictionary<string, string> GetEurasterTemplateFiles() {
-      // The reload runs outside the lock, so it can clear the dictionary while another thread is
-      // copying it below.
-      ReloadTemplateFiles();
       var result = new Dictionary<string, string>();
       lock (s_SyncRoot) {
+        ReloadTemplateFiles();
         foreach (string key in s_EurasterTemplateFiles.Keys) {
           result.Add(key, s_EurasterTemplateFiles[key]);
         }
