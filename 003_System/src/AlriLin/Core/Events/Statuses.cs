@@ -28,7 +28,7 @@ namespace AlriLin.Core.Events
         /// <summary>
         /// to include it in main displayed list in <see cref="EventManager"/>
         /// </summary>
-        Include = Exclude,
+        Include = 0x008,
         /// <summary>
         /// all reasonable options
         /// </summary>
