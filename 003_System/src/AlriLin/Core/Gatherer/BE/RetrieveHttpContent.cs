@@ -32,7 +32,7 @@ namespace AlriLin.Core.Gatherer.BE {
         [XmlAttribute]
         public int Step = -1;
 
-        internal RetrieveHttpContent(){}
+        public RetrieveHttpContent(){}
 
         internal override OperationResults PerformOperation(ScriptOperation operation) {
             return operation.VisitRetrieveHttpContent(this);
