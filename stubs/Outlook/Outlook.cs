@@ -39,8 +39,12 @@ namespace Microsoft.Office.Interop.Outlook
             CalendarData cal = Load();
             change(cal);
             Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(CalendarFile)));
-            using (FileStream fs = File.Create(CalendarFile))
+            // Written beside and then renamed over the calendar, so a reader never sees it half written.
+            string written = CalendarFile + ".new";
+            using (FileStream fs = File.Create(written))
                 new XmlSerializer(typeof(CalendarData)).Serialize(fs, cal);
+            if (File.Exists(CalendarFile)) File.Replace(written, CalendarFile, null);
+            else File.Move(written, CalendarFile);
         }
     }
 
