@@ -160,6 +160,10 @@ namespace Tests
                 {
                     Invoke(occ, "miChooseColumns_Click", occ, EventArgs.Empty);
                 }
+                // The window lists its events again for the new columns (its message 7): that is let
+                // finish here, so that neither the message nor the events reach the next window.
+                object listed = Field<object>(main, "m_Events");
+                MainWindowTests.Pump(() => Field<object>(main, "m_Events") != listed && EventsFilter.Instance.ProcessedEventsThisRun >= 4 && occ.lvEvents.Items.Count > 0);
                 main.Close();
             }
 
